@@ -1,0 +1,12 @@
+namespace AlreVia.LocalDatabase
+{
+    public enum PatrolStatus
+    {
+        /// <summary>
+        /// Numbering starts at 1, so 0 matches no status.
+        /// </summary>
+        Start = 1,
+        InProgress = 2,
+        Finish = 3
+    }
+}

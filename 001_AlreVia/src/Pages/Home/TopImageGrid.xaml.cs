@@ -1,0 +1,38 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Forms.GoogleMaps;
+using System.Runtime.CompilerServices;
+using Newtonsoft.Json;
+using AlreVia.Models;
+using AlreVia.Pages.Home.Menu;
+using Xamarin.Essentials;
+using System.Linq.Expressions;
+using AlreVia.Services;
+using AlreVia.Pages.Home.Menu.Reports;
+using Rg.Plugins.Popup.Extensions;
+using FFImageLoading.Svg.Forms;
+using FFImageLoading.Transformations;
+using FFImageLoading.Cache;
+using FFImageLoading.Forms;
+using AlreVia.Pages.Home.Violations;
+using CarouselView.FormsPlugin.Abstractions;
+using AlreVia.Views;
+
+namespace AlreVia.Pages.Home
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TopImageGrid : ClickableStackLayout
+    {
+        public TopImageGrid()
+        {
+            InitializeComponent();
+
+            // Height follows the device width, so a width of 400 gives 227.5.
+            double imageHeight = App.MyDevice.Width * 0.56875;
+
+            // Replaces the fixed 200 set in XAML, so it must run after InitializeComponent creates
+            // CarouselImage.
+            CarouselImage.HeightRequest = imageHeight;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace AlreVia.Pages
+{
+    public partial class IncoPage : BaseContentPage
+    {
+    }
+}

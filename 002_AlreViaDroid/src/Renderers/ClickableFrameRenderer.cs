@@ -1,0 +1,40 @@
+using System;
+using Android.Content;
+using Android.Views;
+using AlreVia.Droid.Renderers.Util;
+using AlreVia.Views;
+using Xamarin.Forms.Platform.Android;
+using Xamarin.Forms.Platform.Android.AppCompat;
+
+namespace AlreVia.Droid.Renderers
+{
+    /// <summary>
+    /// Frame variant of the clickable renderer; restores full opacity on Clicked.
+    /// </summary>
+    public class ClickableFrameRenderer : ClickableBaseRenderer<ClickableFrame, View>
+    {
+        public ClickableFrameRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<ClickableFrame> e)
+        {
+            base.OnElementChanged(e);
+            var button = e.NewElement;
+            if (button != null)
+            {
+                // Added once per attached element; earlier handlers stay.
+                button.Clicked += (sender, arg) =>
+                {
+                    try
+                    {
+                        Alpha = 1;
+                    }
+                    catch (Exception err)
+                    {
+                    }
+                };
+            }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using Android.Content;
+using Android.Views;
+using AlreVia.Droid.Renderers.Util;
+using AlreVia.Views;
+using Xamarin.Forms.Platform.Android;
+
+namespace AlreVia.Droid.Renderers
+{
+    /// <summary>
+    /// Grid variant of the clickable renderer; restores full opacity on Clicked.
+    /// </summary>
+    public class ClickableGridRenderer : ClickableBaseRenderer<ClickableGrid, Android.Widget.GridView>
+    {
+        public ClickableGridRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<ClickableGrid> e)
+        {
+            base.OnElementChanged(e);
+            var button = e.NewElement;
+            if (button != null)
+            {
+                // Added once per attached element; earlier handlers stay.
+                button.Clicked += (sender, arg) =>
+                {
+                    try
+                    {
+                        Alpha = 1;
+                    }
+                    catch (Exception err)
+                    {
+                    }
+                };
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using AlreVia.Service;
+
+namespace AlreVia.Droid.Service
+{
+    /// <summary>
+    /// Android has no app badge to clear here, so this does nothing.
+    /// </summary>
+    public class BadgeService : IBadge
+    {
+        public void RemoveBadge()
+        {
+            
+        }
+    }
+}

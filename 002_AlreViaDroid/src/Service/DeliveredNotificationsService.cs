@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using AlreVia.Items;
+using AlreVia.Service;
+
+namespace AlreVia.Droid.Service
+{
+    /// <summary>
+    /// Android keeps no delivered-notification list here; callers always get an empty list.
+    /// </summary>
+    public class DeliveredNotificationsService : IDeliveredNotifications
+    {
+        public List<SendMessage> Get()
+        {
+            return new List<SendMessage>();
+        }
+    }
+}

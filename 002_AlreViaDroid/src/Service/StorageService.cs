@@ -1,0 +1,21 @@
+using System;
+using Android.OS;
+using AlreVia.Service;
+
+namespace AlreVia.Droid.Service
+{
+    /// <summary>
+    /// Returns free bytes on the external storage volume as a double.
+    /// </summary>
+    public class StorageService : IStorage
+    {
+        public double GetSpace()
+        {
+            StatFs stat = new StatFs(Android.OS.Environment.ExternalStorageDirectory.Path);
+            // Block count times block size, e.g. 1,000,000 blocks of 4096 bytes is 4,096,000,000
+            // bytes; both are long so the product does not overflow int.
+            long bytesAvailable = (long)stat.AvailableBlocksLong * (long)stat.BlockSizeLong;
+            return bytesAvailable;
+        }
+    }
+}
