@@ -7,8 +7,6 @@ using Android.Provider;
 using Android.Runtime;
 using Android.Widget;
 using AlreVia.Config;
-using AlreVia.Droid.Services;
-using AlreVia.Droid.Utils;
 using AlreVia.Items;
 using AlreVia.Utils;
 using FFImageLoading.Forms.Platform;

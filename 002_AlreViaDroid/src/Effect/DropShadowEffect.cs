@@ -7,8 +7,8 @@ using Xamarin.Forms.Platform.Android;
 using AlreVia.Effect;
 using Android.Graphics;
 
-[assembly: ResolutionGroupName("Xamarin")]
-[assembly: ExportEffect(typeof(AlreVia.Droid.Effect.DropShadowEffect), "ViewShadowEffect")]
+[assembly: ResolutionGroupName("CyteRo")]
+[assembly: ExportEffect(typeof(AlreVia.Droid.Effect.DropShadowEffect), "DropShadowEffect")]
 namespace AlreVia.Droid.Effect
 {
     /// <summary>

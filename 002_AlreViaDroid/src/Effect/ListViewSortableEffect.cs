@@ -3,6 +3,7 @@ using AlreVia.Effect;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportEffect(typeof(AlreVia.Droid.Effect.ListViewSortableEffect), "ListViewSortableEffect")]
 namespace AlreVia.Droid.Effect
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using Android.Content;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Pages.BaseContentPage), typeof(AlreVia.Droid.Renderers.BaseContentPageRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

@@ -1,10 +1,10 @@
 using System;
 using Android.Content;
 using Android.Views;
-using AlreVia.Droid.Renderers.Util;
 using AlreVia.Views;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Views.ClickableAbsoluteLayout), typeof(AlreVia.Droid.Renderers.ClickableAbsoluteLayoutRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

@@ -1,11 +1,11 @@
 using System;
 using Android.Content;
 using Android.Views;
-using AlreVia.Droid.Renderers.Util;
 using AlreVia.Views;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Views.ClickableFrame), typeof(AlreVia.Droid.Renderers.ClickableFrameRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

@@ -8,12 +8,12 @@ using Android.Views;
 using Android.Graphics;
 using Android.Util;
 using Android.Graphics.Drawables;
-using AlreVia.Droid.Renderers.Util;
 using Xamarin.Forms.Internals;
 using Color = Xamarin.Forms.Color;
 using ListView = Android.Widget.ListView;
 using View = Android.Views.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Views.ColoredTableView), typeof(AlreVia.Droid.Renderers.ColoredTableViewRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

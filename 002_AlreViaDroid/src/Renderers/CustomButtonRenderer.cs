@@ -4,11 +4,11 @@ using Xamarin.Forms.Platform.Android;
 using Android.Widget;
 using Android.Graphics.Drawables;
 using Android.Graphics;
-using AlreVia.Droid.Renderers.Util;
 using Task = System.Threading.Tasks.Task;
 using AlreVia.Views;
 using Java.Lang;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Views.CustomButton), typeof(AlreVia.Droid.Renderers.CustomButtonRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

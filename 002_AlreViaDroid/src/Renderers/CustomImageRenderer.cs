@@ -5,6 +5,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Xamarin.Forms.Color;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Views.CustomImage), typeof(AlreVia.Droid.Renderers.CustomImageRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

@@ -4,6 +4,7 @@ using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.SearchBar), typeof(AlreVia.Droid.Renderers.CustomSearchBarRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

@@ -4,6 +4,7 @@ using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Views.CustomListView), typeof(AlreVia.Droid.Renderers.FixListViewRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

@@ -2,11 +2,11 @@ using System.ComponentModel;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using AlreVia.Droid.Renderers.Util;
 using AlreVia.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Views.HideScrollView), typeof(AlreVia.Droid.Renderers.HideScrollRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

@@ -6,6 +6,7 @@ using Android.Graphics;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Views.LargeImage), typeof(AlreVia.Droid.Renderers.LargeImageRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

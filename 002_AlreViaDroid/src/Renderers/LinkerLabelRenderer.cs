@@ -7,6 +7,7 @@ using Android.Text.Style;
 using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Views.LinkerLabel), typeof(AlreVia.Droid.Renderers.LinkerLabelRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

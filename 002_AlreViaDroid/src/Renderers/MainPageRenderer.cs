@@ -8,6 +8,7 @@ using Xamarin.Forms.Platform.Android;
 using BottomNavigationBar;
 using AlreVia.Pages;
 using BottomNavigationBar.Listeners;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(AlreVia.Pages.MainPage), typeof(AlreVia.Droid.Renderers.MainPageRenderer))]
 namespace AlreVia.Droid.Renderers
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using AlreVia.Service;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.BadgeService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

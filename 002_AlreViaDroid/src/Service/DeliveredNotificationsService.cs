@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using AlreVia.Items;
 using AlreVia.Service;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.DeliveredNotificationsService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

@@ -8,6 +8,7 @@ using Android.Util;
 using Android.Webkit;
 using AlreVia.Service;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.DeviceInfoService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using AlreVia.Service;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.DialerService))]
 namespace AlreVia.Droid.Service
 {
     public class DialerService : IDialer

@@ -6,6 +6,7 @@ using Android.Widget;
 
 using AlreVia.Service;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.EntryAlertService))]
 namespace AlreVia.Droid.Service
 {
     public class EntryAlertService : IEntryAlert

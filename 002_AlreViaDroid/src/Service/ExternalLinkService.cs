@@ -14,6 +14,7 @@ using AlreVia.Service;
 
 using Forms = Xamarin.Forms.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.ExternalLinkService))]
 namespace AlreVia.Droid.Service
 {
     public class ExternalLinkService : IExternalLink

@@ -14,6 +14,7 @@ using AndroidX.Core.Content;
 
 using AlreVia.Service;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.FileService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

@@ -8,6 +8,7 @@ using Forms = Xamarin.Forms.Forms;
 using Context = Android.Content.Context;
 using CrossCurrentActivity = Plugin.CurrentActivity.CrossCurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.FlashLightService))]
 namespace AlreVia.Droid.Service
 {
     public class FlashLightService : IFlashLight

@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Application = Android.App.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.GeofenceService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

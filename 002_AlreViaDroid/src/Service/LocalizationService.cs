@@ -6,6 +6,7 @@ using Java.Util;
 
 using AlreVia.Service;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.LocalizationService))]
 namespace AlreVia.Droid.Service
 {
     public class LocalizationService : ILocalize

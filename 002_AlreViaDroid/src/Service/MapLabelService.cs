@@ -4,6 +4,7 @@ using Android.Graphics;
 using AlreVia.Service;
 using Application = Android.App.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.MapLabelService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

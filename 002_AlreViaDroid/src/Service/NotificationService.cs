@@ -3,6 +3,7 @@ using AlreVia.Service;
 using Firebase.Iid;
 using Firebase.Messaging;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.NotificationService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

@@ -3,6 +3,7 @@ using Android.Content;
 using AlreVia.Service;
 using Forms = Xamarin.Forms.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.OpenLinkService))]
 namespace AlreVia.Droid.Service
 {
     public class OpenLinkService : IOpenLink

@@ -5,6 +5,7 @@ using AlreVia.Service;
 using Xamarin.Forms;
 using Android.App;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.OpenSettingService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

@@ -14,6 +14,7 @@ using AlreVia.Service;
 
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.PdfViewerService))]
 namespace AlreVia.Droid.Service
 {
     public class PdfViewerService : IPdfViewer

@@ -2,6 +2,7 @@ using Android.App;
 using Android.Content;
 using AlreVia.Service;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.PushExtentionService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

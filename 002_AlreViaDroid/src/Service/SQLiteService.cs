@@ -2,6 +2,7 @@ using SQLite;
 using AlreVia.Service;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.SQLiteService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

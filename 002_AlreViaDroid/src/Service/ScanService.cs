@@ -3,6 +3,7 @@ using AlreVia.Service;
 using Android.Content;
 using Android.App;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.ScanService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

@@ -2,6 +2,7 @@ using AlreVia.Service;
 using Android.Content;
 using Android.App;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.SharedPreference))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

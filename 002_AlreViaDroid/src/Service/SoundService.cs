@@ -5,6 +5,7 @@ using Android.App;
 using Android.Content.Res;
 using Java.Lang;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.SoundService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Application = Android.App.Application;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.StatusBarService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

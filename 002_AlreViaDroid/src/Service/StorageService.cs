@@ -2,6 +2,7 @@ using System;
 using Android.OS;
 using AlreVia.Service;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.StorageService))]
 namespace AlreVia.Droid.Service
 {
     /// <summary>

@@ -13,6 +13,7 @@ using Android.Locations;
 using Android.Gms.Tasks;
 using Uri = Android.Net.Uri;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlreVia.Droid.Service.AddressBook.AddressBookService))]
 namespace AlreVia.Droid.Service.AddressBook
 {
     /// <summary>
