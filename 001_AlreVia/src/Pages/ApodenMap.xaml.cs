@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using AlreVia.Cell;
 using AlreVia.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

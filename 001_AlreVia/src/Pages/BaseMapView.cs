@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using AlreVia.Http;
 using AlreVia.Items;
-using AlreVia.Repository;
 using AlreVia.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;

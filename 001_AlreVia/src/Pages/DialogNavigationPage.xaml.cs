@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using AlreVia.Service;
-using AlreVia.Validate;
 
 namespace AlreVia.Pages
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using AlreVia.Http;
-using AlreVia.Interface;
 using AlreVia.Items;
 using AlreVia.Views;
 using Rg.Plugins.Popup.Extensions;

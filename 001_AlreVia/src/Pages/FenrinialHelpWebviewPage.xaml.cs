@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using AlreVia.Helper;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

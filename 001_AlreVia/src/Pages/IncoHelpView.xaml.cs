@@ -1,6 +1,4 @@
 using AlreVia.Localization;
-using AlreVia.Models;
-using AlreVia.Repository;
 using FFImageLoading.Forms;
 using Rg.Plugins.Popup.Extensions;
 using System;

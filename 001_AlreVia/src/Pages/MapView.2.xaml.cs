@@ -2,8 +2,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using AlreVia.Views;
-using AlreVia.Environments.Constants;
-using AlreVia.Models;
 
 namespace AlreVia.Pages
 {

@@ -1,7 +1,6 @@
 using AlreVia.Config;
 using AlreVia.Items;
 using AlreVia.Localization;
-using AlreVia.Models;
 using AlreVia.Pages.Layers;
 using AlreVia.Views;
 using FFImageLoading.Forms;

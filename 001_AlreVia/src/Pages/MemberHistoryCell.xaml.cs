@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using AiForms.Effects;
-using AlreVia.Base;
-using AlreVia.Models;
 using AlreVia.Views;
 using FFImageLoading;
 using FFImageLoading.Forms;

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 using AlreVia.Config;
 using AlreVia.Component;
-using AlreVia.Enum;
 using AlreVia.Extension;
 using AlreVia.Http;
 using AlreVia.Service;

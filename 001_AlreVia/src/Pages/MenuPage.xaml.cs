@@ -8,7 +8,6 @@ using AlreVia.Pages.Share;
 using AlreVia.Pages.Settings;
 using System.Threading.Tasks;
 using AlreVia.Service;
-using AlreVia.Entity;
 
 namespace AlreVia.Pages
 {

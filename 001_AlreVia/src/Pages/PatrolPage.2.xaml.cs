@@ -9,12 +9,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Xamarin.Forms.Xaml;
 using AlreVia.Config;
-using AlreVia.Dialogs;
 using AlreVia.Http;
 using AlreVia.IncoPoint;
 using AlreVia.Items;
 using AlreVia.LocalDatabase;
-using AlreVia.PageParts;
 using AlreVia.Views;
 using Newtonsoft.Json;
 

@@ -3,8 +3,6 @@ using AlreVia.Http;
 using AlreVia.Items;
 using AlreVia.LocalDatabase;
 using AlreVia.Pages.Layers;
-using AlreVia.Requests;
-using AlreVia.Responses;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;

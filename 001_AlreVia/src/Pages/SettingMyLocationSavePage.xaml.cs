@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using AlreVia.CustomRenderer;
-using AlreVia.Const;
-using AlreVia.API;
 using AlreVia.Items;
 using Xamarin.Essentials;
 

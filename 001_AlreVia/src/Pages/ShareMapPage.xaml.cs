@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
-using AlreVia.Locale;
 using AlreVia.Http;
 using AlreVia.Service;
 

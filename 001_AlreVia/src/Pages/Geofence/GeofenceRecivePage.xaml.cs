@@ -8,7 +8,6 @@ using Xamarin.Forms.GoogleMaps;
 using Xamarin.Essentials;
 
 using AlreVia.Items;
-using AlreVia.Models.SQLite.TableModels;
 
 namespace AlreVia.Pages.Geofence
 {

@@ -3,18 +3,13 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.GoogleMaps;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
-using AlreVia.Models;
-using AlreVia.Pages.Home.Menu;
 using Xamarin.Essentials;
 using System.Linq.Expressions;
-using AlreVia.Services;
-using AlreVia.Pages.Home.Menu.Reports;
 using Rg.Plugins.Popup.Extensions;
 using FFImageLoading.Svg.Forms;
 using FFImageLoading.Transformations;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;
-using AlreVia.Pages.Home.Violations;
 using CarouselView.FormsPlugin.Abstractions;
 using AlreVia.Views;
 

@@ -1,14 +1,6 @@
-using AlreVia.ApiInterface.PhotoSearch;
 using AlreVia.Config;
-using AlreVia.Data;
 using AlreVia.IncoPoint;
-using AlreVia.Logger;
-using AlreVia.Operate;
-using AlreVia.Pages.Home.Top.Firearm;
 using AlreVia.Pages.Layers;
-using AlreVia.Pages.Layers.PolicePost;
-using AlreVia.Pages.Layers.RegistPhoto;
-using AlreVia.Pages.Prohibit;
 using FFImageLoading.Forms;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;

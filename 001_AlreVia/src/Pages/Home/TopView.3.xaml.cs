@@ -1,16 +1,10 @@
 using Xamarin.Forms.Xaml;
-using AlreVia.Helper;
 using AlreVia.Component;
-using AlreVia.Models;
-using AlreVia.Enum;
-using AlreVia.View;
 using AlreVia.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Xamarin.Essentials;
-using AlreVia.Cache;
 using System.Linq;
-using AlreVia.Database.Table;
 using Newtonsoft.Json;
 
 namespace AlreVia.Pages.Home

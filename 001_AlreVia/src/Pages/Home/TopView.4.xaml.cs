@@ -1,5 +1,4 @@
 using AlreVia.Items;
-using AlreVia.Services;
 using AlreVia.Views;
 using System;
 

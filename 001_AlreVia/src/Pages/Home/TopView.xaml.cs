@@ -24,7 +24,6 @@ using FFImageLoading.Forms;
 using Pin = Xamarin.Forms.GoogleMaps.Pin;
 using AiForms.Effects;
 using System.Net.NetworkInformation;
-using AlreVia.Pages.ErrorView;
 using AlreVia.Pages.Push;
 
 namespace AlreVia.Pages.Home

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using AlreVia.Items;
 using AlreVia.Pages;
 using Xamarin.Forms;
-using AlreVia.Items.MiniBoardItems;
 using AlreVia.Localization;
 
 namespace AlreVia.Pages.Home

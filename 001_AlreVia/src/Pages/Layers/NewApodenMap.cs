@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 
 using Basic.Lib;
 
-using AlreVia.Pages.Entries;
 using AlreVia.Http;
 using AlreVia.Items;
 using AlreVia.Localization;

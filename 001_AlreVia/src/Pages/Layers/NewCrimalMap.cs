@@ -8,12 +8,10 @@ using Xamarin.Forms.GoogleMaps;
 
 using Basic.Lib;
 
-using AlreVia.Pages.Entries;
 using AlreVia.Items;
 
 using static AlreVia.Http.WebRequest;
 using AlreVia.Http;
-using AlreVia.Etc;
 using Xamarin.Forms;
 using AlreVia.Localization;
 

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using AlreVia.Http;
 using AlreVia.Items;
 using AlreVia.Localization;
-using AlreVia.Pages.Layers.MapFilterDialog;
 using AlreVia.Views;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using AlreVia.Extension;
 using AlreVia.Service;
-using AlreVia.Service.AddressPickup;
+using static AlreVia.Service.AddressPickup;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using AlreVia.Pages.MyArea;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

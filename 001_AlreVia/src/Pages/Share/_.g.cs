@@ -1,12 +1,6 @@
 using AiForms.Effects;
 using CarouselView.FormsPlugin.Abstractions;
-using AlreVia.Core;
 using AlreVia.Http;
-using AlreVia.Models;
-using AlreVia.Models.Action;
-using AlreVia.Pages.Auth;
-using AlreVia.Resx;
-using AlreVia.Views.CustomRenderer;
 using FFImageLoading.Forms;
 using Rg.Plugins.Popup.Services;
 using System;

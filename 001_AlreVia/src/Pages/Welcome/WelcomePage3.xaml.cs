@@ -1,7 +1,6 @@
 using AlreVia.Items;
 using AlreVia.Localization;
 using AlreVia.Pages.Shares;
-using AlreVia.Views.Buttons;
 using FFImageLoading.Forms;
 using Rg.Plugins.Popup.Extensions;
 using System;
