@@ -52,6 +52,7 @@ namespace AlreVia
         public static NavigateProcessing Processing { get; private set; } = new NavigateProcessing();
         public static bool IsIncoOld = false;                                       // 他で記録されたインコポイントを受憩した場合
         public static List<AreaNotification> GeofenceList { get; set;} = new List<AreaNotification>();
+        public static Http.RequestQueue Requests { get; } = new Http.RequestQueue();             // 送信待ちのパトロール記録
 
         // RemoteNotification {{ 分類ごとのイベントハンドラ }}
         #region IncoPointChange event

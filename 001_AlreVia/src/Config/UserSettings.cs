@@ -121,6 +121,11 @@ namespace AlreVia.Config
         public static int START_UP_PAGE { get; private set; }
 
         /// <summary>
+        /// 実施中のパトロールセッション
+        /// </summary>
+        public static string CurrentPatrolSession { get; set; }
+
+        /// <summary>
         /// 初期化
         /// </summary>
         public static void Load()

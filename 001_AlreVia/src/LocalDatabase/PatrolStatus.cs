@@ -7,6 +7,10 @@ namespace AlreVia.LocalDatabase
         /// </summary>
         Start = 1,
         InProgress = 2,
-        Finish = 3
+        Finish = 3,
+        /// <summary>
+        /// 終了の保存に失敗した
+        /// </summary>
+        Error = 4
     }
 }

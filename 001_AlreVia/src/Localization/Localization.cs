@@ -35,7 +35,7 @@ namespace AlreVia.Localization
 
     public static class Translate
     {
-        public static string Value(string Key)
+        public static string Value(this string Key)
         {
             if (string.IsNullOrEmpty(Key))
             {

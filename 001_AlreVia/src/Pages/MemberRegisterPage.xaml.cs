@@ -97,7 +97,7 @@ namespace AlreVia.Pages
                 // && binds tighter than ||, so this branch runs when iOS has denied the
                 // permission, or on any platform where a rationale should be shown. In both cases
                 // the request dialog is skipped and the user is sent to settings.
-                if (cameraStatus == PermissionStatus.Denied && DeviceInfo.Platform.Equals(DevicePlatform.iOS) || Permissions.ShouldShowRationale<Permissions.Camera>())
+                if (cameraStatus == PermissionStatus.Denied && Xamarin.Essentials.DeviceInfo.Platform.Equals(DevicePlatform.iOS) || Permissions.ShouldShowRationale<Permissions.Camera>())
                 {
                     // Prompt the user to turn on in settings
                     var open = await Application.Current.MainPage.DisplayAlert("", "カメラの権限が許可されていません。設定からカメラの権限を許可してください。", "設定を開く", "キャンセル");

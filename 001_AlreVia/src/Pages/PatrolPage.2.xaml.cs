@@ -44,7 +44,7 @@ namespace AlreVia.Pages
             }
             // Waits at most 150 ms for a fix. Failing here stops before the confirmation dialog,
             // so no patrol is started.
-            var position = await CrossLocator.Core.GetPositionAsync(timeout: TimeSpan.FromMilliseconds(150), desiredAccuracy: Xamarin.Essentials.GeolocationAccuracy.Medium);
+            var position = await CrossLocator.Core.GetPositionAsync(timeout: TimeSpan.FromMilliseconds(150), accuracy: Xamarin.Essentials.GeolocationAccuracy.Medium);
             // A latitude or longitude of exactly 0 is treated the same as no fix.
             if (position == null || position.Latitude == 0 || position.Longitude == 0)
             {
@@ -73,7 +73,7 @@ namespace AlreVia.Pages
 
                 StartTimer();
 
-                await Navigation.PushPopupAsync(popup: new PatrolStartPopupPage());
+                await Navigation.PushPopupAsync(new PatrolStartPopupPage());
             }
         }
 
@@ -100,7 +100,7 @@ namespace AlreVia.Pages
                 result = false;
                 return result;
             }
-            var position = await CrossLocator.Core.GetPositionAsync(timeout: TimeSpan.FromMilliseconds(150), desiredAccuracy: Xamarin.Essentials.GeolocationAccuracy.Medium);
+            var position = await CrossLocator.Core.GetPositionAsync(timeout: TimeSpan.FromMilliseconds(150), accuracy: Xamarin.Essentials.GeolocationAccuracy.Medium);
             if (position == null || position.Latitude == 0 || position.Longitude == 0)
             {
                 result = false;
@@ -156,7 +156,7 @@ namespace AlreVia.Pages
 
             IsNowLoading = false;
             await UpdatePatrolAsync();
-            await Navigation.PushPopupAsync(popup: new PatrolEndPopupPage(duration, point));
+            await Navigation.PushPopupAsync(new PatrolEndPopupPage(duration, point));
             // Score and rank shown on the page come from the server reply, not from the locally
             // computed point.
             VM.MyPoint = App.PatrolRankItem.Total;
@@ -179,7 +179,7 @@ namespace AlreVia.Pages
             PermissionStatus permission = await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.LocationWhenInUse>();
             if (permission == PermissionStatus.Granted)
             {
-                var position = await CrossLocator.Core.GetPositionAsync(timeout: TimeSpan.FromMilliseconds(150), desiredAccuracy: Xamarin.Essentials.GeolocationAccuracy.Medium);
+                var position = await CrossLocator.Core.GetPositionAsync(timeout: TimeSpan.FromMilliseconds(150), accuracy: Xamarin.Essentials.GeolocationAccuracy.Medium);
                 if (position == null || position.Latitude == 0 || position.Longitude == 0)
                 {
                     return false;

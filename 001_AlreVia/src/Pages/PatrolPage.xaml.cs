@@ -230,11 +230,11 @@ namespace AlreVia.Pages
 
         private async void Handle_Clicked_PatrolStart(object sender, EventArgs e)
         {
-            if (await Functions.GetCurrentLocation() is Position position)
+            if (await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3)) is Position position)
             {
                 // データベースに保存
-                PatrolSession = $"{await Functions.GetJSTWithNTPAsync():yyyyMMddHHmmssfff}{App.DeviceId}";
-                await App.DatabaseHelper.InsertAsync(new Patrol
+                PatrolSession = $"{Functions.GetJSTWithNTP():yyyyMMddHHmmssfff}{UserSettings.USER_ID}";
+                new DBPatrolLocation().SaveItem(new PatrolLocation
                 {
                     PatrolSession = PatrolSession,
                     Latitude = position.Latitude,
@@ -242,7 +242,7 @@ namespace AlreVia.Pages
                     Status = PatrolStatus.Start
                 });
                 // The active session is also kept in App.Settings, outside this page.
-                App.Settings.CurrentPatrolSession = PatrolSession;
+                UserSettings.CurrentPatrolSession = PatrolSession;
 
                 // 地図にピン
                 CreateCurrentLocationPin("patrol_start_pin");
@@ -319,15 +319,15 @@ namespace AlreVia.Pages
         private async Task<bool> FinishPatrol()
         {
             // 通信を開始
-            if (await Functions.GetCurrentLocation() is Position position && !position.IsError)
+            if (await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3)) is Position position && !position.IsError)
             {
-                Patrol patrol = null;
+                PatrolLocation patrol = null;
                 // SavePatrol stores a Finish row and sends App.Requests. Only if that succeeds is
                 // the POST to "patrol" made, with the session passed as a header. Its response is
                 // added to App.Requests as a PatrolRecord.
                 if (await SavePatrol(PatrolStatus.Finish))
                 {
-                    patrol = new Patrol
+                    patrol = new PatrolLocation
                     {
                         PatrolSession = PatrolSession,
                         Latitude = position.Latitude,
@@ -336,23 +336,23 @@ namespace AlreVia.Pages
                     };
 
                     // DBに保存
-                    await App.DatabaseHelper.InsertAsync(patrol);
+                    new DBPatrolLocation().SaveItem(patrol);
 
                     // ポイント計算
                     var headers = new Dictionary<string, string>()
                     {
                         { "PatrolSession", PatrolSession },
                     };
-                    string responseJson = await WebRequest.PostAsync(WebRequest.GetUrl("patrol", false), null, headers);
+                    string responseJson = await WebRequest.PostAsync(WebRequest.GetUrl("patrol", false), headers);
                     App.Requests.Add(new PatrolRecord(responseJson));
                 }
                 else
                 {
                     // If the finish save fails, a fresh position is stored with Status Error for
                     // the same session instead.
-                    if (await Functions.GetCurrentLocation() is Position position1 && !position1.IsError)
+                    if (await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3)) is Position position1 && !position1.IsError)
                     {
-                        patrol = new Patrol
+                        patrol = new PatrolLocation
                         {
                             PatrolSession = PatrolSession,
                             Latitude = position1.Latitude,
@@ -360,7 +360,7 @@ namespace AlreVia.Pages
                             Status = PatrolStatus.Error
                         };
 
-                        await App.DatabaseHelper.InsertAsync(patrol);
+                        new DBPatrolLocation().SaveItem(patrol);
                     }
                 }
             }
@@ -480,9 +480,9 @@ namespace AlreVia.Pages
             // The point is written to the local database before sending. When no usable position
             // is available, nothing is stored and false is returned. When sending fails, the
             // stored row remains and false is returned.
-            if (await Functions.GetCurrentLocation() is Position position && !position.IsError)
+            if (await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3)) is Position position && !position.IsError)
             {
-                await App.DatabaseHelper.InsertAsync(new Patrol
+                new DBPatrolLocation().SaveItem(new PatrolLocation
                 {
                     PatrolSession = PatrolSession,
                     Latitude = position.Latitude,

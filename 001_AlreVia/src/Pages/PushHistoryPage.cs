@@ -77,7 +77,7 @@ namespace AlreVia.Pages
                         // in the delivered notifications is stored only once.
                         if(FenriniaDB.GetIdByItems(tempMessage.Id) == null)
                         {
-                            FenriniaDB.SaveItem(tempMessage);
+                            FenriniaDB.SaveItem(tempMessage, true);
                             appearCount++;
                         }
                     }
@@ -92,7 +92,7 @@ namespace AlreVia.Pages
                     {
                         if(FenriniaDB.GetIdByItems(sendMessage.Id) == null)
                         {
-                            FenriniaDB.SaveItem(sendMessage);
+                            FenriniaDB.SaveItem(sendMessage, true);
                             appearCount++;
                         }
                     }

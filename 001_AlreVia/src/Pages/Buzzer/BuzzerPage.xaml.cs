@@ -5,6 +5,7 @@ using AlreVia.Http;
 using AlreVia.Config;
 using AlreVia.Service;
 using AlreVia.Localization;
+using AlreVia.Resources;
 using AlreVia.Pages.Settings;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -97,8 +98,8 @@ namespace AlreVia.Pages.Buzzer
             Sound.Play("Sounds/buzzer.mp3", 100);
             ContentIcon.Source = "alert_on";
             BackgroundColor = Color.Red;
-            State.Text = Translate.Value(nameof(Translate.BuzzerStateOn));
-            StateTouch.Text = Translate.Value(nameof(Translate.BuzzerStateOnTouch));
+            State.Text = Translate.Value(nameof(AppResources.BuzzerStateOn));
+            StateTouch.Text = Translate.Value(nameof(AppResources.BuzzerStateOnTouch));
             // A new timer is created on each Play, and Stop only stops the most recent one.
             Timer = new FlashLightTimer(TimeSpan.FromMilliseconds(200), HandleFlashLight, true);
             Timer.Start();
@@ -114,8 +115,8 @@ namespace AlreVia.Pages.Buzzer
             FlashLight.TorchModeOff();
             ContentIcon.Source = "alert_off";
             BackgroundColor = Color.Black;
-            State.Text = Translate.Value(nameof(Translate.BuzzerStateOff));
-            StateTouch.Text = Translate.Value(nameof(Translate.BuzzerStateOffTouch));
+            State.Text = Translate.Value(nameof(AppResources.BuzzerStateOff));
+            StateTouch.Text = Translate.Value(nameof(AppResources.BuzzerStateOffTouch));
         }
 
         private async void SendMail()

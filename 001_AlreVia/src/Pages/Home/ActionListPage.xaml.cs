@@ -82,7 +82,7 @@ namespace AlreVia.Pages.Home
 			// Ignores the tap while another operation is running, so points are not awarded twice.
 			if (!App.Processing.RunPossible()) return;
 			// Points are awarded before the item is checked, even when its link cannot be opened.
-			AlreVia.IncoPoint.Controller.PointUp("Action");
+			AlreVia.IncoPoint.Controller.PointUp("Action", 1);
 			if (e.Item is ActionDetailItem item)
 			{
 				// A relative link is resolved against the action base address and opened in the

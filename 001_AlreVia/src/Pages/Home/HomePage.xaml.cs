@@ -90,7 +90,7 @@ namespace AlreVia.Pages.Home
         void SetUpContents(object sender, EventArgs e)
         {
             /// ViewのList
-            var list = ContantsMangaer.GetContents(IsVisible: true);
+            var list = ContantsMangaer.GetContents(true, false, false);
 
             /// ヘッダーメニューをクリアする
             Header.Children.Clear();

@@ -23,12 +23,12 @@ namespace AlreVia.Pages.Layers
                 VerticalOptions = LayoutOptions.Start,
                 ColumnSpacing = 15,
                 RowSpacing = 0,
-                RowDefinitions = {new RowDefinition{ Height = GridLength.Parse("70")}},
+                RowDefinitions = {new RowDefinition{ Height = new GridLength(70)}},
                 ColumnDefinitions =
                 {
-                    new ColumnDefinition{Width = GridLength.Parse("Auto")},
-                    new ColumnDefinition{Width = GridLength.Parse("*")},
-                    new ColumnDefinition{Width = GridLength.Parse("37")}
+                    new ColumnDefinition{Width = GridLength.Auto},
+                    new ColumnDefinition{Width = GridLength.Star},
+                    new ColumnDefinition{Width = new GridLength(37)}
                 }
             };
 

@@ -205,7 +205,7 @@ namespace AlreVia.Pages.Settings
                 {
                     var city = Cities.Where(t => (t.Code == (cities[0] + Constants.TOKYO_CODE))).FirstOrDefault();
                     PushArea1Name.Text = city.Name;
-                    db.SaveItem(new MyArea { Order = 1, Name = city.Name, Code = cities[0] + Constants.TOKYO_CODE });
+                    db.SaveItem(new MyArea { Order = 1, Name = city.Name, Code = cities[0] + Constants.TOKYO_CODE }, true);
                 }
                 else
                 {
@@ -218,7 +218,7 @@ namespace AlreVia.Pages.Settings
                 {
                     var city = Cities.Where(t => (t.Code == (cities[1] + Constants.TOKYO_CODE))).FirstOrDefault();
                     PushArea2Name.Text = city.Name;
-                    db.SaveItem(new MyArea { Order = 2, Name = city.Name, Code = cities[1] + Constants.TOKYO_CODE });
+                    db.SaveItem(new MyArea { Order = 2, Name = city.Name, Code = cities[1] + Constants.TOKYO_CODE }, true);
                 }
                 else
                 {
@@ -229,7 +229,7 @@ namespace AlreVia.Pages.Settings
                 {
                     var city = Cities.Where(t => (t.Code == (cities[2] + Constants.TOKYO_CODE))).FirstOrDefault();
                     PushArea3Name.Text = city.Name;
-                    db.SaveItem(new MyArea { Order = 3, Name = city.Name, Code = cities[2] + Constants.TOKYO_CODE });
+                    db.SaveItem(new MyArea { Order = 3, Name = city.Name, Code = cities[2] + Constants.TOKYO_CODE }, true);
                 }
                 else PushArea3Name.Text = Translate.Value($"SettingReceiveArea3");
             }

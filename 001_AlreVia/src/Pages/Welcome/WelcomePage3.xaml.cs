@@ -86,7 +86,7 @@ namespace AlreVia.Pages.Welcome
             int b = Birth.SelectedItem == null ? 0 : ((PickerItem)Birth.SelectedItem).Code;
             // Answers are saved before the refresh, so they stay stored even when the refresh
             // fails.
-            App.Profiles.UpdateQuestionnaire(residence: r, sex: s, birth: b);
+            App.Profiles.UpdateQuestionnaire(pref: r, sex: s, birth: b);
 
             //更新画面
             var updatePage = new ResourceUpdatePage();
