@@ -3,7 +3,6 @@ using AiForms.Effects;
 using AlreVia.Base;
 using AlreVia.Models;
 using AlreVia.Views;
-using FFImageLoading;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,8 +1,6 @@
 using System;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Animations;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -11,7 +11,6 @@ using AlreVia.Pages.Layers;
 using AlreVia.Service;
 using AlreVia.IncoPoint;
 
-using Plugin.CarouselView;
 
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;

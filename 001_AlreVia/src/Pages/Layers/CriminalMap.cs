@@ -12,7 +12,6 @@ using AlreVia.Localization;
 using AlreVia.Views;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms.Xaml;
-using FFImageLoading;
 using System.Linq;
 
 namespace AlreVia.Pages.Layers

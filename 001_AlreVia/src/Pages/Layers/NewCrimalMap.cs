@@ -6,7 +6,6 @@ using System.Threading;
 
 using Xamarin.Forms.GoogleMaps;
 
-using Basic.Lib;
 
 using AlreVia.Pages.Entries;
 using AlreVia.Items;

@@ -10,7 +10,6 @@ using Xamarin.Forms.GoogleMaps;
 using TimeZoneConverter;
 using Newtonsoft.Json;
 
-using Basic.Lib;
 
 using AlreVia.Pages.Entries;
 using AlreVia.Http;

@@ -1,0 +1,35 @@
+// Stand-in for GuerrillaNtp's NtpClient and NtpPacket: the answer is this machine's clock; nothing is sent
+// over the network.
+using System;
+using System.Net;
+
+namespace GuerrillaNtp
+{
+    public class NtpClient : IDisposable
+    {
+        public NtpClient(IPAddress host, int port)
+        {
+            Host = host;
+            Port = port;
+        }
+
+        public IPAddress Host { get; }
+
+        public int Port { get; }
+
+        public NtpPacket Query()
+        {
+            return new NtpPacket { ReferenceTimestamp = DateTime.UtcNow };
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class NtpPacket
+    {
+        /// <summary>When the server's clock was last set (UTC).</summary>
+        public DateTime? ReferenceTimestamp { get; set; }
+    }
+}
