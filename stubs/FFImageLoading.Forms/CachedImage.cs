@@ -10,6 +10,6 @@ namespace FFImageLoading.Forms
         public TimeSpan? CacheDuration { get; set; }
 
         /// <summary>Whether loading the image skips re-laying out the view.</summary>
-        public bool DisableLayout { get; set; }
+        public new bool DisableLayout { get; set; }
     }
 }
