@@ -24,9 +24,7 @@ namespace CarouselView.FormsPlugin.Abstractions
 
         public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(CarouselViewControl), null, propertyChanged: (b, o, n) => ((CarouselViewControl)b).ShowPosition());
 
-        public static readonly BindableProperty PositionProperty = BindableProperty.Create(nameof(Position), typeof(int), typeof(CarouselViewControl), 0, BindingMode.TwoWay, propertyChanged: OnPositionChanged);
-
-        public static readonly BindableProperty OrientationProperty = BindableProperty.Create(nameof(Orientation), typeof(CarouselViewOrientation), typeof(CarouselViewControl), CarouselViewOrientation.Horizontal);
+        public static readonly BindableProperty PositionProperty = BindableProperty.Create(nameof(Position), typeof(int), typeof(CarouselViewControl), 0, propertyChanged: OnPositionChanged);
 
         public IEnumerable ItemsSource
         {
@@ -46,11 +44,7 @@ namespace CarouselView.FormsPlugin.Abstractions
             set { SetValue(PositionProperty, value); }
         }
 
-        public CarouselViewOrientation Orientation
-        {
-            get { return (CarouselViewOrientation)GetValue(OrientationProperty); }
-            set { SetValue(OrientationProperty, value); }
-        }
+        public CarouselViewOrientation Orientation { get; set; }
 
         /// <summary>Whether the native pages may be set (the page turns it on while it is shown).</summary>
         public bool CanSetNativeView { get; set; }
@@ -102,6 +96,10 @@ namespace CarouselView.FormsPlugin.Abstractions
                 var content = (View)ItemTemplate.CreateContent();
                 content.BindingContext = item;
                 Content = content;
+            }
+            else
+            {
+                Content = null;
             }
         }
     }
