@@ -9,7 +9,6 @@ using Xamarin.Forms.GoogleMaps;
 using TimeZoneConverter;
 using Newtonsoft.Json;
 
-using Basic.Lib;
 
 using AlreVia.Http;
 using AlreVia.Items;
