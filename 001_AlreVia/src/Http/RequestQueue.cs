@@ -1,6 +1,6 @@
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
+using AlreVia.Items;
 
 namespace AlreVia.Http
 {
@@ -9,14 +9,14 @@ namespace AlreVia.Http
     /// </summary>
     public class RequestQueue
     {
-        private readonly ConcurrentQueue<object> Requests = new ConcurrentQueue<object>();
+        private readonly ConcurrentQueue<PatrolRecord> Records = new ConcurrentQueue<PatrolRecord>();
 
         /// <summary>
         /// 送信待ちに加える
         /// </summary>
-        public void Add(object request)
+        public void Add(PatrolRecord record)
         {
-            Requests.Enqueue(request);
+            Records.Enqueue(record);
         }
 
         /// <summary>
@@ -24,14 +24,13 @@ namespace AlreVia.Http
         /// </summary>
         public async Task<bool> SendsAsync()
         {
-            while (Requests.TryPeek(out object request))
+            while (Records.TryPeek(out PatrolRecord record))
             {
-                string result = await WebRequest.PostAsync(WebRequest.GetUrl("summary/patrol", false), JsonConvert.SerializeObject(request));
-                if (!WebRequest.CheckResponse(result))
+                if (!WebRequest.CheckResponse(await WebRequest.PostAsync(WebRequest.GetUrl("summary/patrol", false), record.Json)))
                 {
                     return false;
                 }
-                Requests.TryDequeue(out request);
+                Records.TryDequeue(out record);
             }
             return true;
         }
