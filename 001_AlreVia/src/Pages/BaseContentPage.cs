@@ -66,6 +66,19 @@ namespace AlreVia.Pages
             set { SetValue(LightStatusBarProperty, value); }
         }
 
+        public static readonly BindableProperty BackButtonTitleProperty =
+            BindableProperty.Create(nameof(BackButtonTitle), typeof(string), typeof(BaseContentPage), null,
+                propertyChanged: (bindable, oldValue, newValue) => Xamarin.Forms.NavigationPage.SetBackButtonTitle(bindable, (string)newValue));
+
+        /// <summary>
+        /// 次の画面に表示する戻るボタンの文字
+        /// </summary>
+        public string BackButtonTitle
+        {
+            get { return (string)GetValue(BackButtonTitleProperty); }
+            set { SetValue(BackButtonTitleProperty, value); }
+        }
+
         public BaseContentPage()
         {
             Xamarin.Forms.NavigationPage.SetBackButtonTitle(this, "戻る");

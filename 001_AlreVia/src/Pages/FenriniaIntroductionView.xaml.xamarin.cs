@@ -54,8 +54,8 @@ namespace AlreVia.Pages
 
 			// Until the profile-edit flag is set, step 1 is active and step 2 waits; afterwards
 			// step 1 shows completed and step 2 becomes active.
-			this.IntroNumber1.Status = AlreVia.Config.UserSettings.FIRST_FLAG_PROFILE_EDIT == 0 ? IntroductionNumberView.IntroStatus.Active : IntroductionNumberView.IntroStatus.Completed;
-			this.IntroNumber2.Status = AlreVia.Config.UserSettings.FIRST_FLAG_PROFILE_EDIT == 0 ? IntroductionNumberView.IntroStatus.Waiting : IntroductionNumberView.IntroStatus.Active;
+			this.IntroNumber1.Status = AlreVia.Config.UserSettings.FIRST_FLAG_PROFILE_EDIT == 0 ? IntroStatus.Active : IntroStatus.Done;
+			this.IntroNumber2.Status = AlreVia.Config.UserSettings.FIRST_FLAG_PROFILE_EDIT == 0 ? IntroStatus.Waiting : IntroStatus.Active;
 
 			Color boxColor = AlreVia.Config.UserSettings.FIRST_FLAG_PROFILE_EDIT == 0 ? WaitingColor : ActiveColor;
 			// The four dots between the steps all share one colour: grey before the profile edit,

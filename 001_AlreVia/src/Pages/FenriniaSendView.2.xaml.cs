@@ -18,7 +18,7 @@ namespace AlreVia.Pages
         public static readonly BindableProperty NickNameProperty = BindableProperty.Create(
             propertyName: "NickName",
             returnType: typeof(String),
-            declaringType: typeof(MemberSettingView),
+            declaringType: typeof(FenriniaSendView),
             defaultValue: default(String),
             defaultBindingMode: BindingMode.OneWay);
         /// <summary>
@@ -28,7 +28,7 @@ namespace AlreVia.Pages
         public static readonly BindableProperty AvatarSourceProperty = BindableProperty.Create(
             propertyName: "AvatarSource",
             returnType: typeof(String),
-            declaringType: typeof(MemberSettingView),
+            declaringType: typeof(FenriniaSendView),
             defaultValue: default(String),
             defaultBindingMode: BindingMode.OneWay);
         #endregion

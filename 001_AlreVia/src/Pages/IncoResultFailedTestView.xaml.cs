@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AlreVia.Pages
 {
-    [XamlFilePath("Pages/Inco/IncoResultFailedTestView.xaml")]
     public partial class IncoResultFailedTestView : RelativeLayout
     {
         /// <summary>

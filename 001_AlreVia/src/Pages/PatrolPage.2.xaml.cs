@@ -28,7 +28,7 @@ namespace AlreVia.Pages
         /// <summary>
         /// パトロール開始ボタン押下時
         /// </summary>
-        async void FromStart()
+        async void FromStart(object sender, EventArgs e)
         {
             if (!App.Processing.RunPossible())
             {

@@ -211,7 +211,7 @@ namespace AlreVia.Pages
                 // while the finish is in progress.
                 isTimerRunning = false;
 
-                if (!await FinishPatrol())
+                if (!await PatrolFinish())
                 {
                     // エラー時はパトロールを終了するか選択する
                     if (!await Application.Current.MainPage.DisplayAlert("", "パトロールの保存が完了できませんでした。ポイントを獲得できませんが、このまま終了しますか。", "終了する", "キャンセル"))
@@ -307,7 +307,7 @@ namespace AlreVia.Pages
             IsNowLoading = true;
             isTimerRunning = false;
 
-            if (!await FinishPatrol())
+            if (!await PatrolFinish())
             {
                 // エラー時はパトロールを終了するか選択する
                 if (await Application.Current.MainPage.DisplayAlert("", "パトロールの保存が完了できませんでした。ポイントを獲得できませんが、このまま終了しますか。", "終了する", "キャンセル"))
@@ -474,6 +474,7 @@ namespace AlreVia.Pages
             Navigation.PushPopupAsync(page);
         }
 
+#if false
         /// <summary>
         /// パトロールを保存する
         /// </summary>
@@ -503,6 +504,26 @@ namespace AlreVia.Pages
             }
 
             return true;
+        }
+#endif
+
+        /// <summary>
+        /// 現在地にピンを立てる(パトロール終了時に消すためTagはパトロールセッション)
+        /// </summary>
+        private async void CreateCurrentLocationPin(string icon)
+        {
+            var position = await Map.GetMyLocation();
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                Map.Pins.Add(new Pin
+                {
+                    Type = PinType.Place,
+                    Label = "パトロール開始",
+                    Position = position,
+                    Icon = BitmapDescriptorFactory.FromBundle(icon),
+                    Tag = PatrolSession
+                });
+            });
         }
 
         #region レイヤー

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System;
 using AlreVia.Items;
 using AlreVia.LocalDatabase;
+using AlreVia.Pages.Settings;
 
 namespace  AlreVia.Pages
 {

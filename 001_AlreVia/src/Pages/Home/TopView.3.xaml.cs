@@ -56,7 +56,7 @@ namespace AlreVia.Pages.Home
             Self = this;
 
             TitleLayout = new Style(typeof(StackLayout));
-            TitleLayout.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(10, 8) });
+            TitleLayout.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(10, 8) });
             TitleLayout.Setters.Add(new Setter { Property = StackLayout.SpacingProperty, Value = 10d });
             TitleLayout.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0, 5, 0, 0) });
             TitleLayout.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Constants.AppColor });
@@ -121,7 +121,7 @@ namespace AlreVia.Pages.Home
             });
 
             EmergencyNotes = new StackLayout { Padding = new Thickness(8, 15) };
-            BindableLayout.SetItemTemplate(EmergencyNotes, new DataTemplate(CreateEmergencyNoteItem));
+            BindableLayout.SetItemTemplate(EmergencyNotes, IncidentNoteTemplate);
 
             var emergencyFrame = new StackLayout { Spacing = 0, BackgroundColor = Color.White };
             emergencyFrame.SetValue(AiForms.Effects.Border.WidthProperty, 3d);
@@ -289,7 +289,7 @@ namespace AlreVia.Pages.Home
             body.Children.Add(mailTitle);
 
             Mail = new StackLayout { BackgroundColor = Color.White, Spacing = 0 };
-            BindableLayout.SetItemTemplate(Mail, new DataTemplate(CreateMailItem));
+            BindableLayout.SetItemTemplate(Mail, MailTemplate);
             body.Children.Add(Mail);
 
             MailNotFound = new Label { Style = NotFound };
@@ -310,7 +310,7 @@ namespace AlreVia.Pages.Home
             body.Children.Add(apodenTitle);
 
             Apoden = new StackLayout { Spacing = 0, BackgroundColor = Color.White };
-            BindableLayout.SetItemTemplate(Apoden, new DataTemplate(CreateApodenItem));
+            BindableLayout.SetItemTemplate(Apoden, ApodenTemplate);
             body.Children.Add(Apoden);
 
             ApodenNotFound = new Label { Style = NotFound };
@@ -344,7 +344,7 @@ namespace AlreVia.Pages.Home
             body.Children.Add(tweetsTitle);
 
             Tweets = new StackLayout { BackgroundColor = Color.White, Spacing = 0 };
-            BindableLayout.SetItemTemplate(Tweets, new DataTemplate(CreateTweetItem));
+            BindableLayout.SetItemTemplate(Tweets, TweetTemplate);
             body.Children.Add(Tweets);
 
             TweetsNotFound = new Label { Style = NotFound };
@@ -365,7 +365,7 @@ namespace AlreVia.Pages.Home
             body.Children.Add(announceTitle);
 
             Announce = new StackLayout { Spacing = 0, BackgroundColor = Color.White };
-            BindableLayout.SetItemTemplate(Announce, new DataTemplate(CreateAnnounceItem));
+            BindableLayout.SetItemTemplate(Announce, AnnounceTemplate);
             body.Children.Add(Announce);
 
             var announceMore = new MoreButtonView { ClassId = "tweets" };

@@ -137,7 +137,7 @@ namespace AlreVia.Pages.Home
                 {
                     // A null item stands for the current-location button, which is added only when
                     // location permission was granted.
-                    MyareaButtons.Children.Add(CreateMyAreaButton(null));
+                    MyareaButtons.Children.Add(CreateMyLocationButton(null));
                 }
 
                 // マップのマイピンを削除
@@ -155,7 +155,7 @@ namespace AlreVia.Pages.Home
                     add_plus = MyLocations.Count() < 3;
                     foreach (MyLocation item in MyLocations)
                     {
-                        MyareaButtons.Children.Add(CreateMyAreaButton(item));
+                        MyareaButtons.Children.Add(CreateMyLocationButton(item));
                         Map.Pins.Add(new Pin()
                         {
                             Label = "マイ地点",

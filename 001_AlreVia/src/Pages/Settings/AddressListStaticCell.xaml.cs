@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 namespace AlreVia.Pages.Settings
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Pages/Settings/Address/AddressListStaticCell.xaml")]
     public partial class AddressListStaticCell : ViewCell
     {
         /// <summary>

@@ -25,7 +25,6 @@ using static AlreVia.Http.WebRequest;
 
 namespace AlreVia.Pages.Share
 {
-    [XamlFilePath("Pages/Share/WebViewPage.xaml")]
     public partial class WebViewPage : BaseContentPage
     {
         bool PopNavigationg;

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace AlreVia.Views
+{
+    /// <summary>
+    /// リストのビューセル
+    /// </summary>
+    public class CustomViewCell : ViewCell
+    {
+    }
+}
