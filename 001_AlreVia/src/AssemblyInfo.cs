@@ -1,0 +1,4 @@
+using Xamarin.Forms.Xaml;
+
+// すべてのXAMLをビルド時にコンパイルする(XamlC)
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
