@@ -1,4 +1,5 @@
 using System;
+using AlreVia.VideoLibrary;
 using Xamarin.Forms;
 
 namespace AlreVia.Views
@@ -9,14 +10,14 @@ namespace AlreVia.Views
     public class MovieView : View
     {
         public static readonly BindableProperty SourceProperty =
-            BindableProperty.Create(nameof(Source), typeof(MovieSource), typeof(MovieView), null);
+            BindableProperty.Create(nameof(Source), typeof(VideoSource), typeof(MovieView), null);
 
         /// <summary>
         /// 動画の元
         /// </summary>
-        public MovieSource Source
+        public VideoSource Source
         {
-            get { return (MovieSource)GetValue(SourceProperty); }
+            get { return (VideoSource)GetValue(SourceProperty); }
             set { SetValue(SourceProperty, value); }
         }
 

@@ -8,20 +8,16 @@ namespace AlreVia.Views
     /// </summary>
     public class WkWebView : WebView
     {
-        /// <summary>
-        /// 表示中のページタイトル、読み込み完了ごとに更新
-        /// </summary>
-        public string Title { get; private set; }
+        public static readonly BindableProperty TitleProperty =
+            BindableProperty.Create(nameof(Title), typeof(string), typeof(WkWebView), null);
 
-        public WkWebView()
+        /// <summary>
+        /// 表示中のページタイトル(表示側が読み込んだページから設定する)
+        /// </summary>
+        public string Title
         {
-            Navigated += async (sender, e) =>
-            {
-                if (e.Result == WebNavigationResult.Success)
-                {
-                    Title = await JsRequested("document.title");
-                }
-            };
+            get { return (string)GetValue(TitleProperty); }
+            set { SetValue(TitleProperty, value); }
         }
 
         /// <summary>
