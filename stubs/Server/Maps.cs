@@ -129,7 +129,7 @@ public static class Maps
                 var code = (string)f["properties"]["AddressCode"];
                 var ring = f["geometry"]["coordinates"][0][0].AsArray();
                 return (code, (string)cities[code.Substring(0, 5)]["City"] + (string)f["properties"]["Address"],
-                    ring.Average(p => (double)p[1]), ring.Average(p => (double)p[0]));
+                    Math.Round(ring.Average(p => (double)p[1]), 6), Math.Round(ring.Average(p => (double)p[0]), 6));
             }));
         return places.Where(p => address.Contains(p.Item2)).OrderByDescending(p => p.Item2.Length)
             .Concat(places.Where(p => p.Item2.Contains(address)))
