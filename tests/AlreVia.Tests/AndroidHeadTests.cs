@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Reflection;
+using AlreVia.Effect;
 using AlreVia.Droid;
+using AlreVia.Droid.Effect;
 using AlreVia.Droid.Renderers;
 using AlreVia.Service;
 using Android.StandIn;
@@ -49,6 +52,13 @@ namespace AlreVia.Tests
                 Assert.Equal("1", App.MyDevice.AppBuild);
                 // A first start shows the welcome pages in a navigation page, drawn by the renderer the head exports.
                 Assert.IsType<CustomavigationPageRenderer>(Xamarin.Forms.Platform.Android.Platform.GetRenderer(Application.Current.MainPage));
+                // 001's effects reach the head's platform effects.
+                var inner = typeof(RoutingEffect).GetField("Inner", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.IsType<DropShadowEffect>(inner.GetValue(new ViewShadowEffect()));
+                Assert.IsType<PlatformShadowEffect>(inner.GetValue(new ShadowEffect()));
+                var list = new ListView();
+                Sorting.SetIsSortable(list, true);
+                Assert.IsType<ListViewSortableEffect>(Assert.Single(list.Effects));
             }
             finally
             {

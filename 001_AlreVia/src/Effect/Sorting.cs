@@ -11,7 +11,7 @@ namespace AlreVia.Effect
         /// <summary>
         /// 各プラットフォームが登録する並び替えエフェクトの名前
         /// </summary>
-        private const string EFFECT_NAME = "Xamarin.ListViewSortableEffect";
+        private const string EFFECT_NAME = "CyteRo.ListViewSortableEffect";
 
         public static readonly BindableProperty IsSortableProperty =
             BindableProperty.CreateAttached("IsSortable", typeof(bool), typeof(Sorting), false, propertyChanged: OnIsSortableChanged);
