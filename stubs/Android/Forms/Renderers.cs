@@ -576,10 +576,15 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
     /// <summary>Shows the navigation page's top page; each page in the stack keeps its renderer until it is popped.</summary>
     public class NavigationPageRenderer : VisualElementRenderer<NavigationPage>
     {
+        private bool shown;
+
         public NavigationPageRenderer(AContext context) : base(context)
         {
             AutoPackage = false;
         }
+
+        private void OnAppearing(object sender, EventArgs e) => shown = true;
+        private void OnDisappearing(object sender, EventArgs e) => shown = false;
 
         private INavigationPageController Controller => Element;
 
@@ -588,6 +593,8 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
             base.OnElementChanged(e);
             if (e.OldElement != null)
             {
+                e.OldElement.Appearing -= OnAppearing;
+                e.OldElement.Disappearing -= OnDisappearing;
                 INavigationPageController old = e.OldElement;
                 old.PushRequested -= OnPushed;
                 old.PopRequested -= OnPopped;
@@ -596,6 +603,8 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
             }
             if (e.NewElement != null)
             {
+                e.NewElement.Appearing += OnAppearing;
+                e.NewElement.Disappearing += OnDisappearing;
                 INavigationPageController controller = e.NewElement;
                 controller.PushRequested += OnPushed;
                 controller.PopRequested += OnPopped;
@@ -617,8 +626,10 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
         /// <summary>Makes the pushed page's renderer and shows it over the others.</summary>
         protected virtual Task<bool> OnPushAsync(Page view, bool animated)
         {
+            var previous = Controller.Pages.LastOrDefault(p => p != view);
             Attach(view);
             ShowOnly(view);
+            Switch(previous, view);
             return Task.FromResult(true);
         }
 
@@ -628,18 +639,42 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
             var below = Controller.Peek(1);
             Detach(page);
             ShowOnly(below);
+            Switch(page, below);
             return Task.FromResult(true);
         }
 
         /// <summary>Drops every page's renderer but the root's, and shows the root.</summary>
         protected virtual Task<bool> OnPopToRootAsync(Page page, bool animated)
         {
+            var previous = Element.CurrentPage;
             foreach (var other in Controller.Pages.Where(p => p != page).ToList())
             {
                 Detach(other);
             }
             ShowOnly(page);
+            Switch(previous, page);
             return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// Once the stack has changed, on the main loop: while the navigation page is on screen, the page that left
+        /// disappears and the page now on top appears.
+        /// </summary>
+        private void Switch(Page from, Page to)
+        {
+            var navigation = Element;
+            MainLoop.Post(() =>
+            {
+                if (!shown || Element != navigation || navigation.CurrentPage != to)
+                {
+                    return;
+                }
+                if (from != to)
+                {
+                    from?.SendDisappearing();
+                }
+                to?.SendAppearing();
+            });
         }
 
         private void Attach(Page page)
