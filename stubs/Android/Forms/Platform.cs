@@ -160,7 +160,7 @@ namespace Xamarin.Forms.Platform.Android
     /// What one activity shows: its application's main page with the modal pages over it. It is the application's
     /// navigation for modals, and turns Forms' alert, action sheet and prompt requests from its pages into dialogs.
     /// </summary>
-    internal sealed class ActivityPlatform : INavigation, IPlatform
+    internal sealed class ActivityPlatform : INavigation
     {
         private readonly FormsAppCompatActivity activity;
         private readonly Application application;
@@ -213,7 +213,6 @@ namespace Xamarin.Forms.Platform.Android
             {
                 return;
             }
-            page.Platform = this;
             Show(page);
             if (activity.IsResumed)
             {
@@ -292,7 +291,6 @@ namespace Xamarin.Forms.Platform.Android
         {
             var previous = CurrentPage;
             modals.Add(modal);
-            modal.Platform = this;
             Show(modal);
             if (activity.IsResumed)
             {
@@ -337,9 +335,6 @@ namespace Xamarin.Forms.Platform.Android
         Task INavigation.PushAsync(Page page) => throw NotGlobal();
         Task INavigation.PushAsync(Page page, bool animated) => throw NotGlobal();
         void INavigation.RemovePage(Page page) => throw new InvalidOperationException("RemovePage is not supported globally on Android, please use a NavigationPage.");
-
-        SizeRequest IPlatform.GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) =>
-            Platform.GetNativeSize(view, widthConstraint, heightConstraint);
 
         private void ShowAlert(AlertArguments arguments)
         {
