@@ -1,9 +1,6 @@
 using System.Runtime.CompilerServices;
 using AiForms.Effects;
-using AlreVia.Base;
-using AlreVia.Models;
 using AlreVia.Views;
-using FFImageLoading;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -11,7 +11,6 @@ using AlreVia.Pages.Layers;
 using AlreVia.Service;
 using AlreVia.IncoPoint;
 
-using Plugin.CarouselView;
 
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
@@ -24,7 +23,6 @@ using FFImageLoading.Forms;
 using Pin = Xamarin.Forms.GoogleMaps.Pin;
 using AiForms.Effects;
 using System.Net.NetworkInformation;
-using AlreVia.Pages.ErrorView;
 using AlreVia.Pages.Push;
 
 namespace AlreVia.Pages.Home
@@ -137,7 +135,7 @@ namespace AlreVia.Pages.Home
                 {
                     // A null item stands for the current-location button, which is added only when
                     // location permission was granted.
-                    MyareaButtons.Children.Add(CreateMyAreaButton(null));
+                    MyareaButtons.Children.Add(CreateMyLocationButton(null));
                 }
 
                 // マップのマイピンを削除
@@ -155,7 +153,7 @@ namespace AlreVia.Pages.Home
                     add_plus = MyLocations.Count() < 3;
                     foreach (MyLocation item in MyLocations)
                     {
-                        MyareaButtons.Children.Add(CreateMyAreaButton(item));
+                        MyareaButtons.Children.Add(CreateMyLocationButton(item));
                         Map.Pins.Add(new Pin()
                         {
                             Label = "マイ地点",

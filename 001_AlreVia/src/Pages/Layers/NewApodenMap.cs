@@ -9,9 +9,7 @@ using Xamarin.Forms.GoogleMaps;
 using TimeZoneConverter;
 using Newtonsoft.Json;
 
-using Basic.Lib;
 
-using AlreVia.Pages.Entries;
 using AlreVia.Http;
 using AlreVia.Items;
 using AlreVia.Localization;

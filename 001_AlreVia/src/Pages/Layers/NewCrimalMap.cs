@@ -6,14 +6,11 @@ using System.Threading;
 
 using Xamarin.Forms.GoogleMaps;
 
-using Basic.Lib;
 
-using AlreVia.Pages.Entries;
 using AlreVia.Items;
 
 using static AlreVia.Http.WebRequest;
 using AlreVia.Http;
-using AlreVia.Etc;
 using Xamarin.Forms;
 using AlreVia.Localization;
 
