@@ -64,21 +64,8 @@ namespace Java.IO
         public string Path { get; }
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
 
-        /// <summary>Sets the owner's read permission; true when the file exists, as the call succeeds then.</summary>
-        public bool SetReadable(bool readable)
-        {
-            if (!System.IO.File.Exists(Path) && !System.IO.Directory.Exists(Path))
-            {
-                return false;
-            }
-            if (!OperatingSystem.IsWindows())
-            {
-                var mode = System.IO.File.GetUnixFileMode(Path);
-                mode = readable ? mode | System.IO.UnixFileMode.UserRead : mode & ~System.IO.UnixFileMode.UserRead;
-                System.IO.File.SetUnixFileMode(Path, mode);
-            }
-            return true;
-        }
+        /// <summary>True when the file exists: this device's files are readable by their owner, the app.</summary>
+        public bool SetReadable(bool readable) => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
 
         public override string ToString() => Path;
     }

@@ -1,10 +1,8 @@
 // Stands in for Plugin.CurrentActivity and the platform-side Init calls of the outside libraries that 002 makes
 // (FFImageLoading, Rg.Plugins.Popup, Xamarin.Forms.GoogleMaps, ZXing.Net.Mobile), plus the namespaces 002 imports
-// without using a type from them.
+// without using a type from them (Rg.Plugins.Popup.Pages comes with the popup library).
 using System;
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -107,46 +105,18 @@ namespace Rg.Plugins.Popup
         /// </summary>
         public static bool SendBackPressed(Action backPressedHandler = null)
         {
-            var popups = PopupStack();
+            var popups = Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack;
             if (popups.Count > 0)
             {
-                var top = (Xamarin.Forms.Page)popups[popups.Count - 1];
-                if (!top.SendBackButtonPressed())
+                if (!popups[popups.Count - 1].SendBackButtonPressed())
                 {
-                    PopTop();
+                    Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
                 }
                 return true;
             }
             backPressedHandler?.Invoke();
             return false;
         }
-
-        private static Type Library(string name) =>
-            AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Rg.Plugins.Popup").Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
-
-        /// <summary>The open popups, bottom first, as the popup library's navigation keeps them.</summary>
-        private static IList PopupStack()
-        {
-            var navigation = Library("Rg.Plugins.Popup.Services.PopupNavigation")?.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
-            var stack = navigation?.GetType().GetProperty("PopupStack")?.GetValue(navigation) as IEnumerable;
-            return stack == null ? new ArrayList() : new ArrayList(stack.Cast<object>().ToList());
-        }
-
-        private static void PopTop()
-        {
-            var pop = Library("Rg.Plugins.Popup.Extensions.NavigationExtension")?.GetMethods(BindingFlags.Public | BindingFlags.Static)
-                .FirstOrDefault(m => m.Name == "PopPopupAsync");
-            var navigation = Xamarin.Forms.Application.Current?.MainPage?.Navigation;
-            pop?.Invoke(null, pop.GetParameters().Length == 2 ? new object[] { navigation, true } : new object[] { navigation });
-        }
-    }
-}
-
-namespace Rg.Plugins.Popup.Pages
-{
-    /// <summary>Marks the namespace, which 002 imports; the popup pages themselves come from the popup library.</summary>
-    public static class PlatformPopupNamespace
-    {
     }
 }
 

@@ -91,9 +91,7 @@ namespace Android.Content
                 }
             }
             Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
-            var temp = path + ".tmp";
-            new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(temp);
-            File.Move(temp, path, true);
+            new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(path);
         }
 
         private static XElement Element(string type, string name, string value) =>

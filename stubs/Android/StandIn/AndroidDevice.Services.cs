@@ -348,7 +348,10 @@ namespace Android.StandIn
         private static string NewToken()
         {
             var bytes = new byte[32];
-            System.Security.Cryptography.RandomNumberGenerator.Fill(bytes);
+            using (var random = System.Security.Cryptography.RandomNumberGenerator.Create())
+            {
+                random.GetBytes(bytes);
+            }
             return Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_') + ":APA91b" + Guid.NewGuid().ToString("N");
         }
 
