@@ -451,7 +451,7 @@ namespace Android.StandIn
                     case Intent.ActionPick:
                         return "contacts";
                     case Intent.ActionSend:
-                        return Intent.Type == "message/rfc822" ? "mail" : "share";
+                        return Intent.Type == "message/rfc822" || Intent.ExtrasBundle?.Values.ContainsKey(Intent.ExtraEmail) == true ? "mail" : "share";
                     case "android.intent.action.SENDTO":
                         return data.StartsWith("mailto:", StringComparison.OrdinalIgnoreCase) ? "mail" : "share";
                     case Intent.ActionView:
