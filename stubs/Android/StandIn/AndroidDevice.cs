@@ -159,7 +159,7 @@ namespace Android.StandIn
                 }
                 label ??= (string)root.Element("application")?.Attribute(android + "label");
             }
-            packageName ??= AppAssembly?.GetName().Name.ToLowerInvariant() ?? "app";
+            packageName ??= (AppAssembly ?? LauncherActivity?.Assembly)?.GetName().Name.ToLowerInvariant() ?? "app";
             versionName ??= "1.0";
             if (versionCode == 0)
             {
