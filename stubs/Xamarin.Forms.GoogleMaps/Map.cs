@@ -37,6 +37,9 @@ namespace Xamarin.Forms.GoogleMaps
 
         public bool HasRotationEnabled { get; set; }
 
+        /// <summary>Room kept free of map controls at the map's edges.</summary>
+        public Thickness Padding { get; set; }
+
         public double MinZoom { get; set; } = 2;
 
         public double MaxZoom { get; set; } = 21;
