@@ -35,7 +35,6 @@ namespace Xamarin.Essentials
         {
             Latitude = latitude;
             Longitude = longitude;
-            Timestamp = DateTimeOffset.UtcNow;
         }
 
         public double Latitude { get; set; }
@@ -43,8 +42,6 @@ namespace Xamarin.Essentials
         public double Longitude { get; set; }
 
         public double? Accuracy { get; set; }
-
-        public DateTimeOffset Timestamp { get; set; }
     }
 
     public static class Geolocation
