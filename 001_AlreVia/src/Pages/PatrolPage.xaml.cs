@@ -3,6 +3,7 @@ using AlreVia.Http;
 using AlreVia.Items;
 using AlreVia.LocalDatabase;
 using AlreVia.Pages.Layers;
+using AlreVia.Views;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
