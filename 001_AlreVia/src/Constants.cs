@@ -11,6 +11,7 @@ namespace AlreVia
         public static readonly int TOKYO_CODE = 13000;
 
         public static string DIRECTIONS_URL = "https://maps.googleapis.com/maps/api/directions/json";
+        public static string GEOCODING_URL = "https://maps.googleapis.com/maps/api/geocode/json";
         public static string API_KEY = "YOUR_GOOGLE_MAPS_API_KEY";
 
         /// <summary>

@@ -145,7 +145,7 @@ namespace AlreVia.Pages
             }
 
             // components=country:JP limits results to Japan.
-            string url = "https://maps.googleapis.com/maps/api/geocode/json?address=" + address + "&components=country:JP&key=" + Constants.API_KEY;
+            string url = Constants.GEOCODING_URL + "?address=" + address + "&components=country:JP&key=" + Constants.API_KEY;
             string result = await WebRequest.GetAsync(url);
 
             if (WebRequest.CheckResponse(result) && WebRequest.DeserializeObject(result, out GeocodeItems item))
