@@ -87,6 +87,10 @@ namespace Phone
                     }
                 }
             }
+            if (page is Rg.Plugins.Popup.Pages.PopupPage popup)
+            {
+                Number("outside the popup", null, popup.SendBackgroundClick);
+            }
             switch (page)
             {
                 case ContentPage content when content.Content != null:
@@ -102,6 +106,7 @@ namespace Phone
         void Walk(Element e)
         {
             if (e == null || e is VisualElement ve && !ve.IsVisible) return;
+            if (Other(e)) return;
             switch (e)
             {
                 case Label label:
@@ -165,7 +170,6 @@ namespace Phone
                 case BoxView _:
                     return;
             }
-            if (Other(e)) return;
             if (IsTappable(e))
             {
                 var target = Number(Kind(e), null, () => TapElement(e));
@@ -194,39 +198,23 @@ namespace Phone
             else if (!string.IsNullOrEmpty(label)) Line(kind + ": " + label);
         }
 
-        /// <summary>The stand-in libraries' views, known by their type and members.</summary>
+        /// <summary>The outside libraries' views.</summary>
         bool Other(Element e)
         {
-            var type = e.GetType();
-            var name = type.Name;
-            if (name == "ZXingScannerView")
+            switch (e)
             {
-                Line("camera: scanning for a QR code (`scan TEXT`)");
-                return true;
-            }
-            if (name == "ZXingBarcodeImageView")
-            {
-                Leaf(e, "qrcode", type.GetProperty("BarcodeValue")?.GetValue(e) as string);
-                return true;
-            }
-            if (name == "CarouselViewControl")
-            {
-                var source = (type.GetProperty("ItemsSource")?.GetValue(e) as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
-                var position = (int)(type.GetProperty("Position")?.GetValue(e) ?? 0);
-                var template = type.GetProperty("ItemTemplate")?.GetValue(e) as DataTemplate;
-                var rows = source.Select((item, i) => (Text: (i + 1).ToString(), Tap: (Action)(() => type.GetProperty("Position").SetValue(e, i)))).ToList();
-                var target = Number("carousel", $"{position + 1}/{source.Count} (`select N page`)");
-                target.Rows = rows;
-                if (position >= 0 && position < source.Count)
-                {
-                    Indent(() => Walk(ItemView(e, source[position], template)));
-                }
-                return true;
-            }
-            if (type.GetProperty("Source") is PropertyInfo source2 && typeof(ImageSource).IsAssignableFrom(source2.PropertyType))
-            {
-                Leaf(e, "image", ImageName(source2.GetValue(e) as ImageSource));
-                return true;
+                case ZXing.Net.Mobile.Forms.ZXingScannerView _:
+                    Line("camera: scanning for a QR code (`scan TEXT`)");
+                    return true;
+                case ZXing.Net.Mobile.Forms.ZXingBarcodeImageView code:
+                    Leaf(e, "qrcode", code.BarcodeValue);
+                    return true;
+                case CarouselView.FormsPlugin.Abstractions.CarouselViewControl carousel:
+                    var count = carousel.ItemsSource?.Cast<object>().Count() ?? 0;
+                    var target = Number("carousel", $"{carousel.Position + 1}/{count} (`select N page`)");
+                    target.Rows = Enumerable.Range(0, count).Select(i => ((i + 1).ToString(), (Action)(() => carousel.Position = i))).ToList();
+                    Indent(() => Children(e));
+                    return true;
             }
             return false;
         }
@@ -427,12 +415,22 @@ namespace Phone
             foreach (var pin in map.Pins.ToList())
             {
                 var p = pin;
-                Number("pin", $"{pin.Label} ({pin.Position.Latitude:0.#####}, {pin.Position.Longitude:0.#####})" + (string.IsNullOrEmpty(pin.Address) ? "" : " " + pin.Address),
-                    () => MapTap.Pin(map, p));
+                if (!pin.IsVisible) continue;
+                Number("pin", $"{pin.Label} ({pin.Position.Latitude:0.#####}, {pin.Position.Longitude:0.#####})" + (string.IsNullOrEmpty(pin.Address) ? "" : " " + pin.Address)
+                    + (map.SelectedPin == pin ? " (selected)" : ""), () => map.SendPinClicked(p));
             }
             foreach (var polygon in map.Polygons.ToList())
             {
-                Line($"polygon: {polygon.Positions.Count} points" + Tag(polygon.Tag));
+                var label = $"polygon: {polygon.Positions.Count} points" + Tag(polygon.Tag);
+                if (polygon.IsClickable)
+                {
+                    var p = polygon;
+                    Number("polygon", label.Substring(9), () => p.SendTap());
+                }
+                else
+                {
+                    Line(label);
+                }
             }
             foreach (var circle in map.Circles.ToList())
             {
