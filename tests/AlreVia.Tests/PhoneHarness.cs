@@ -208,7 +208,8 @@ namespace AlreVia.Tests
             }
         }
 
-        static string RepositoryRoot()
+        /// <summary>The folder of AlreVia.sln, above the test's output folder.</summary>
+        public static string RepositoryRoot()
         {
             for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
             {

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace AlreVia.Tests
@@ -24,8 +26,14 @@ namespace AlreVia.Tests
             Assert.DoesNotContain("WelcomePage1", phone.Screen);
         }
 
+        /// <summary>The server's published app.json, with the end-of-service date set to yesterday, laid over it.</summary>
         static void EndServiceYesterday(string serverData)
         {
+            var appJson = JsonNode.Parse(File.ReadAllText(Path.Combine(PhoneHarness.RepositoryRoot(), "stubs", "Server", "www", "json", "app.json")));
+            appJson["end_of_service_date"] = DateTime.Now.Date.AddDays(-1).ToString("yyyy-MM-dd");
+            var file = Path.Combine(serverData, "www", "json", "app.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, appJson.ToJsonString());
         }
     }
 }
