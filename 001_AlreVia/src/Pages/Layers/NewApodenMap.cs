@@ -10,7 +10,6 @@ using TimeZoneConverter;
 using Newtonsoft.Json;
 
 
-using AlreVia.Pages.Entries;
 using AlreVia.Http;
 using AlreVia.Items;
 using AlreVia.Localization;

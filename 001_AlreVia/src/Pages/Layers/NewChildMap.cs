@@ -11,7 +11,6 @@ using TimeZoneConverter;
 using Newtonsoft.Json;
 
 
-using AlreVia.Pages.Entries;
 using AlreVia.Http;
 using AlreVia.Items;
 
