@@ -18,15 +18,17 @@ public class Content
     private readonly string[] folders;
     private readonly HashSet<string> placeholders;
     private readonly byte[] zip;
-    private readonly JsonArray incidents;
+    private readonly string cities, addresses, incidents, stores;
 
     /// <summary>Rows of list.tsv: prefectures below 13000, Tokyo municipalities above (full codes).</summary>
     public List<(int Code, string Name)> Areas { get; }
+
+    // Each use parses its own copy: JSON nodes are not safe to share between requests.
     /// <summary>Features of tokyo_city.geojson (municipalities) and tokyo.geojson (town areas).</summary>
-    public JsonArray Cities { get; }
-    public JsonArray Addresses { get; }
+    public JsonArray Cities => (JsonArray)JsonNode.Parse(cities)["features"];
+    public JsonArray Addresses => (JsonArray)JsonNode.Parse(addresses)["features"];
     /// <summary>The convenience stores of db/stores.json.</summary>
-    public JsonArray Stores { get; }
+    public JsonArray Stores => (JsonArray)JsonNode.Parse(stores);
 
     public Content(string www, string overlay, string db)
     {
@@ -34,10 +36,10 @@ public class Content
         placeholders = Text("placeholders.txt").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith('#')).ToHashSet();
         Areas = Text(AREA + "list.tsv").Split('\n').Select(l => l.TrimEnd('\r').Split('\t'))
             .Where(c => c.Length > 1 && int.TryParse(c[0], out _)).Select(c => (int.Parse(c[0]), c[1])).ToList();
-        Cities = (JsonArray)JsonNode.Parse(Text(AREA + "tokyo/tokyo_city.geojson"))["features"];
-        Addresses = (JsonArray)JsonNode.Parse(Text(AREA + "tokyo/tokyo.geojson"))["features"];
-        incidents = (JsonArray)JsonNode.Parse(System.IO.File.ReadAllText(Path.Combine(db, "incidents.json")));
-        Stores = (JsonArray)JsonNode.Parse(System.IO.File.ReadAllText(Path.Combine(db, "stores.json")));
+        cities = Text(AREA + "tokyo/tokyo_city.geojson");
+        addresses = Text(AREA + "tokyo/tokyo.geojson");
+        incidents = System.IO.File.ReadAllText(Path.Combine(db, "incidents.json"));
+        stores = System.IO.File.ReadAllText(Path.Combine(db, "stores.json"));
 
         using var ms = new MemoryStream();
         using (var archive = new ZipArchive(ms, ZipArchiveMode.Create, true))
@@ -115,24 +117,27 @@ public class Content
         {
             return null;
         }
-        var list = incidents.Where(i => kind((int)i["kind"])).OrderBy(i => (double)i["hours_ago"]).Select(Published);
+        var shapes = Shapes();
+        var list = JsonNode.Parse(incidents).AsArray().Where(i => kind((int)i["kind"])).OrderBy(i => (double)i["hours_ago"]).Select(i => Published(i, shapes));
         return new JsonArray((name.StartsWith("index") ? list.Take(20) : list).ToArray());
     }
 
-    public JsonObject Incident(int id) => incidents.Where(i => (int)i["id"] == id).Select(Published).FirstOrDefault();
+    public JsonObject Incident(int id) => JsonNode.Parse(incidents).AsArray().Where(i => (int)i["id"] == id).Select(i => Published(i, Shapes())).FirstOrDefault();
+
+    private List<JsonNode> Shapes() => Addresses.Concat(Cities).ToList();
 
     /// <summary>
     /// An incident as the app reads it: registered hours_ago before now, with the shape of its area (a town area's
     /// address code, or a municipality's full code).
     /// </summary>
-    private JsonObject Published(JsonNode incident)
+    private static JsonObject Published(JsonNode incident, List<JsonNode> shapes)
     {
         var item = (JsonObject)incident.DeepClone();
         item["registration"] = Api.Time(DateTime.Now.AddHours(-(double)item["hours_ago"]));
         item.Remove("hours_ago");
         item.Remove("kind");
         var code = (string)item["address_code"];
-        item["geometry"] = Addresses.Concat(Cities).FirstOrDefault(f => (string)f["properties"]["AddressCode"] == code || (string)f["properties"]["CityCode"] == code)?["geometry"]?.DeepClone();
+        item["geometry"] = shapes.FirstOrDefault(f => (string)f["properties"]["AddressCode"] == code || (string)f["properties"]["CityCode"] == code)?["geometry"]?.DeepClone();
         return item;
     }
 
