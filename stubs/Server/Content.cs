@@ -44,10 +44,10 @@ public class Content
         using var ms = new MemoryStream();
         using (var archive = new ZipArchive(ms, ZipArchiveMode.Create, true))
         {
-            foreach (var name in new[] { "tokyo.geojson", "tokyo_city.geojson" })
+            foreach (var (name, text) in new[] { ("tokyo.geojson", addresses), ("tokyo_city.geojson", cities) })
             {
                 using var entry = archive.CreateEntry(name).Open();
-                entry.Write(Find(AREA + "tokyo/" + name));
+                entry.Write(Encoding.UTF8.GetBytes(text));
             }
         }
         zip = ms.ToArray();
