@@ -3,8 +3,6 @@ using AlreVia.Http;
 using AlreVia.Items;
 using AlreVia.LocalDatabase;
 using AlreVia.Pages.Layers;
-using AlreVia.Requests;
-using AlreVia.Responses;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
@@ -211,7 +209,7 @@ namespace AlreVia.Pages
                 // while the finish is in progress.
                 isTimerRunning = false;
 
-                if (!await FinishPatrol())
+                if (!await PatrolFinish())
                 {
                     // エラー時はパトロールを終了するか選択する
                     if (!await Application.Current.MainPage.DisplayAlert("", "パトロールの保存が完了できませんでした。ポイントを獲得できませんが、このまま終了しますか。", "終了する", "キャンセル"))
@@ -232,11 +230,11 @@ namespace AlreVia.Pages
 
         private async void Handle_Clicked_PatrolStart(object sender, EventArgs e)
         {
-            if (await Functions.GetCurrentLocation() is Position position)
+            if (await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3)) is Position position)
             {
                 // データベースに保存
-                PatrolSession = $"{await Functions.GetJSTWithNTPAsync():yyyyMMddHHmmssfff}{App.DeviceId}";
-                await App.DatabaseHelper.InsertAsync(new Patrol
+                PatrolSession = $"{Functions.GetJSTWithNTP():yyyyMMddHHmmssfff}{UserSettings.USER_ID}";
+                new DBPatrolLocation().SaveItem(new PatrolLocation
                 {
                     PatrolSession = PatrolSession,
                     Latitude = position.Latitude,
@@ -244,7 +242,7 @@ namespace AlreVia.Pages
                     Status = PatrolStatus.Start
                 });
                 // The active session is also kept in App.Settings, outside this page.
-                App.Settings.CurrentPatrolSession = PatrolSession;
+                UserSettings.CurrentPatrolSession = PatrolSession;
 
                 // 地図にピン
                 CreateCurrentLocationPin("patrol_start_pin");
@@ -307,7 +305,7 @@ namespace AlreVia.Pages
             IsNowLoading = true;
             isTimerRunning = false;
 
-            if (!await FinishPatrol())
+            if (!await PatrolFinish())
             {
                 // エラー時はパトロールを終了するか選択する
                 if (await Application.Current.MainPage.DisplayAlert("", "パトロールの保存が完了できませんでした。ポイントを獲得できませんが、このまま終了しますか。", "終了する", "キャンセル"))
@@ -321,15 +319,15 @@ namespace AlreVia.Pages
         private async Task<bool> FinishPatrol()
         {
             // 通信を開始
-            if (await Functions.GetCurrentLocation() is Position position && !position.IsError)
+            if (await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3)) is Position position && !position.IsError)
             {
-                Patrol patrol = null;
+                PatrolLocation patrol = null;
                 // SavePatrol stores a Finish row and sends App.Requests. Only if that succeeds is
                 // the POST to "patrol" made, with the session passed as a header. Its response is
                 // added to App.Requests as a PatrolRecord.
                 if (await SavePatrol(PatrolStatus.Finish))
                 {
-                    patrol = new Patrol
+                    patrol = new PatrolLocation
                     {
                         PatrolSession = PatrolSession,
                         Latitude = position.Latitude,
@@ -338,23 +336,23 @@ namespace AlreVia.Pages
                     };
 
                     // DBに保存
-                    await App.DatabaseHelper.InsertAsync(patrol);
+                    new DBPatrolLocation().SaveItem(patrol);
 
                     // ポイント計算
                     var headers = new Dictionary<string, string>()
                     {
                         { "PatrolSession", PatrolSession },
                     };
-                    string responseJson = await WebRequest.PostAsync(WebRequest.GetUrl("patrol", false), null, headers);
+                    string responseJson = await WebRequest.PostAsync(WebRequest.GetUrl("patrol", false), headers);
                     App.Requests.Add(new PatrolRecord(responseJson));
                 }
                 else
                 {
                     // If the finish save fails, a fresh position is stored with Status Error for
                     // the same session instead.
-                    if (await Functions.GetCurrentLocation() is Position position1 && !position1.IsError)
+                    if (await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3)) is Position position1 && !position1.IsError)
                     {
-                        patrol = new Patrol
+                        patrol = new PatrolLocation
                         {
                             PatrolSession = PatrolSession,
                             Latitude = position1.Latitude,
@@ -362,7 +360,7 @@ namespace AlreVia.Pages
                             Status = PatrolStatus.Error
                         };
 
-                        await App.DatabaseHelper.InsertAsync(patrol);
+                        new DBPatrolLocation().SaveItem(patrol);
                     }
                 }
             }
@@ -474,6 +472,7 @@ namespace AlreVia.Pages
             Navigation.PushPopupAsync(page);
         }
 
+#if false
         /// <summary>
         /// パトロールを保存する
         /// </summary>
@@ -482,9 +481,9 @@ namespace AlreVia.Pages
             // The point is written to the local database before sending. When no usable position
             // is available, nothing is stored and false is returned. When sending fails, the
             // stored row remains and false is returned.
-            if (await Functions.GetCurrentLocation() is Position position && !position.IsError)
+            if (await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3)) is Position position && !position.IsError)
             {
-                await App.DatabaseHelper.InsertAsync(new Patrol
+                new DBPatrolLocation().SaveItem(new PatrolLocation
                 {
                     PatrolSession = PatrolSession,
                     Latitude = position.Latitude,
@@ -503,6 +502,26 @@ namespace AlreVia.Pages
             }
 
             return true;
+        }
+#endif
+
+        /// <summary>
+        /// 現在地にピンを立てる(パトロール終了時に消すためTagはパトロールセッション)
+        /// </summary>
+        private async void CreateCurrentLocationPin(string icon)
+        {
+            var position = await Map.GetMyLocation();
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                Map.Pins.Add(new Pin
+                {
+                    Type = PinType.Place,
+                    Label = "パトロール開始",
+                    Position = position,
+                    Icon = BitmapDescriptorFactory.FromBundle(icon),
+                    Tag = PatrolSession
+                });
+            });
         }
 
         #region レイヤー

@@ -7,12 +7,10 @@ using System.Threading;
 using Xamarin.Forms.GoogleMaps;
 
 
-using AlreVia.Pages.Entries;
 using AlreVia.Items;
 
 using static AlreVia.Http.WebRequest;
 using AlreVia.Http;
-using AlreVia.Etc;
 using Xamarin.Forms;
 using AlreVia.Localization;
 
