@@ -65,7 +65,11 @@ namespace Phone
                 if (DateTime.Now < nextPush) return false;
                 nextPush = DateTime.Now + PushPoll;
                 var url = server + "/fcm/queue?token=" + Uri.EscapeDataString(AndroidDevice.FcmToken);
-                pushFetch = System.Threading.Tasks.Task.Run(() => http.GetStringAsync(url));
+                pushFetch = System.Threading.Tasks.Task.Run(async () =>
+                {
+                    using var response = await http.SendAsync(Http.PhoneRequest(url));
+                    return await response.EnsureSuccessStatusCode().Content.ReadAsStringAsync();
+                });
                 return false;
             }
             if (!pushFetch.IsCompleted) return false;

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net.Http;
 using System.Threading;
 
 namespace Phone
@@ -22,12 +23,26 @@ namespace Phone
                 {
                     listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
                     {
+                        if (Own(e.Value)) return;
                         if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref active);
                         else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref active);
                     }));
                 }
             }));
         }
+
+        static readonly HttpRequestOptionsKey<bool> PhoneKey = new HttpRequestOptionsKey<bool>("phone");
+
+        /// <summary>A request of the phone itself (not the app's), which does not keep the app busy.</summary>
+        public static HttpRequestMessage PhoneRequest(string url)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Get, url);
+            request.Options.Set(PhoneKey, true);
+            return request;
+        }
+
+        static bool Own(object payload) =>
+            payload?.GetType().GetProperty("Request")?.GetValue(payload) is HttpRequestMessage request && request.Options.TryGetValue(PhoneKey, out var own) && own;
 
         sealed class Observer<T> : IObserver<T>
         {
