@@ -14,6 +14,7 @@ using Android.StandIn;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using AScreen = Android.StandIn.Screen;
 
 namespace Phone
 {
@@ -89,22 +90,12 @@ namespace Phone
 
         // ---- the screen -----------------------------------------------------------------------
 
-        /// <summary>The Forms application in front: the one the top activity shows.</summary>
-        static Application FrontApplication()
-        {
-            var activity = AndroidDevice.CurrentActivity;
-            return activity == null ? null : AndroidDevice.FormsApplicationOf(activity) ?? Application.Current;
-        }
-
         /// <summary>The page on top: a popup, else the activity's page in front (a modal or the main page), down through navigation and tabs.</summary>
         static Page TopPage()
         {
             var popups = PopupNavigation.Instance.PopupStack;
             if (popups.Count > 0) return popups[popups.Count - 1];
-            var activity = AndroidDevice.CurrentActivity;
-            if (activity == null) return null;
-            var page = AndroidDevice.FormsPageOf(activity) ?? FrontApplication()?.MainPage;
-            return Inner(page);
+            return Inner(AScreen.FrontPage);
         }
 
         static Page Inner(Page page)
@@ -126,19 +117,6 @@ namespace Phone
                         return page;
                 }
             }
-        }
-
-        /// <summary>The tab bar under the page in front, when its main page has one and no modal page covers it.</summary>
-        static TabBar Tabs()
-        {
-            var activity = AndroidDevice.CurrentActivity;
-            if (activity == null) return null;
-            var front = AndroidDevice.FormsPageOf(activity);
-            for (Element e = front; e != null; e = e.Parent)
-            {
-                if (e is TabbedPage tabbed) return AndroidDevice.TabBarOf(tabbed);
-            }
-            return null;
         }
 
         void Show(Screen screen)
@@ -176,12 +154,12 @@ namespace Phone
                 else screen.Page(page);
             }
 
-            var tabs = waiting == null ? Tabs() : null;
+            var tabs = waiting == null && activity != null ? AScreen.TabBar : null;
             if (tabs != null)
             {
-                var titles = tabs.Titles;
-                screen.Line("tabs: " + string.Join(" | ", titles.Select((title, i) =>
-                    $"{i + 1} {title}" + (i == tabs.Selected ? "*" : "") + (tabs.Badge(i) is string badge ? $" ({badge})" : ""))));
+                var badges = tabs.Badges;
+                screen.Line("tabs: " + string.Join(" | ", tabs.Titles.Select((title, i) =>
+                    $"{i + 1} {title}" + (i == tabs.Selected ? "*" : "") + (badges.TryGetValue(i, out var badge) ? $" ({badge})" : ""))));
             }
 
             foreach (var dialog in AndroidDevice.Dialogs)
@@ -246,7 +224,7 @@ namespace Phone
 
         void Tab(int number)
         {
-            var tabs = Tabs() ?? throw new CommandException("there is no tab bar on the screen");
+            var tabs = AScreen.TabBar ?? throw new CommandException("there is no tab bar on the screen");
             if (number < 1 || number > tabs.Titles.Count) throw new CommandException($"there is no tab {number}");
             tabs.Tap(number - 1);
         }

@@ -332,7 +332,7 @@ namespace Phone
         {
             switch (edit)
             {
-                case Switch sw: sw.IsToggled = !sw.IsToggled; return;
+                case Xamarin.Forms.Switch sw: sw.IsToggled = !sw.IsToggled; return;
                 case CheckBox check: check.IsChecked = !check.IsChecked; return;
                 case SwitchCell cell: cell.On = !cell.On; return;
                 default: throw new CommandException("that is not a switch or check box");

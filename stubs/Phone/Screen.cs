@@ -37,9 +37,11 @@ namespace Phone
 
         public void Line(string line)
         {
+            var indent = new string(' ', depth * 2);
             foreach (var part in (line ?? "").Replace("\r\n", "\n").Split('\n'))
             {
-                text.Append(new string(' ', depth * 2)).Append(part).Append('\n');
+                text.Append(indent).Append(part).Append('\n');
+                indent = new string(' ', depth * 2 + 4);
             }
         }
 
@@ -221,8 +223,9 @@ namespace Phone
 
         void List(ListView list)
         {
-            var rows = new List<(string, Action)>();
+            var rows = new List<(string Text, Action Tap)>();
             var target = Number("list", null);
+            var listStart = text.Length - 1;
             target.Rows = rows;
             depth++;
             if (list.Header is View header) Walk(header);
@@ -255,13 +258,14 @@ namespace Phone
             }
             if (list.Footer is View footer) Walk(footer);
             depth--;
-            target.Text = string.Join(" ", rows.Select(r => r.Item1));
+            target.Text = string.Join(" ", rows.Select(r => r.Text));
+            text.Insert(listStart, $": {rows.Count} rows");
         }
 
         void Table(TableView table)
         {
             var model = ((ITableViewController)table).Model;
-            var rows = new List<(string, Action)>();
+            var rows = new List<(string Text, Action Tap)>();
             var target = Number("table", null);
             target.Rows = rows;
             depth++;
@@ -281,7 +285,7 @@ namespace Phone
         }
 
         /// <summary>A list or table row: numbered as a tap on the row, its inner views below it.</summary>
-        void Row(Cell cell, List<(string, Action)> rows, Action tap)
+        void Row(Cell cell, List<(string Text, Action Tap)> rows, Action tap)
         {
             if (cell == null || !cell.IsEnabled && cell is ViewCell == false) return;
             switch (cell)
@@ -324,7 +328,7 @@ namespace Phone
         void Items(ItemsView items)
         {
             var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
-            if (items is CarouselView carousel)
+            if (items is Xamarin.Forms.CarouselView carousel)
             {
                 var position = carousel.Position;
                 var target = Number("carousel", $"{position + 1}/{source.Count}");
@@ -339,8 +343,9 @@ namespace Phone
                 return;
             }
             var selectable = items as SelectableItemsView;
-            var rows = new List<(string, Action)>();
+            var rows = new List<(string Text, Action Tap)>();
             var list = Number("list", null);
+            var listStart = text.Length - 1;
             list.Rows = rows;
             depth++;
             IEnumerable<object> flat = source;
@@ -378,6 +383,7 @@ namespace Phone
             }
             depth--;
             list.Text = string.Join(" ", rows.Select(r => r.Text));
+            text.Insert(listStart, $": {rows.Count} rows");
         }
 
         static void Choose(SelectableItemsView view, object item)
