@@ -33,6 +33,9 @@ namespace Phone
             // The device's storage: the app's Personal/MyDocuments folders and preference files live under HOME.
             data = Directory.CreateDirectory(data).FullName;
             Environment.SetEnvironmentVariable("HOME", data);
+            // .NET gives Personal/MyDocuments as HOME/Documents, and Templates as HOME/Templates, only once they exist.
+            Directory.CreateDirectory(Path.Combine(data, "Documents"));
+            Directory.CreateDirectory(Path.Combine(data, "Templates"));
 
             var screen = new StreamWriter(Console.OpenStandardOutput(), new UTF8Encoding(false)) { AutoFlush = true };
             Console.SetOut(Console.Error);

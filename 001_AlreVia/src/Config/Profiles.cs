@@ -75,8 +75,10 @@ namespace AlreVia.Config
         /// アンケート情報送信
         /// </summary>
         /// <returns><c>true</c>, if questionnaire was sended, <c>false</c> otherwise.</returns>
-        public async Task<bool> SendQuestionnaire()
+        /// <param name="userId">登録直後でまだ保存していないユーザーID（省略時は保存済みのID）</param>
+        public async Task<bool> SendQuestionnaire(string userId = null)
         {
+            userId = userId ?? UserSettings.USER_ID;
             // Once the flag is set, no further send is ever attempted.
             if (IS_SEND_QUESTIONNAIRE)
             {
@@ -84,14 +86,14 @@ namespace AlreVia.Config
             }
             // Without a user ID nothing is sent and the flag stays unset, yet the result is still
             // true.
-            if (!string.IsNullOrEmpty(UserSettings.USER_ID))
+            if (!string.IsNullOrEmpty(userId))
             {
                 // Validation passes if at least one of birth, prefecture or sex is set.
                 if (QuestionnaireBalidate())
                 {
                     var param = JsonConvert.SerializeObject(new UserProfile()
                     {
-                        UserId = UserSettings.USER_ID,
+                        UserId = userId,
                         Residence = PREF_CODE,
                         Born = BIRTH,
                         Sex = SEX

@@ -104,7 +104,7 @@ namespace AlreVia.Pages.Shares
                         return false;
                     }
 
-                    if(!await App.Profiles.SendQuestionnaire())
+                    if(!await App.Profiles.SendQuestionnaire(user.UserID))
                     {
                         return false;
                     }
