@@ -440,7 +440,7 @@ namespace Android.Webkit
     {
     }
 
-    public class WebView : Android.Widget.FrameLayout
+    public partial class WebView : Android.Widget.FrameLayout
     {
         public WebView(Context context) : base(context)
         {

@@ -150,6 +150,7 @@ namespace Phone
                     return;
                 case WebView web:
                     Leaf(e, "web", web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? "html " + Short(html.Html) : "");
+                    WebPage(web);
                     return;
                 case ActivityIndicator busy:
                     if (busy.IsRunning) Line("(loading)");
@@ -219,6 +220,19 @@ namespace Phone
                     return true;
             }
             return false;
+        }
+
+        /// <summary>The page a web view shows: its title, text and each link, numbered.</summary>
+        void WebPage(WebView web)
+        {
+            var page = Android.StandIn.Screen.WebPageOf(web);
+            if (page == null) return;
+            Indent(() =>
+            {
+                if (!string.IsNullOrEmpty(page.Title)) Line("title: " + page.Title);
+                foreach (var line in page.Lines) Line(line);
+                foreach (var link in page.Links) Number("link", link.Text + " <" + link.Href + ">", () => Android.StandIn.Screen.ClickWebLink(web, link.Href));
+            });
         }
 
         void List(ListView list)

@@ -94,7 +94,8 @@ namespace Xamarin.Forms
 
     internal sealed class AndroidPlatformServices : IPlatformServices
     {
-        public bool IsInvokeRequired => false;
+        /// <summary>Off the main thread, as the platform answers (Forms then posts its animations to the main loop).</summary>
+        public bool IsInvokeRequired => !MainLoop.IsMainThread;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 

@@ -63,6 +63,7 @@ namespace Xamarin.Forms.Platform.Android
             registered.Register(typeof(TableView), typeof(TableViewRenderer));
             registered.Register(typeof(Cell), typeof(CellRenderer));
             registered.Register(typeof(ViewCell), typeof(ViewCellRenderer));
+            registered.Register(typeof(WebView), typeof(WebViewRenderer));
         }
 
         /// <summary>

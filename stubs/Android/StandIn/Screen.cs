@@ -102,6 +102,16 @@ namespace Android.StandIn
             }
         }
 
+        /// <summary>The page the element's web view shows, or null while none has loaded.</summary>
+        public static WebPage WebPageOf(VisualElement element) =>
+            (Platform.GetRenderer(element) as WebViewRenderer)?.Control?.Page;
+
+        /// <summary>Taps the link to the address (as the page writes it) in the element's web view.</summary>
+        public static void ClickWebLink(VisualElement element, string href)
+        {
+            (Platform.GetRenderer(element) as WebViewRenderer)?.Control?.ClickLink(href);
+        }
+
         /// <summary>The status bar colour (#AARRGGBB) of the activity in front, or null before one is set.</summary>
         public static string StatusBarColor
         {
