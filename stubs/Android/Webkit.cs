@@ -45,7 +45,7 @@ namespace Android.Webkit
                     }
                     else if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                     {
-                        using (var request = new HttpRequestMessage(HttpMethod.Get, url))
+                        using (var request = new HttpRequestMessage(HttpMethod.Get, AndroidDevice.WebRoute(url)))
                         {
                             request.Headers.TryAddWithoutValidation("User-Agent", agent);
                             using (var response = await Network.SendAsync(request))
@@ -102,6 +102,12 @@ namespace Android.Webkit
 
 namespace Android.StandIn
 {
+    public static partial class AndroidDevice
+    {
+        /// <summary>Where the device's network sends a web view's request for an address (the host points real hosts at stand-ins).</summary>
+        public static Func<string, string> WebRoute { get; set; } = url => url;
+    }
+
     /// <summary>A page a web view shows: its address, title, visible text and links (text and address as written).</summary>
     public sealed class WebPage
     {

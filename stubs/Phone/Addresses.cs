@@ -16,7 +16,22 @@ namespace Phone
             ("https://actionadmin.service.example", "/actionadmin"),
             ("https://app.logservice.example", "/logservice"),
             ("https://maps.googleapis.com", "/googleapis"),
+            // the portal the content channel's pages link to (the app opens its links in a page of their own)
+            ("https://app-portal.example", "/app-portal"),
         };
+
+        /// <summary>The stand-in server's address for a real one (any other address as it is): where the phone's web views go.</summary>
+        public static string Route(string server, string url)
+        {
+            foreach (var (origin, path) in Hosts)
+            {
+                if (url == origin || url.StartsWith(origin + "/", StringComparison.Ordinal))
+                {
+                    return server.TrimEnd('/') + path + url.Substring(origin.Length);
+                }
+            }
+            return url;
+        }
 
         /// <summary>
         /// Rewrites every public static address field of the types that hold them, including those

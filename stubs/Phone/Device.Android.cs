@@ -35,6 +35,7 @@ namespace Phone
             AndroidDevice.DataDirectory = data;
             LoadContacts();
             DeviceHost.Opened = (kind, uri) => essentialsHandoff = (DateTime.Now, kind + ": " + uri);
+            AndroidDevice.WebRoute = url => Addresses.Route(server, url);
             AndroidDevice.Launch(Assembly.Load("AlreViaDroid"));
         }
 
