@@ -14,6 +14,12 @@ namespace Rg.Plugins.Popup.Pages
             set { SetValue(CloseWhenBackgroundIsClickedProperty, value); }
         }
 
+        /// <summary>The back key closes the popup unless the popup handles it.</summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
+
         /// <summary>The user taps outside the popup: it closes when CloseWhenBackgroundIsClicked is set.</summary>
         public void SendBackgroundClick()
         {

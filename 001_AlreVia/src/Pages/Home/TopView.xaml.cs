@@ -112,10 +112,10 @@ namespace AlreVia.Pages.Home
             // names.
             StatusView.BindingContext = new
             {
-                Day = DateTime.Now.ToString("dddd"),
-                Date = DateTime.Now.ToString("d日"),
-                Image = incoDP.RankImage,
-                Rank = incoDP.RankName,
+                Day = DateTime.Now.ToString("d日"),
+                WeekDay = DateTime.Now.ToString("dddd"),
+                RankImage = incoDP.RankImage,
+                RankName = incoDP.RankName,
             };
         }
         private async void App_ChangeMyArea(object sender, EventArgs e)
