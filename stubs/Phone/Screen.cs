@@ -137,7 +137,7 @@ namespace Phone
                     return;
                 case Picker picker:
                     Number("picker", (picker.Title ?? "") + " = " + (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "(none)")
-                        + " {" + string.Join(" | ", picker.Items) + "}", edit: picker);
+                        + " {" + Choices(picker.Items) + "}", edit: picker);
                     return;
                 case DatePicker date:
                     Number("date", date.Date.ToString("yyyy-MM-dd"), edit: date);
@@ -536,6 +536,11 @@ namespace Phone
                 default: return source.GetType().Name;
             }
         }
+
+        /// <summary>A long list of choices shows its first and last ones.</summary>
+        static string Choices(IList<string> items) => items.Count <= 12
+            ? string.Join(" | ", items)
+            : string.Join(" | ", items.Take(6)) + $" | … ({items.Count} items) … | " + string.Join(" | ", items.Skip(items.Count - 2));
 
         static string Short(string value) => value == null ? "" : value.Length > 60 ? value.Substring(0, 60) + "…" : value;
     }
