@@ -150,8 +150,10 @@ namespace Phone
             else
             {
                 var page = TopPage();
+                screen.Covered = AndroidDevice.Dialogs.Count > 0;
                 if (page == null) screen.Line($"activity: {activity.GetType().Name} (no page)");
                 else screen.Page(page);
+                screen.Covered = false;
             }
 
             var tabs = waiting == null && activity != null ? AScreen.TabBar : null;
@@ -206,6 +208,10 @@ namespace Phone
             if (AndroidDevice.TorchOn)
             {
                 screen.Line("torch: on");
+            }
+            if (activity != null && AScreen.Brightness >= 0)
+            {
+                screen.Line($"screen brightness: {AScreen.Brightness:P0}");
             }
 
             var handoff = AndroidDevice.LastHandoff;

@@ -45,8 +45,16 @@ namespace Phone
             }
         }
 
+        /// <summary>Set while something covers the page (a dialog, another app): its elements show without numbers.</summary>
+        public bool Covered;
+
         Target Number(string kind, string label, Action tap = null, object edit = null)
         {
+            if (Covered)
+            {
+                Line(kind + (string.IsNullOrEmpty(label) ? "" : ": " + label));
+                return new Target { Text = label ?? "" };
+            }
             var target = new Target { Number = Targets.Count + 1, Text = label ?? "", Tap = tap, Edit = edit };
             Targets.Add(target);
             Line($"[{target.Number}] {kind}" + (string.IsNullOrEmpty(label) ? "" : ": " + label));
@@ -113,6 +121,11 @@ namespace Phone
             {
                 case Label label:
                     Leaf(e, "label", LabelText(label));
+                    foreach (var link in Android.StandIn.Screen.Links(label))
+                    {
+                        var text = link;
+                        Number("link", link, () => Android.StandIn.Screen.ClickLink(label, text));
+                    }
                     return;
                 case Xamarin.Forms.Button button:
                     Number("button", string.IsNullOrEmpty(button.Text) ? ImageName(button.ImageSource) : button.Text, () => Press(button));
@@ -213,7 +226,7 @@ namespace Phone
                     return true;
                 case CarouselView.FormsPlugin.Abstractions.CarouselViewControl carousel:
                     var count = carousel.ItemsSource?.Cast<object>().Count() ?? 0;
-                    var target = Number("carousel", $"{carousel.Position + 1}/{count} (`select N page`)");
+                    var target = Number("carousel", count == 0 ? "empty" : $"{carousel.Position + 1}/{count} (`select N page`)");
                     target.Rows = Enumerable.Range(0, count).Select(i => ((i + 1).ToString(), (Action)(() => carousel.Position = i))).ToList();
                     Indent(() => Children(e));
                     return true;
