@@ -119,6 +119,25 @@ namespace Phone
             }
         }
 
+        /// <summary>What the screen shows, less what only animates (torch, media), to tell when it stops changing.</summary>
+        string Snapshot()
+        {
+            var screen = new Screen();
+            try
+            {
+                var page = TopPage();
+                if (page != null) screen.Page(page);
+            }
+            catch (Exception e)
+            {
+                screen.Line(e.GetType().Name);
+            }
+            screen.Line(AndroidDevice.CurrentActivity?.GetType().Name);
+            foreach (var dialog in AndroidDevice.Dialogs) screen.Line(dialog.ToString());
+            screen.Line(AndroidDevice.Notifications.Count + " " + AndroidDevice.Handoffs.Count + " " + essentialsHandoff.Text);
+            return screen.ToString();
+        }
+
         void Show(Screen screen)
         {
             var activity = AndroidDevice.CurrentActivity;

@@ -9,14 +9,17 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Android.StandIn;
 using Xamarin.Forms;
 
 namespace Phone
 {
     partial class Device
     {
-        /// <summary>The app is idle once its main loop, HTTP and thread pool have had nothing to do for this long.</summary>
+        /// <summary>The app has settled once HTTP, the thread pool and the screen have been still for this long.</summary>
         static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
+        /// <summary>How often the phone looks at the screen while it waits for the app to settle.</summary>
+        static readonly TimeSpan Look = TimeSpan.FromMilliseconds(50);
         /// <summary>Longest wait for the app to settle after a command (the app's own HTTP timeout is 5 s).</summary>
         static readonly TimeSpan Bound = TimeSpan.FromSeconds(8);
 
@@ -76,23 +79,41 @@ namespace Phone
             }
         }
 
-        /// <summary>Runs the main loop until the app has been idle for a while, at most <paramref name="bound"/>.</summary>
+        /// <summary>
+        /// Runs the main loop until the app has settled: no HTTP request in flight, no work queued on
+        /// the thread pool, and the screen unchanged, all for a while; at most <paramref name="bound"/>.
+        /// Timers that only animate or flash (a ticker, the torch) do not keep it from settling.
+        /// </summary>
         void Settle(TimeSpan bound)
         {
             var clock = Stopwatch.StartNew();
             var lastWork = TimeSpan.Zero;
+            var lastLook = TimeSpan.Zero;
+            string seen = null;
             while (clock.Elapsed < bound)
             {
-                if (Pump() || Http.Active > 0 || ThreadPool.PendingWorkItemCount > 0)
+                Pump();
+                if (Http.Active > 0 || ThreadPool.PendingWorkItemCount > 0)
                 {
                     lastWork = clock.Elapsed;
                 }
-                else if (clock.Elapsed - lastWork >= Quiet)
+                if (clock.Elapsed - lastLook >= Look)
                 {
-                    return;
+                    lastLook = clock.Elapsed;
+                    var now = Snapshot();
+                    if (now != seen)
+                    {
+                        seen = now;
+                        lastWork = clock.Elapsed;
+                    }
+                    else if (clock.Elapsed - lastWork >= Quiet)
+                    {
+                        return;
+                    }
                 }
                 Thread.Sleep(10);
             }
+            Console.Error.WriteLine($"phone: the app was still busy after {bound.TotalSeconds} s (main loop {MainLoop.PendingCount} waiting, {Http.Active} HTTP requests)");
         }
 
         /// <summary>Runs the main loop for a fixed time, as when the user just waits.</summary>
