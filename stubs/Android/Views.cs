@@ -190,6 +190,32 @@ namespace Android.Views
             InvalidateCount++;
         }
 
+        /// <summary>Whether the view is in the window's tree of views.</summary>
+        internal bool IsAttachedToWindow { get; private set; }
+
+        /// <summary>Called once the view has come into the window's tree.</summary>
+        internal virtual void OnAttachedToWindow()
+        {
+        }
+
+        /// <summary>Marks this view and its descendants as in the window, telling each once.</summary>
+        internal void DispatchAttachedToWindow()
+        {
+            if (IsAttachedToWindow)
+            {
+                return;
+            }
+            IsAttachedToWindow = true;
+            OnAttachedToWindow();
+            if (this is ViewGroup group)
+            {
+                foreach (var child in group.Children.ToArray())
+                {
+                    child.DispatchAttachedToWindow();
+                }
+            }
+        }
+
         internal int InvalidateCount { get; private set; }
 
         public void Layout(int l, int t, int r, int b)
@@ -375,6 +401,10 @@ namespace Android.Views
             }
             child.Parent = this;
             Children.Add(child);
+            if (IsAttachedToWindow)
+            {
+                child.DispatchAttachedToWindow();
+            }
         }
 
         internal void RemoveView(View child)

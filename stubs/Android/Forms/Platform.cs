@@ -232,6 +232,7 @@ namespace Xamarin.Forms.Platform.Android
             page.Layout(new Rectangle(0, 0, width / AndroidDevice.Density, height / AndroidDevice.Density));
             renderer.View.Layout(0, 0, width, height);
             renderer.UpdateLayout();
+            renderer.View.DispatchAttachedToWindow();
         }
 
         private static void DisposeRenderer(Page page)

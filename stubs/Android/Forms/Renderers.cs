@@ -254,6 +254,15 @@ namespace Xamarin.Forms.Platform.Android
             Layouts.UpdateChildren(this);
         }
 
+        /// <summary>A tab's page appears when its view first comes into the window, as a page renderer's does.</summary>
+        internal override void OnAttachedToWindow()
+        {
+            if (Element is Page page && page.Parent is TabbedPage)
+            {
+                page.SendAppearing();
+            }
+        }
+
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e)
         {
         }
