@@ -709,6 +709,19 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
             }
         }
 
+        /// <summary>Lets go of the renderers of the pages in the stack too (a closed modal's video stops).</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+            {
+                foreach (var page in Controller.Pages.ToList())
+                {
+                    Detach(page);
+                }
+            }
+            base.Dispose(disposing);
+        }
+
         private void ShowOnly(Page page)
         {
             foreach (var child in Children.OfType<IVisualElementRenderer>())
