@@ -10,6 +10,7 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class WebViewRenderer : ViewRenderer<WebView, AWebView>, IWebViewDelegate
     {
+        private const string AssetBase = "file:///android_asset/";
         private bool ignoreSourceChanges;
 
         public WebViewRenderer(AContext context) : base(context)
@@ -64,7 +65,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public void LoadHtml(string html, string baseUrl)
         {
-            Control.LoadData(html, baseUrl ?? "file:///android_asset/");
+            Control.LoadData(html, baseUrl ?? AssetBase);
         }
 
         /// <summary>Raises Navigating for the address; true when the app cancelled it.</summary>
@@ -79,9 +80,10 @@ namespace Xamarin.Forms.Platform.Android
             return args.Cancel;
         }
 
+        /// <summary>A page came or failed: the element's source becomes it and the element hears; not for HTML shown on the asset base.</summary>
         private void Finished(string url, bool success)
         {
-            if (Element == null)
+            if (Element == null || url == AssetBase)
             {
                 return;
             }
