@@ -22,5 +22,11 @@ namespace Rg.Plugins.Popup.Pages
                 PopupNavigation.Instance.RemovePageAsync(this);
             }
         }
+
+        /// <summary>The back key: not handled, so the popup library pops the popup (a page returns true to keep it).</summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
     }
 }
