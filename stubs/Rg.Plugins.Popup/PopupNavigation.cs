@@ -53,7 +53,8 @@ namespace Rg.Plugins.Popup.Services
         {
             if (popupStack.Count == 0)
             {
-                throw new InvalidOperationException("There is no popup to pop.");
+                // An async method: the failure goes into the returned task, so a caller that does not await it goes on.
+                return Task.FromException(new InvalidOperationException("There is no popup to pop."));
             }
             return RemovePageAsync(popupStack[popupStack.Count - 1], animate);
         }
@@ -70,7 +71,7 @@ namespace Rg.Plugins.Popup.Services
         {
             if (!popupStack.Contains(page))
             {
-                throw new InvalidOperationException("This popup is not on the stack.");
+                return Task.FromException(new InvalidOperationException("This popup is not on the stack."));
             }
             popupStack.Remove(page);
             page.SendDisappearing();

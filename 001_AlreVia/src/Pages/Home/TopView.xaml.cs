@@ -114,8 +114,8 @@ namespace AlreVia.Pages.Home
             {
                 Day = DateTime.Now.ToString("dddd"),
                 Date = DateTime.Now.ToString("d日"),
-                Image = incoDP.RankImage,
-                Rank = incoDP.RankName,
+                RankImage = incoDP.RankImage,
+                RankName = incoDP.RankName,
             };
         }
         private async void App_ChangeMyArea(object sender, EventArgs e)
