@@ -119,6 +119,25 @@ namespace Phone
             }
         }
 
+        /// <summary>What the screen shows, less what only animates (torch, media), to tell when it stops changing.</summary>
+        string Snapshot()
+        {
+            var screen = new Screen();
+            try
+            {
+                var page = TopPage();
+                if (page != null) screen.Page(page);
+            }
+            catch (Exception e)
+            {
+                screen.Line(e.GetType().Name);
+            }
+            screen.Line(AndroidDevice.CurrentActivity?.GetType().Name);
+            foreach (var dialog in AndroidDevice.Dialogs) screen.Line(dialog.ToString());
+            screen.Line(AndroidDevice.Notifications.Count + " " + AndroidDevice.Handoffs.Count + " " + essentialsHandoff.Text);
+            return screen.ToString();
+        }
+
         void Show(Screen screen)
         {
             var activity = AndroidDevice.CurrentActivity;
@@ -150,8 +169,10 @@ namespace Phone
             else
             {
                 var page = TopPage();
+                screen.Covered = AndroidDevice.Dialogs.Count > 0;
                 if (page == null) screen.Line($"activity: {activity.GetType().Name} (no page)");
                 else screen.Page(page);
+                screen.Covered = false;
             }
 
             var tabs = waiting == null && activity != null ? AScreen.TabBar : null;
@@ -206,6 +227,10 @@ namespace Phone
             if (AndroidDevice.TorchOn)
             {
                 screen.Line("torch: on");
+            }
+            if (activity != null && AScreen.Brightness >= 0)
+            {
+                screen.Line($"screen brightness: {AScreen.Brightness:P0}");
             }
 
             var handoff = AndroidDevice.LastHandoff;
