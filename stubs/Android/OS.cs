@@ -47,6 +47,7 @@ namespace Android.OS
         }
 
         public void PutDouble(string key, double value) => Values[key] = value;
+        public void PutInt(string key, int value) => Values[key] = value;
         public void PutString(string key, string value) => Values[key] = value;
 
         internal IEnumerable<string> KeySet() => Values.Keys;

@@ -120,13 +120,13 @@ namespace AlreVia.Pages
 		{
 			// Back from any non-home tab returns to Home and is consumed instead of closing the
 			// app.
-			if (CurrentPage.Navigation.NavigationStack.Count == 0 && SelectedItem != Home)
+			if (CurrentPage.Navigation.NavigationStack.Count <= 1 && SelectedItem != Home)
 			{
 				Device.BeginInvokeOnMainThread(() =>
 				{
 					// ページをフォアグラウンドへ
 					SelectedItem = Home;
-					SelectedTabDroid?.Invoke(1);
+					SelectedTabDroid?.Invoke(0);
 				});
 
 				return true;

@@ -24,15 +24,11 @@ namespace AlreVia.Utils
         }
 
         /// <summary>
-        /// ココ通知を受信履歴に保存して表示する
+        /// ココ通知を表示する（受信履歴へは受信時に PUSH_SAVE_DATA から入る）
         /// </summary>
         /// <param name="sendMessage">受信したココ通知</param>
         public static void ReceivedRemoteNotification(SendMessage sendMessage)
         {
-            using (var db = new DBPushFenriniaHistory())
-            {
-                db.SaveItem(sendMessage, true);
-            }
             App.OnChangeSendPush();
 
             ShowModal(new MembarMapPage(sendMessage));
