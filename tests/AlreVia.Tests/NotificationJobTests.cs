@@ -29,7 +29,7 @@ namespace AlreVia.Tests
             Assert.Contains("page: FenriniaPage", phone.Send("tab 4"));
             Assert.Contains("page: HomePage", phone.Send("back"));
             Assert.Contains("1 ホーム*", phone.Screen);
-            Assert.Contains("page: MapPage", phone.Send("tab 5"));
+            Assert.Contains("page: RepelPage", phone.Send("tab 2"));
         }
 
         [Fact]
