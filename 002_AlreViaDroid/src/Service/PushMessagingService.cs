@@ -68,7 +68,7 @@ namespace AlreVia.Droid.Service
             var builder = new NotificationCompat.Builder(this, channelId)
                 .SetAutoCancel(true)
                 .SetContentIntent(pendingIntent)
-                .SetContentTitle(title ?? "デジポリス")
+                .SetContentTitle(title ?? AlreVia.Localization.Translate.Value("AppName"))
                 .SetSmallIcon(Resource.Drawable.ic_noti_icon)
                 .SetContentText(Value("message"))
                 .SetPriority((int)NotificationImportance.High);
