@@ -14,6 +14,12 @@ namespace Rg.Plugins.Popup.Pages
             set { SetValue(CloseWhenBackgroundIsClickedProperty, value); }
         }
 
+        /// <summary>The back key closes the popup unless the popup handles it.</summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
+
         /// <summary>The user taps outside the popup: it closes when CloseWhenBackgroundIsClicked is set.</summary>
         public void SendBackgroundClick()
         {
@@ -21,12 +27,6 @@ namespace Rg.Plugins.Popup.Pages
             {
                 PopupNavigation.Instance.RemovePageAsync(this);
             }
-        }
-
-        /// <summary>The back key: not handled, so the popup library pops the popup (a page returns true to keep it).</summary>
-        protected override bool OnBackButtonPressed()
-        {
-            return false;
         }
     }
 }

@@ -112,8 +112,8 @@ namespace AlreVia.Pages.Home
             // names.
             StatusView.BindingContext = new
             {
-                Day = DateTime.Now.ToString("dddd"),
-                Date = DateTime.Now.ToString("d日"),
+                Day = DateTime.Now.ToString("d日"),
+                WeekDay = DateTime.Now.ToString("dddd"),
                 RankImage = incoDP.RankImage,
                 RankName = incoDP.RankName,
             };
