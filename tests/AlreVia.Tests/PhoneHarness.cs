@@ -155,17 +155,21 @@ namespace AlreVia.Tests
             }
             else
             {
-                // The phone ends each screen with a prompt that has no line end, so read characters.
-                var reader = process.StandardOutput;
+                // The phone ends each screen with a prompt that has no line end, so read what has come. (The
+                // reader's own Read can wait for more bytes while the prompt sits decoded in its buffer.)
+                var stream = process.StandardOutput.BaseStream;
+                var decoder = Encoding.UTF8.GetDecoder();
                 new Thread(() =>
                 {
-                    var buffer = new char[4096];
+                    var bytes = new byte[4096];
+                    var buffer = new char[Encoding.UTF8.GetMaxCharCount(bytes.Length)];
                     int n;
-                    while ((n = reader.Read(buffer, 0, buffer.Length)) > 0)
+                    while ((n = stream.Read(bytes, 0, bytes.Length)) > 0)
                     {
+                        var chars = decoder.GetChars(bytes, 0, n, buffer, 0);
                         lock (stdout)
                         {
-                            stdout.Append(buffer, 0, n);
+                            stdout.Append(buffer, 0, chars);
                             Monitor.PulseAll(stdout);
                         }
                     }
