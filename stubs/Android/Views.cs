@@ -164,6 +164,42 @@ namespace Android.Views
 
         public Drawable Background => BackgroundColor.HasValue ? new ColorDrawable(BackgroundColor.Value) : null;
 
+        /// <summary>Whether the view is in the tree the activity's window shows.</summary>
+        public bool IsAttachedToWindow { get; private set; }
+
+        protected virtual void OnAttachedToWindow()
+        {
+        }
+
+        protected virtual void OnDetachedFromWindow()
+        {
+        }
+
+        /// <summary>The view and its children join (or leave) the window, parents first.</summary>
+        internal void DispatchAttachedToWindow(bool attached)
+        {
+            if (IsAttachedToWindow == attached)
+            {
+                return;
+            }
+            IsAttachedToWindow = attached;
+            if (attached)
+            {
+                OnAttachedToWindow();
+            }
+            else
+            {
+                OnDetachedFromWindow();
+            }
+            if (this is ViewGroup group)
+            {
+                foreach (var child in group.Children.ToArray())
+                {
+                    child.DispatchAttachedToWindow(attached);
+                }
+            }
+        }
+
         /// <summary>This view or the first descendant with the id; null when none has it.</summary>
         public View FindViewById(int id)
         {
@@ -375,6 +411,10 @@ namespace Android.Views
             }
             child.Parent = this;
             Children.Add(child);
+            if (IsAttachedToWindow)
+            {
+                child.DispatchAttachedToWindow(true);
+            }
         }
 
         internal void RemoveView(View child)
@@ -382,6 +422,7 @@ namespace Android.Views
             if (Children.Remove(child))
             {
                 child.Parent = null;
+                child.DispatchAttachedToWindow(false);
             }
         }
 

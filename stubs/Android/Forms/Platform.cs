@@ -252,6 +252,7 @@ namespace Xamarin.Forms.Platform.Android
             if (page != null && page != appeared)
             {
                 appeared = page;
+                Platform.GetRenderer(page)?.View.DispatchAttachedToWindow(true);
                 page.SendAppearing();
             }
         }

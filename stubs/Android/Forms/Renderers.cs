@@ -588,6 +588,19 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
 
         private INavigationPageController Controller => Element;
 
+        /// <summary>The navigation page appears once its view is in the window (e.g. a tab shown the first time).</summary>
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            Element?.SendAppearing();
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            base.OnDetachedFromWindow();
+            Element?.SendDisappearing();
+        }
+
         protected override void OnElementChanged(ElementChangedEventArgs<NavigationPage> e)
         {
             base.OnElementChanged(e);
