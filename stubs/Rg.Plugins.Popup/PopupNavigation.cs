@@ -36,7 +36,10 @@ namespace Rg.Plugins.Popup.Services
 
         public IReadOnlyList<PopupPage> PopupStack => popupStack;
 
-        /// <summary>The popup goes on top of the stack, joins the application (for its resources) and appears.</summary>
+        /// <summary>
+        /// The popup goes on top of the stack, joins the application's main page (for its resources and its
+        /// navigation, so the popup can open modal pages) and appears.
+        /// </summary>
         public Task PushAsync(PopupPage page, bool animate = true)
         {
             if (popupStack.Contains(page))
@@ -44,7 +47,7 @@ namespace Rg.Plugins.Popup.Services
                 throw new InvalidOperationException("This popup is on the stack already.");
             }
             popupStack.Add(page);
-            page.Parent = Application.Current;
+            page.Parent = Application.Current.MainPage;
             page.SendAppearing();
             return Task.CompletedTask;
         }
@@ -66,16 +69,24 @@ namespace Rg.Plugins.Popup.Services
             }
         }
 
+        /// <summary>The popup goes on the main thread's next turn, so the caller's following calls still find it in place.</summary>
         public Task RemovePageAsync(PopupPage page, bool animate = true)
         {
             if (!popupStack.Contains(page))
             {
                 throw new InvalidOperationException("This popup is not on the stack.");
             }
-            popupStack.Remove(page);
-            page.SendDisappearing();
-            page.Parent = null;
-            return Task.CompletedTask;
+            var removed = new TaskCompletionSource<bool>();
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                if (popupStack.Remove(page))
+                {
+                    page.SendDisappearing();
+                    page.Parent = null;
+                }
+                removed.SetResult(true);
+            });
+            return removed.Task;
         }
     }
 }
