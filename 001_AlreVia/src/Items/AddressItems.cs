@@ -15,9 +15,9 @@ namespace AlreVia.Items
         public int Type { get; set; }
 
         /// <summary>
-        /// 集計のキー
+        /// 集計のキー（市区町村コード,住所コード,緯度,経度）
         /// </summary>
-        public string Key { get; set; }
+        public string Key => string.Join(",", CityCode, AddressCode, Latitude, Longitude);
 
         /// <summary>
         /// 市区町村コード（13101 などの5桁）
@@ -25,9 +25,9 @@ namespace AlreVia.Items
         public int CityCode { get; set; }
 
         /// <summary>
-        /// 集計先の市区町村コード
+        /// 集計先の市区町村コード（統計の短いコード 101 → 13101）
         /// </summary>
-        public int PrefCityCode { get; set; }
+        public int PrefCityCode => CityCode + 13000;
 
         /// <summary>
         /// 住所コード
