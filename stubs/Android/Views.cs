@@ -164,42 +164,6 @@ namespace Android.Views
 
         public Drawable Background => BackgroundColor.HasValue ? new ColorDrawable(BackgroundColor.Value) : null;
 
-        /// <summary>Whether the view is in the tree the activity's window shows.</summary>
-        public bool IsAttachedToWindow { get; private set; }
-
-        protected virtual void OnAttachedToWindow()
-        {
-        }
-
-        protected virtual void OnDetachedFromWindow()
-        {
-        }
-
-        /// <summary>The view and its children join (or leave) the window, parents first.</summary>
-        internal void DispatchAttachedToWindow(bool attached)
-        {
-            if (IsAttachedToWindow == attached)
-            {
-                return;
-            }
-            IsAttachedToWindow = attached;
-            if (attached)
-            {
-                OnAttachedToWindow();
-            }
-            else
-            {
-                OnDetachedFromWindow();
-            }
-            if (this is ViewGroup group)
-            {
-                foreach (var child in group.Children.ToArray())
-                {
-                    child.DispatchAttachedToWindow(attached);
-                }
-            }
-        }
-
         /// <summary>This view or the first descendant with the id; null when none has it.</summary>
         public View FindViewById(int id)
         {
@@ -224,6 +188,32 @@ namespace Android.Views
         public void Invalidate()
         {
             InvalidateCount++;
+        }
+
+        /// <summary>Whether the view is in the window's tree of views.</summary>
+        internal bool IsAttachedToWindow { get; private set; }
+
+        /// <summary>Called once the view has come into the window's tree.</summary>
+        internal virtual void OnAttachedToWindow()
+        {
+        }
+
+        /// <summary>Marks this view and its descendants as in the window, telling each once.</summary>
+        internal void DispatchAttachedToWindow()
+        {
+            if (IsAttachedToWindow)
+            {
+                return;
+            }
+            IsAttachedToWindow = true;
+            OnAttachedToWindow();
+            if (this is ViewGroup group)
+            {
+                foreach (var child in group.Children.ToArray())
+                {
+                    child.DispatchAttachedToWindow();
+                }
+            }
         }
 
         internal int InvalidateCount { get; private set; }
@@ -413,7 +403,7 @@ namespace Android.Views
             Children.Add(child);
             if (IsAttachedToWindow)
             {
-                child.DispatchAttachedToWindow(true);
+                child.DispatchAttachedToWindow();
             }
         }
 
@@ -422,7 +412,6 @@ namespace Android.Views
             if (Children.Remove(child))
             {
                 child.Parent = null;
-                child.DispatchAttachedToWindow(false);
             }
         }
 

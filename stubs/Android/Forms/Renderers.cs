@@ -254,6 +254,15 @@ namespace Xamarin.Forms.Platform.Android
             Layouts.UpdateChildren(this);
         }
 
+        /// <summary>A tab's page appears when its view first comes into the window, as a page renderer's does.</summary>
+        internal override void OnAttachedToWindow()
+        {
+            if (Element is Page page && page.Parent is TabbedPage)
+            {
+                page.SendAppearing();
+            }
+        }
+
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e)
         {
         }
@@ -587,19 +596,6 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
         private void OnDisappearing(object sender, EventArgs e) => shown = false;
 
         private INavigationPageController Controller => Element;
-
-        /// <summary>The navigation page appears once its view is in the window (e.g. a tab shown the first time).</summary>
-        protected override void OnAttachedToWindow()
-        {
-            base.OnAttachedToWindow();
-            Element?.SendAppearing();
-        }
-
-        protected override void OnDetachedFromWindow()
-        {
-            base.OnDetachedFromWindow();
-            Element?.SendDisappearing();
-        }
 
         protected override void OnElementChanged(ElementChangedEventArgs<NavigationPage> e)
         {
