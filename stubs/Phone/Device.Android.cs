@@ -189,7 +189,7 @@ namespace Phone
                 screen.Line("dialog: " + string.Join(" — ", new[] { dialog.Title, dialog.Message }.Where(t => !string.IsNullOrEmpty(t))));
                 screen.Indent(() =>
                 {
-                    if (dialog.EditText != null) screen.Line($"field: \"{dialog.EditText}\"");
+                    if (dialog.EditText != null) screen.Field($"\"{dialog.EditText}\"", d);
                     for (int i = 0; i < dialog.Items.Count; i++)
                     {
                         int index = i;

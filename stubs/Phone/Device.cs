@@ -319,6 +319,9 @@ namespace Phone
                     cell.Text = text;
                     cell.SendCompleted();
                     return;
+                case ShownDialog dialog:
+                    dialog.EditText = text;
+                    return;
                 default:
                     throw new CommandException("that is not a text field");
             }

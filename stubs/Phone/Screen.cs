@@ -64,6 +64,9 @@ namespace Phone
         /// <summary>A numbered button outside the Forms tree (an alert's button, a dialog's button).</summary>
         public void Button(string label, Action tap) => Number("button", label, tap);
 
+        /// <summary>A numbered edit field outside the Forms tree (a dialog's text field).</summary>
+        public void Field(string label, object edit) => Number("field", label, null, edit);
+
         public void Indent(Action inner)
         {
             depth++;
