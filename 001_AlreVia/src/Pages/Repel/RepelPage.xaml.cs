@@ -114,7 +114,7 @@ namespace AlreVia.Pages.Repel
                 // 再生ページ表示
                 Navigation.PushModalAsync(PlayPage, false);
                 // Play runs right after the push without awaiting it.
-                PlayPage.Play(item.Image, sound, false, false);
+                PlayPage.Play(item.Image, sound, false, IsTestMode);
             }
         }
 
