@@ -247,6 +247,14 @@ namespace Phone
 
         // ---- commands through the platform ----------------------------------------------------
 
+        /// <summary>The user long-presses row FROM of a list (1-based) and drags it to row TO.</summary>
+        void Drag(ListView list, int from, int to)
+        {
+            var count = ((ITemplatedItemsView<Cell>)list).TemplatedItems.Count;
+            if (from < 1 || from > count || to < 1 || to > count) throw new CommandException($"the list has rows 1 to {count}");
+            if (!AScreen.DragRow(list, from - 1, to - 1)) throw new CommandException("the row does not move");
+        }
+
         void Tab(int number)
         {
             var tabs = AScreen.TabBar ?? throw new CommandException("there is no tab bar on the screen");

@@ -223,6 +223,14 @@ namespace Phone
                         row.Tap();
                         return null;
                     }
+                case "drag":
+                    {
+                        var (n, rows) = Split(rest);
+                        var (from, to) = Split(rows);
+                        if (!(Find(n).Edit is ListView list)) throw new CommandException($"[{n}] is not a list");
+                        Drag(list, Number(from), Number(to));
+                        return null;
+                    }
                 case "tab":
                     Tab(Number(rest));
                     return null;
@@ -250,7 +258,7 @@ namespace Phone
                     RunFor(TimeSpan.FromSeconds(double.Parse(rest, CultureInfo.InvariantCulture)));
                     return null;
                 default:
-                    throw new CommandException("commands: tap N|\"text\", type N text, pick N item, toggle N, select N item, tab N, back, "
+                    throw new CommandException("commands: tap N|\"text\", type N text, pick N item, toggle N, select N item, drag N FROM TO, tab N, back, "
                         + "gps LAT LNG, scan TEXT, notifications, open N, link URI, wait SECONDS, screen, quit");
             }
         }

@@ -240,7 +240,7 @@ namespace Phone
         void List(ListView list)
         {
             var rows = new List<(string Text, Action Tap)>();
-            var target = Number("list", null);
+            var target = Number("list", null, null, list);
             var listStart = text.Length - 1;
             target.Rows = rows;
             depth++;

@@ -33,6 +33,40 @@ namespace Android.StandIn
 
         public static IVisualElementRenderer RendererOf(VisualElement element) => Platform.GetRenderer(element);
 
+        /// <summary>
+        /// A finger long-presses row <paramref name="from"/> of the list (0-based), drags it over the rows up to row
+        /// <paramref name="to"/> and lifts it there: the list's long-click listener, then the drag events (started,
+        /// entered/exited per row crossed, drop, ended) to the list and its rows that listen. False when no drag started.
+        /// </summary>
+        public static bool DragRow(VisualElement list, int from, int to)
+        {
+            var native = Walk(RendererOf(list).View).OfType<Android.Widget.ListView>().First();
+            var rows = native.Children.ToList();
+            AndroidDevice.CurrentDragState = null;
+            native.OnItemLongClickListener?.OnItemLongClick(native, rows[from], from, native.Adapter.GetItemId(from));
+            var state = AndroidDevice.CurrentDragState;
+            if (state == null)
+            {
+                return false;
+            }
+            var listening = new View[] { native }.Concat(rows).ToList();
+            listening.ForEach(v => v.DispatchDragEvent(new DragEvent(DragAction.Started, state)));
+            var step = to >= from ? 1 : -1;
+            for (var i = from; ; i += step)
+            {
+                rows[i].DispatchDragEvent(new DragEvent(DragAction.Entered, state));
+                if (i == to)
+                {
+                    break;
+                }
+                rows[i].DispatchDragEvent(new DragEvent(DragAction.Exited, state));
+            }
+            rows[to].DispatchDragEvent(new DragEvent(DragAction.Drop, state));
+            listening.ForEach(v => v.DispatchDragEvent(new DragEvent(DragAction.Ended, state)));
+            AndroidDevice.CurrentDragState = null;
+            return true;
+        }
+
         /// <summary>Every view of the renderer tree of the page in front, depth first.</summary>
         public static IEnumerable<View> Views()
         {
