@@ -44,14 +44,16 @@ namespace AlreVia.Tests
 
         /// <summary>
         /// Starts the server and then the phone. <paramref name="prepareServer"/> gets the server's
-        /// data folder before the server starts, to put files there (see the server's README).
+        /// data folder before the server starts, to put files there (see the server's README);
+        /// <paramref name="prepareDevice"/> the device's storage before the phone starts (e.g. contacts.json).
         /// </summary>
-        public static PhoneHarness Start(Action<string> prepareServer = null)
+        public static PhoneHarness Start(Action<string> prepareServer = null, Action<string> prepareDevice = null)
         {
             var harness = new PhoneHarness();
             try
             {
                 harness.StartServer(prepareServer);
+                prepareDevice?.Invoke(harness.DeviceData);
                 harness.StartPhone();
                 return harness;
             }
