@@ -164,6 +164,35 @@ namespace Android.Views
 
         public Drawable Background => BackgroundColor.HasValue ? new ColorDrawable(BackgroundColor.Value) : null;
 
+        /// <summary>Whether the view is in a shown window (the activity's pages, once it is in front).</summary>
+        internal bool IsAttachedToWindow { get; private set; }
+
+        protected virtual void OnAttachedToWindow()
+        {
+        }
+
+        protected virtual void OnDetachedFromWindow()
+        {
+        }
+
+        /// <summary>Tells this view and those under it that they came into or left the window.</summary>
+        internal virtual void DispatchAttached(bool attached)
+        {
+            if (IsAttachedToWindow == attached)
+            {
+                return;
+            }
+            IsAttachedToWindow = attached;
+            if (attached)
+            {
+                OnAttachedToWindow();
+            }
+            else
+            {
+                OnDetachedFromWindow();
+            }
+        }
+
         /// <summary>This view or the first descendant with the id; null when none has it.</summary>
         public View FindViewById(int id)
         {
@@ -375,6 +404,10 @@ namespace Android.Views
             }
             child.Parent = this;
             Children.Add(child);
+            if (IsAttachedToWindow)
+            {
+                child.DispatchAttached(true);
+            }
         }
 
         internal void RemoveView(View child)
@@ -382,6 +415,20 @@ namespace Android.Views
             if (Children.Remove(child))
             {
                 child.Parent = null;
+                child.DispatchAttached(false);
+            }
+        }
+
+        internal override void DispatchAttached(bool attached)
+        {
+            if (IsAttachedToWindow == attached)
+            {
+                return;
+            }
+            base.DispatchAttached(attached);
+            foreach (var child in new List<View>(Children))
+            {
+                child.DispatchAttached(attached);
             }
         }
 

@@ -240,6 +240,7 @@ namespace Xamarin.Forms.Platform.Android
             if (renderer != null)
             {
                 renderer.View.RemoveFromParent();
+                renderer.View.DispatchAttached(false);
                 renderer.Dispose();
                 Platform.SetRenderer(page, null);
             }
@@ -253,6 +254,10 @@ namespace Xamarin.Forms.Platform.Android
             {
                 appeared = page;
                 page.SendAppearing();
+            }
+            foreach (var shown in new[] { root }.Concat(modals))
+            {
+                Platform.GetRenderer(shown)?.View.DispatchAttached(true);
             }
         }
 

@@ -586,6 +586,19 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
         private void OnAppearing(object sender, EventArgs e) => shown = true;
         private void OnDisappearing(object sender, EventArgs e) => shown = false;
 
+        /// <summary>The navigation page appears when its view comes into the window (e.g. a tab shown the first time), and disappears when it leaves.</summary>
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            Element?.SendAppearing();
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            base.OnDetachedFromWindow();
+            Element?.SendDisappearing();
+        }
+
         private INavigationPageController Controller => Element;
 
         protected override void OnElementChanged(ElementChangedEventArgs<NavigationPage> e)
