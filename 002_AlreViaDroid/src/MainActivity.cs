@@ -144,12 +144,13 @@ namespace AlreVia.Droid
                     this.Intent.RemoveExtra("message");
                     if (type == "member_push")
                     {
-                        double latitude = intent.GetDoubleExtra("latitude", 0);
-                        double longitude = intent.GetDoubleExtra("longitude", 0);
+                        // FCM hands the data values over as strings
+                        double latitude = Convert.ToDouble(intent.GetStringExtra("latitude"), System.Globalization.CultureInfo.InvariantCulture);
+                        double longitude = Convert.ToDouble(intent.GetStringExtra("longitude"), System.Globalization.CultureInfo.InvariantCulture);
                         string time = intent.GetStringExtra("receiveTime");
-                        int sendType = intent.GetIntExtra("message_type", 0);
+                        int sendType = Convert.ToInt32(intent.GetStringExtra("message_type"));
                         string nickName = intent.GetStringExtra("nick_name");
-                        int avatar = intent.GetIntExtra("avatar", 0);
+                        int avatar = Convert.ToInt32(intent.GetStringExtra("avatar"));
                         intent.RemoveExtra("latitude");
                         intent.RemoveExtra("longitude");
                         intent.RemoveExtra("receiveTime");
@@ -165,6 +166,7 @@ namespace AlreVia.Droid
                             Message = message,
                             MessageType = type,
                             SendType = sendType,
+                            SendId = id,
                             SendAt = DateTime.Now,
                             SenderIsMe = MySendMessage.NO
                         };
