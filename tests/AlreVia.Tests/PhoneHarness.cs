@@ -62,6 +62,26 @@ namespace AlreVia.Tests
             }
         }
 
+        /// <summary>
+        /// Starts another phone, with a fresh data folder of its own, against this harness's server (for jobs between
+        /// two users). Dispose it before this harness, which owns the server.
+        /// </summary>
+        public PhoneHarness AddPhone()
+        {
+            var other = new PhoneHarness { Server = Server, ServerData = ServerData };
+            other.DeviceData = Directory.CreateDirectory(Path.Combine(root, "device" + Guid.NewGuid().ToString("N").Substring(0, 4))).FullName;
+            try
+            {
+                other.StartPhone();
+                return other;
+            }
+            catch
+            {
+                other.Dispose();
+                throw;
+            }
+        }
+
         /// <summary>Sends one command line and returns the screen the phone prints after it.</summary>
         public string Send(string command)
         {
