@@ -144,13 +144,12 @@ namespace AlreVia.Droid
                     this.Intent.RemoveExtra("message");
                     if (type == "member_push")
                     {
-                        // FCM hands the data values over as strings
-                        double latitude = Convert.ToDouble(intent.GetStringExtra("latitude"), System.Globalization.CultureInfo.InvariantCulture);
-                        double longitude = Convert.ToDouble(intent.GetStringExtra("longitude"), System.Globalization.CultureInfo.InvariantCulture);
+                        double latitude = intent.GetDoubleExtra("latitude", 0);
+                        double longitude = intent.GetDoubleExtra("longitude", 0);
                         string time = intent.GetStringExtra("receiveTime");
-                        int sendType = Convert.ToInt32(intent.GetStringExtra("message_type"));
+                        int sendType = intent.GetIntExtra("message_type", 0);
                         string nickName = intent.GetStringExtra("nick_name");
-                        int avatar = Convert.ToInt32(intent.GetStringExtra("avatar"));
+                        int avatar = intent.GetIntExtra("avatar", 0);
                         intent.RemoveExtra("latitude");
                         intent.RemoveExtra("longitude");
                         intent.RemoveExtra("receiveTime");

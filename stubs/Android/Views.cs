@@ -164,35 +164,6 @@ namespace Android.Views
 
         public Drawable Background => BackgroundColor.HasValue ? new ColorDrawable(BackgroundColor.Value) : null;
 
-        /// <summary>Whether the view is in a shown window (the activity's pages, once it is in front).</summary>
-        internal bool IsAttachedToWindow { get; private set; }
-
-        protected virtual void OnAttachedToWindow()
-        {
-        }
-
-        protected virtual void OnDetachedFromWindow()
-        {
-        }
-
-        /// <summary>Tells this view and those under it that they came into or left the window.</summary>
-        internal virtual void DispatchAttached(bool attached)
-        {
-            if (IsAttachedToWindow == attached)
-            {
-                return;
-            }
-            IsAttachedToWindow = attached;
-            if (attached)
-            {
-                OnAttachedToWindow();
-            }
-            else
-            {
-                OnDetachedFromWindow();
-            }
-        }
-
         /// <summary>This view or the first descendant with the id; null when none has it.</summary>
         public View FindViewById(int id)
         {
@@ -217,6 +188,32 @@ namespace Android.Views
         public void Invalidate()
         {
             InvalidateCount++;
+        }
+
+        /// <summary>Whether the view is in the window's tree of views.</summary>
+        internal bool IsAttachedToWindow { get; private set; }
+
+        /// <summary>Called once the view has come into the window's tree.</summary>
+        internal virtual void OnAttachedToWindow()
+        {
+        }
+
+        /// <summary>Marks this view and its descendants as in the window, telling each once.</summary>
+        internal void DispatchAttachedToWindow()
+        {
+            if (IsAttachedToWindow)
+            {
+                return;
+            }
+            IsAttachedToWindow = true;
+            OnAttachedToWindow();
+            if (this is ViewGroup group)
+            {
+                foreach (var child in group.Children.ToArray())
+                {
+                    child.DispatchAttachedToWindow();
+                }
+            }
         }
 
         internal int InvalidateCount { get; private set; }
@@ -406,7 +403,7 @@ namespace Android.Views
             Children.Add(child);
             if (IsAttachedToWindow)
             {
-                child.DispatchAttached(true);
+                child.DispatchAttachedToWindow();
             }
         }
 
@@ -415,20 +412,6 @@ namespace Android.Views
             if (Children.Remove(child))
             {
                 child.Parent = null;
-                child.DispatchAttached(false);
-            }
-        }
-
-        internal override void DispatchAttached(bool attached)
-        {
-            if (IsAttachedToWindow == attached)
-            {
-                return;
-            }
-            base.DispatchAttached(attached);
-            foreach (var child in new List<View>(Children))
-            {
-                child.DispatchAttached(attached);
             }
         }
 

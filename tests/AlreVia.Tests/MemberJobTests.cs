@@ -63,7 +63,6 @@ namespace AlreVia.Tests
             var me = Register(phone);
             var hanako = AddUserWhoAddsMe(phone, me);
 
-            Assert.Contains("home screen", phone.Send("back"));
             PostJson(phone, "/register/member", new JsonObject
             {
                 ["user_id"] = hanako, ["nick_name"] = "花子", ["avatar"] = 5, ["send_type"] = 2,

@@ -232,6 +232,7 @@ namespace Xamarin.Forms.Platform.Android
             page.Layout(new Rectangle(0, 0, width / AndroidDevice.Density, height / AndroidDevice.Density));
             renderer.View.Layout(0, 0, width, height);
             renderer.UpdateLayout();
+            renderer.View.DispatchAttachedToWindow();
         }
 
         private static void DisposeRenderer(Page page)
@@ -240,7 +241,6 @@ namespace Xamarin.Forms.Platform.Android
             if (renderer != null)
             {
                 renderer.View.RemoveFromParent();
-                renderer.View.DispatchAttached(false);
                 renderer.Dispose();
                 Platform.SetRenderer(page, null);
             }
@@ -254,10 +254,6 @@ namespace Xamarin.Forms.Platform.Android
             {
                 appeared = page;
                 page.SendAppearing();
-            }
-            foreach (var shown in new[] { root }.Concat(modals))
-            {
-                Platform.GetRenderer(shown)?.View.DispatchAttached(true);
             }
         }
 

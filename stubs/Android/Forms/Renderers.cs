@@ -254,6 +254,15 @@ namespace Xamarin.Forms.Platform.Android
             Layouts.UpdateChildren(this);
         }
 
+        /// <summary>A tab's page appears when its view first comes into the window, as a page renderer's does.</summary>
+        internal override void OnAttachedToWindow()
+        {
+            if (Element is Page page && page.Parent is TabbedPage)
+            {
+                page.SendAppearing();
+            }
+        }
+
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e)
         {
         }
@@ -585,19 +594,6 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
 
         private void OnAppearing(object sender, EventArgs e) => shown = true;
         private void OnDisappearing(object sender, EventArgs e) => shown = false;
-
-        /// <summary>The navigation page appears when its view comes into the window (e.g. a tab shown the first time), and disappears when it leaves.</summary>
-        protected override void OnAttachedToWindow()
-        {
-            base.OnAttachedToWindow();
-            Element?.SendAppearing();
-        }
-
-        protected override void OnDetachedFromWindow()
-        {
-            base.OnDetachedFromWindow();
-            Element?.SendDisappearing();
-        }
 
         private INavigationPageController Controller => Element;
 
