@@ -44,7 +44,8 @@ namespace AlreVia.Tests
             Assert.Contains("label: 花子", phone.Send("tap \"いまここ\""));
             phone.Send("tap \"全選択\"");
             Assert.Contains("選択したメンバーに位置情報を通知します。", phone.Send("tap \"送信する\""));
-            Assert.Contains("送信しました。", phone.Send("tap \"OK\""));
+            phone.Send("tap \"OK\"");
+            Assert.Contains("送信しました。", phone.Send("wait 2"));
             phone.Send("tap \"OK\"");
 
             var queued = JsonNode.Parse(phone.Get("/fcm/queue?token=" + HanakoToken)).AsArray();
@@ -81,6 +82,7 @@ namespace AlreVia.Tests
             Assert.Matches(@"label: 花子\s+\[\d+\] checkbox: \[x\]", phone.Send("tap \"OKです\""));
             phone.Send("tap \"送信する\"");
             phone.Send("tap \"OK\"");
+            Assert.Contains("送信しました。", phone.Send("wait 2"));
             phone.Send("tap \"OK\"");
 
             Assert.Contains("「OKです」", phone.Get("/fcm/queue?token=" + HanakoToken));
@@ -88,6 +90,12 @@ namespace AlreVia.Tests
             {
                 Assert.Equal(hanako, db.ExecuteScalar<string>("select UserId from MemberCall"));
             }
+            phone.Send("back");
+            phone.Send("back");
+            phone.Send("tab 4");
+            var history = phone.Send("tap \"通知履歴\"");
+            Assert.Matches(@"label: 受信\s+label: [^\n]+\s+label: 花子さんが「ついたよ」を発信しました。", history);
+            Assert.Matches(@"label: 送信\s+label: [^\n]+\s+label: 名無しさんが「OKです」を発信しました。", history);
         }
 
         [Fact]

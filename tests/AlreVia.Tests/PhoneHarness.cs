@@ -175,17 +175,21 @@ namespace AlreVia.Tests
             }
             else
             {
-                // The phone ends each screen with a prompt that has no line end, so read characters.
-                var reader = process.StandardOutput;
+                // The phone ends each screen with a prompt that has no line end, so take what the pipe has as it comes
+                // (a StreamReader's Read waits for more when a pipe read fills its buffer, holding back a screen's end).
+                var reader = process.StandardOutput.BaseStream;
                 new Thread(() =>
                 {
-                    var buffer = new char[4096];
+                    var decoder = Encoding.UTF8.GetDecoder();
+                    var bytes = new byte[4096];
+                    var buffer = new char[Encoding.UTF8.GetMaxCharCount(bytes.Length)];
                     int n;
-                    while ((n = reader.Read(buffer, 0, buffer.Length)) > 0)
+                    while ((n = reader.Read(bytes, 0, bytes.Length)) > 0)
                     {
+                        var count = decoder.GetChars(bytes, 0, n, buffer, 0);
                         lock (stdout)
                         {
-                            stdout.Append(buffer, 0, n);
+                            stdout.Append(buffer, 0, count);
                             Monitor.PulseAll(stdout);
                         }
                     }
