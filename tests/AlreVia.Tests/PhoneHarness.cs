@@ -64,6 +64,26 @@ namespace AlreVia.Tests
             }
         }
 
+        /// <summary>
+        /// Starts another phone, with a fresh data folder of its own, against this harness's server (for jobs between
+        /// two users). Dispose it before this harness, which owns the server.
+        /// </summary>
+        public PhoneHarness AddPhone()
+        {
+            var other = new PhoneHarness { Server = Server, ServerData = ServerData };
+            other.DeviceData = Directory.CreateDirectory(Path.Combine(root, "device" + Guid.NewGuid().ToString("N").Substring(0, 4))).FullName;
+            try
+            {
+                other.StartPhone();
+                return other;
+            }
+            catch
+            {
+                other.Dispose();
+                throw;
+            }
+        }
+
         /// <summary>Sends one command line and returns the screen the phone prints after it.</summary>
         public string Send(string command)
         {
@@ -157,17 +177,21 @@ namespace AlreVia.Tests
             }
             else
             {
-                // The phone ends each screen with a prompt that has no line end, so read characters.
-                var reader = process.StandardOutput;
+                // The phone ends each screen with a prompt that has no line end, so take what the pipe has as it comes
+                // (a StreamReader's Read waits for more when a pipe read fills its buffer, holding back a screen's end).
+                var reader = process.StandardOutput.BaseStream;
                 new Thread(() =>
                 {
-                    var buffer = new char[4096];
+                    var decoder = Encoding.UTF8.GetDecoder();
+                    var bytes = new byte[4096];
+                    var buffer = new char[Encoding.UTF8.GetMaxCharCount(bytes.Length)];
                     int n;
-                    while ((n = reader.Read(buffer, 0, buffer.Length)) > 0)
+                    while ((n = reader.Read(bytes, 0, bytes.Length)) > 0)
                     {
+                        var count = decoder.GetChars(bytes, 0, n, buffer, 0);
                         lock (stdout)
                         {
-                            stdout.Append(buffer, 0, n);
+                            stdout.Append(buffer, 0, count);
                             Monitor.PulseAll(stdout);
                         }
                     }
