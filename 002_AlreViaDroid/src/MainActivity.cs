@@ -165,6 +165,7 @@ namespace AlreVia.Droid
                             Message = message,
                             MessageType = type,
                             SendType = sendType,
+                            SendId = id,
                             SendAt = DateTime.Now,
                             SenderIsMe = MySendMessage.NO
                         };

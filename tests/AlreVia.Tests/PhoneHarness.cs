@@ -44,20 +44,42 @@ namespace AlreVia.Tests
 
         /// <summary>
         /// Starts the server and then the phone. <paramref name="prepareServer"/> gets the server's
-        /// data folder before the server starts, to put files there (see the server's README).
+        /// data folder before the server starts, to put files there (see the server's README);
+        /// <paramref name="prepareDevice"/> the device's storage before the phone starts (e.g. contacts.json).
         /// </summary>
-        public static PhoneHarness Start(Action<string> prepareServer = null)
+        public static PhoneHarness Start(Action<string> prepareServer = null, Action<string> prepareDevice = null)
         {
             var harness = new PhoneHarness();
             try
             {
                 harness.StartServer(prepareServer);
+                prepareDevice?.Invoke(harness.DeviceData);
                 harness.StartPhone();
                 return harness;
             }
             catch
             {
                 harness.Dispose();
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Starts another phone, with a fresh data folder of its own, against this harness's server (for jobs between
+        /// two users). Dispose it before this harness, which owns the server.
+        /// </summary>
+        public PhoneHarness AddPhone()
+        {
+            var other = new PhoneHarness { Server = Server, ServerData = ServerData };
+            other.DeviceData = Directory.CreateDirectory(Path.Combine(root, "device" + Guid.NewGuid().ToString("N").Substring(0, 4))).FullName;
+            try
+            {
+                other.StartPhone();
+                return other;
+            }
+            catch
+            {
+                other.Dispose();
                 throw;
             }
         }
@@ -155,21 +177,21 @@ namespace AlreVia.Tests
             }
             else
             {
-                // The phone ends each screen with a prompt that has no line end, so read what has come. (The
-                // reader's own Read can wait for more bytes while the prompt sits decoded in its buffer.)
-                var stream = process.StandardOutput.BaseStream;
-                var decoder = Encoding.UTF8.GetDecoder();
+                // The phone ends each screen with a prompt that has no line end, so take what the pipe has as it comes
+                // (a StreamReader's Read waits for more when a pipe read fills its buffer, holding back a screen's end).
+                var reader = process.StandardOutput.BaseStream;
                 new Thread(() =>
                 {
+                    var decoder = Encoding.UTF8.GetDecoder();
                     var bytes = new byte[4096];
                     var buffer = new char[Encoding.UTF8.GetMaxCharCount(bytes.Length)];
                     int n;
-                    while ((n = stream.Read(bytes, 0, bytes.Length)) > 0)
+                    while ((n = reader.Read(bytes, 0, bytes.Length)) > 0)
                     {
-                        var chars = decoder.GetChars(bytes, 0, n, buffer, 0);
+                        var count = decoder.GetChars(bytes, 0, n, buffer, 0);
                         lock (stdout)
                         {
-                            stdout.Append(buffer, 0, chars);
+                            stdout.Append(buffer, 0, count);
                             Monitor.PulseAll(stdout);
                         }
                     }
