@@ -17,7 +17,7 @@ namespace Phone
     partial class Device
     {
         /// <summary>The app has settled once HTTP, the thread pool and the screen have been still for this long.</summary>
-        static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(700);
+        static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
         /// <summary>How often the phone looks at the screen while it waits for the app to settle.</summary>
         static readonly TimeSpan Look = TimeSpan.FromMilliseconds(50);
         /// <summary>Longest wait for the app to settle after a command (the app's own HTTP timeout is 5 s).</summary>
