@@ -88,7 +88,8 @@ namespace AlreVia.Tests
             Register(phone);
             OpenPatrol(phone);
 
-            var today = phone.Send("tap \"活動\"");
+            phone.Send("tap \"活動\"");
+            var today = phone.Send("wait 1");
             Assert.Contains("page: CityActivityPage", today);
             Assert.Matches(@"list: 8 rows\s+\[\d+\] row\s+label: 1\s+label: 港区\s+label: 2件の見守り活動", today);
             var month = phone.Send("tap \"今月\"");
