@@ -16,7 +16,7 @@ namespace AlreVia.Tests
         public void J40_InvestigationListOpensACaseThatPlaysItsVideoAndCallsTheStation()
         {
             // The first case gets a video section (an .mp4 under files/).
-            using var phone = Register(data =>
+            using var phone = PhoneHarness.StartRegistered(data =>
             {
                 var cases = JsonNode.Parse(File.ReadAllText(Path.Combine(PhoneHarness.RepositoryRoot(), "stubs", "Server", "www", "json", "investigation.json")));
                 cases[0]["detail"].AsArray().Add(new JsonObject { ["id"] = 13, ["sort_order"] = 3, ["title"] = "防犯カメラの映像", ["body"] = "犯人が映っています。", ["image_url"] = "investigation/1/movie.mp4" });
@@ -46,7 +46,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J41_WomenAndChildrenOpensAPageOrAListOfPages()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var channel = phone.Send("tap \"女性・子ども\"");
             Assert.Contains("label: 子どもの安全", channel);
@@ -70,7 +70,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J42_CybersecurityOpensItsPagesInTheAppOthersOutsideAndItsVideos()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var channel = phone.Send("tap \"サイバー\"");
             Assert.Contains("label: スマートフォン", channel);
@@ -96,7 +96,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J43_ActionProgrammePlaysTheDaysVideoAndOpensItsListsAndDocuments()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var channel = phone.Send("tap \"防犯アクション\"");
             var side = DateTime.Now.Day % 2 != 0 ? "left" : "right";
@@ -125,7 +125,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J44_WebSchoolShowsItsRootAndOpensALessonAsAnAppPage()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var channel = phone.Send("tap \"Web教室\"");
             Assert.Contains("web: " + phone.Server + "/html/webschool/index.html?page=top", channel);
@@ -140,7 +140,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J45_HtmlChannelOpensThePortalsLinksInTitledPagesAndMailOutside()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var channel = phone.Send("tap \"地域のお知らせ\"");
             Assert.Contains("web: " + phone.Server + "/html/portal/index.html", channel);
@@ -154,28 +154,6 @@ namespace AlreVia.Tests
             Assert.Contains("handed to another app: mail: Intent { act=android.intent.action.VIEW dat=mailto:bouhan@example.jp }", phone.Send("tap \"お問い合わせ\""));
         }
 
-        /// <summary>A new user registers for 千代田区 through the welcome pages and reaches the home tab.</summary>
-        static PhoneHarness Register(Action<string> prepareServer = null)
-        {
-            var phone = PhoneHarness.Start(prepareServer);
-            try
-            {
-                phone.Send("tap \"次へ\"");
-                phone.Send("toggle 3");
-                phone.Send("tap \"次へ\"");
-                phone.Send("pick 1 東京都");
-                phone.Send("pick 2 1990年");
-                phone.Send("pick 3 女性");
-                phone.Send("tap \"はじめる\"");
-                Assert.Contains("page: HomePage", phone.Send("wait 2"));
-                return phone;
-            }
-            catch
-            {
-                phone.Dispose();
-                throw;
-            }
-        }
 
         /// <summary>The number of the first numbered thing of the kind on the screen.</summary>
         static int Number(string screen, string kind)

@@ -16,7 +16,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J11_HomeShowsTheChannelsAndSwitchesToTheOneTapped()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var channels = JsonNode.Parse(phone.Get("/json/contents.json")).AsArray().OrderBy(c => (int)c["rank"]).Select(c => (string)c["name"]);
             Assert.Equal(new[] { "トップ" }.Concat(channels), Regex.Matches(phone.Screen, @"HomePageButton\s+label: (\S+)").Select(m => m.Groups[1].Value));
@@ -33,7 +33,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J12_TopViewShowsTheDayRankAlertsAndTheUsersAreaNews()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
             var screen = phone.Screen;
 
             Assert.Contains("label: " + DateTime.Now.ToString("d日"), screen);
@@ -54,7 +54,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J13_MailListShowsTheUsersAreaThenAllTokyoAndOpensAMail()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var screen = phone.Send("tap " + Number(phone.Screen, "最新のメール情報", "もっと見る"));
             Assert.Contains("page: MailPage \"メールけいしちょう\"", screen);
@@ -72,7 +72,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J14_NewsTickerRotatesThroughTheLatestItemsAndOpensTheOneShown()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
             string[] order = { "年末年始の防犯対策", "神田神保町一丁目の路上で", "千代田区内の住宅に、警察官を名乗る者から", "夜道ではながら歩きをやめ" };
 
             var seen = new System.Collections.Generic.List<int>();
@@ -94,7 +94,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J15_TelopShowsTheServersTelopAndOpensItsPage()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var screen = phone.Send("tap \"【特殊詐欺に注意】還付金の手続きでATMに行くことはありません。\"");
 
@@ -105,7 +105,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J16_FraudMapShowsTodaysFraudCallsAndOpensOne()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
             var today = JsonNode.Parse(phone.Get("/json/incident/full_3.json")).AsArray()
                 .Where(i => DateTime.Parse((string)i["registration"]).Date == DateTime.Now.Date).Select(i => (string)i["name"]).ToList();
 
@@ -126,7 +126,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J17_TweetListReadsEveryPageAndOpensATweet()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var screen = phone.Send("tap " + Number(phone.Screen, "X(旧Twitter)", "もっと見る"));
 
@@ -140,7 +140,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J18_AnnouncementsOpenByTheirLinkType()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             var screen = phone.Send("tap " + Number(phone.Screen, "label: お知らせ", "もっと見る"));
             Assert.Contains("page: AnnouncePage \"お知らせ\"", screen);
@@ -154,28 +154,6 @@ namespace AlreVia.Tests
             Assert.Equal(1, Points(phone, "Announce"));
         }
 
-        /// <summary>A new user registers for 千代田区 through the welcome pages and reaches the home tab.</summary>
-        static PhoneHarness Register()
-        {
-            var phone = PhoneHarness.Start();
-            try
-            {
-                phone.Send("tap \"次へ\"");
-                phone.Send("toggle 3");
-                phone.Send("tap \"次へ\"");
-                phone.Send("pick 1 東京都");
-                phone.Send("pick 2 1990年");
-                phone.Send("pick 3 女性");
-                phone.Send("tap \"はじめる\"");
-                Assert.Contains("page: HomePage", phone.Send("wait 2"));
-                return phone;
-            }
-            catch
-            {
-                phone.Dispose();
-                throw;
-            }
-        }
 
         /// <summary>The number of the first tappable thing whose text has <paramref name="text"/>, below the line that has <paramref name="after"/>.</summary>
         static int Number(string screen, string after, string text)

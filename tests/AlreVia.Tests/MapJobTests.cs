@@ -14,7 +14,7 @@ namespace AlreVia.Tests
         [Fact]
         public void J25_MapTabShowsCrimeSuspiciousPersonAndFraudLayersAfterThePolicy()
         {
-            using var phone = Register();
+            using var phone = PhoneHarness.StartRegistered();
 
             Assert.Contains("page: MapPolicyPage", phone.Send("tab 5"));
             Assert.Contains("page: MapPage", phone.Send("tap \"同意する\""));
@@ -116,7 +116,7 @@ namespace AlreVia.Tests
         /// <summary>A new user registers for 千代田区, agrees to the map policy and moves the map to the city searched.</summary>
         static PhoneHarness OpenMapAt(string city)
         {
-            var phone = Register();
+            var phone = PhoneHarness.StartRegistered();
             try
             {
                 phone.Send("tab 5");
@@ -152,27 +152,5 @@ namespace AlreVia.Tests
             return int.Parse(line.Groups[1].Value);
         }
 
-        /// <summary>A new user registers for 千代田区 through the welcome pages and reaches the home tab.</summary>
-        static PhoneHarness Register()
-        {
-            var phone = PhoneHarness.Start();
-            try
-            {
-                phone.Send("tap \"次へ\"");
-                phone.Send("toggle 3");
-                phone.Send("tap \"次へ\"");
-                phone.Send("pick 1 東京都");
-                phone.Send("pick 2 1990年");
-                phone.Send("pick 3 女性");
-                phone.Send("tap \"はじめる\"");
-                Assert.Contains("page: HomePage", phone.Send("wait 2"));
-                return phone;
-            }
-            catch
-            {
-                phone.Dispose();
-                throw;
-            }
-        }
     }
 }

@@ -158,14 +158,7 @@ namespace AlreVia.Tests
         /// <summary>A new user registers through the welcome pages (J3b) and reaches the main tabs; their user id.</summary>
         static string Register(PhoneHarness phone)
         {
-            phone.Send("tap \"次へ\"");
-            phone.Send("toggle 3");
-            phone.Send("tap \"次へ\"");
-            phone.Send("pick 1 東京都");
-            phone.Send("pick 2 1990年");
-            phone.Send("pick 3 女性");
-            phone.Send("tap \"はじめる\"");
-            Assert.Contains("page: HomePage", phone.Send("wait 2"));
+            phone.Register();
             return Pref(phone, "USER_ID");
         }
 

@@ -19,7 +19,7 @@ namespace AlreVia.Tests
         public void J4_TabsSwitchAndBackOnAnotherTabReturnsHome()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             Assert.Contains("page: BuzzerPage", phone.Send("tab 3"));
             Assert.Contains("3 ブザー*", phone.Screen);
@@ -36,7 +36,7 @@ namespace AlreVia.Tests
         public void J5_DeviceTokenReachesTheServer()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             var token = File.ReadAllText(Path.Combine(phone.DeviceData, "fcm_token")).Trim();
             Assert.Equal(token, (string)User(phone)["Settings"]["device_token"]);
@@ -47,7 +47,7 @@ namespace AlreVia.Tests
         public void J6_IncidentPushAndJoinLinkOpenTheirPages()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             phone.Post("/actionadmin/push/incident?id=1001");
             Assert.Contains("notifications: 1", phone.Send("wait 2"));
@@ -66,7 +66,7 @@ namespace AlreVia.Tests
         public void J7_ReceivedCocoNoticeIsKeptAndMarksTheTab()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
             var me = (string)User(phone)["Settings"]["user_id"];
 
             // Another user sends a ココ通知 to this one.
@@ -88,7 +88,7 @@ namespace AlreVia.Tests
         public void J8_EnteringAnAreaNotifiesAndOpensItsMap()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             Assert.Contains("notifications: 1", phone.Send("gps 35.658 139.7016"));
             Assert.Contains("渋谷駅周辺でひったくりが多発しています", phone.Send("notifications"));
@@ -105,7 +105,7 @@ namespace AlreVia.Tests
         public void J9_PushHistoryListsPushesOpensNewsAndDeletes()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             phone.Post("/actionadmin/push/incident?id=1001");
             phone.Post("/actionadmin/push/news?id=3&message=" + Uri.EscapeDataString("年末年始の防犯対策"));
@@ -128,7 +128,7 @@ namespace AlreVia.Tests
         public void J10_IncidentMapShowsTheAreaAndSharesTheText()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             var page = phone.Send("tap \"丸の内一丁目における強盗事件\"");
             Assert.Contains("page: PushMapPage \"千代田区丸の内一丁目における強盗事件の発生(強盗)\"", page);
@@ -139,18 +139,6 @@ namespace AlreVia.Tests
             Assert.Contains("通行人が刃物のようなものを示され現金を奪われる強盗事件が発生しました", shared);
         }
 
-        /// <summary>A new user registers through the welcome pages (J3b) and reaches HomePage.</summary>
-        static void Register(PhoneHarness phone)
-        {
-            phone.Send("tap \"次へ\"");
-            phone.Send("toggle 3");
-            phone.Send("tap \"次へ\"");
-            phone.Send("pick 1 東京都");
-            phone.Send("pick 2 1990年");
-            phone.Send("pick 3 女性");
-            phone.Send("tap \"はじめる\"");
-            Assert.Contains("page: HomePage", phone.Send("wait 2"));
-        }
 
         /// <summary>The phone's user as the server keeps it.</summary>
         static JsonNode User(PhoneHarness phone)

@@ -10,18 +10,6 @@ namespace AlreVia.Tests
     /// <summary>J22 patrol, J22b city activity, J24 Inco room (shared/jobs.md A4, A5), run through the phone.</summary>
     public class PatrolJobTests
     {
-        /// <summary>A new user registers (Tokyo, 千代田区) and reaches the home tab.</summary>
-        static void Register(PhoneHarness phone)
-        {
-            phone.Send("tap \"次へ\"");
-            phone.Send("toggle 3");
-            phone.Send("tap \"次へ\"");
-            phone.Send("pick 1 東京都");
-            phone.Send("pick 2 1990年");
-            phone.Send("pick 3 女性");
-            phone.Send("tap \"はじめる\"");
-            Assert.Contains("page: HomePage", phone.Send("wait 2"));
-        }
 
         /// <summary>Opens the patrol page from the home tab's floating button and closes the help it shows the first time.</summary>
         static string OpenPatrol(PhoneHarness phone)
@@ -39,7 +27,7 @@ namespace AlreVia.Tests
         public void J22_APatrolWalkedInChiyodaIsRecordedInMinutes()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
             phone.Send("gps 35.6940 139.7536");
             Assert.Contains("0時間00分", OpenPatrol(phone));
 
@@ -85,7 +73,7 @@ namespace AlreVia.Tests
                 }
                 File.WriteAllText(Path.Combine(server, "state.json"), new JsonObject { ["Patrols"] = patrols }.ToJsonString());
             });
-            Register(phone);
+            phone.Register();
             OpenPatrol(phone);
 
             phone.Send("tap \"活動\"");
@@ -105,7 +93,7 @@ namespace AlreVia.Tests
         public void J24_TheIncoPassesItsPromotionTestAndRisesARank()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
             // The points a user saves up over days of use.
             using (var db = new SQLiteConnection(Path.Combine(phone.DeviceData, "Documents", "IncoLevelDB.db3")))
             {

@@ -84,6 +84,35 @@ namespace AlreVia.Tests
             }
         }
 
+        /// <summary>Starts a phone, as <see cref="Start"/>, on which a new user has registered and reached the home tab.</summary>
+        public static PhoneHarness StartRegistered(Action<string> prepareServer = null)
+        {
+            var harness = Start(prepareServer);
+            try
+            {
+                harness.Register();
+                return harness;
+            }
+            catch
+            {
+                harness.Dispose();
+                throw;
+            }
+        }
+
+        /// <summary>A new user registers for 千代田区 through the welcome pages and reaches the home tab.</summary>
+        public void Register()
+        {
+            Send("tap \"次へ\"");
+            Send("toggle 3");
+            Send("tap \"次へ\"");
+            Send("pick 1 東京都");
+            Send("pick 2 1990年");
+            Send("pick 3 女性");
+            Send("tap \"はじめる\"");
+            Xunit.Assert.Contains("page: HomePage", Send("wait 2"));
+        }
+
         /// <summary>Sends one command line and returns the screen the phone prints after it.</summary>
         public string Send(string command)
         {

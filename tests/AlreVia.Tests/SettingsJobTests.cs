@@ -16,7 +16,7 @@ namespace AlreVia.Tests
         public void J38_BuzzerSoundsFlashesAndMailsTheContacts()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
             AddMailAddress(phone, "鈴木 一郎", "ichiro@example.jp");
             phone.Send("back");
             phone.Send("tap 1");
@@ -40,7 +40,7 @@ namespace AlreVia.Tests
         public void J39_RepelAlarmPlaysTheVoiceAndMailsTheContacts()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
             AddMailAddress(phone, "鈴木 一郎", "ichiro@example.jp");
             phone.Send("back");
             phone.Send("tap 1");
@@ -62,7 +62,7 @@ namespace AlreVia.Tests
         public void J30_PushSettingsAreKeptOnTheServer()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             phone.Send("tap 1");
             Assert.Contains("switch: 侵入窃盗 = on", phone.Send("tap \"プッシュ通知設定\""));
@@ -84,7 +84,7 @@ namespace AlreVia.Tests
         public void J32a_MyAreaAddsACityToTheServerAndTheHomeMails()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             phone.Send("tap 1");
             phone.Send("tap \"マイエリア設定\"");
@@ -101,7 +101,7 @@ namespace AlreVia.Tests
         public void J32_MyLocationFoundByAddressShowsOnTheHomeMap()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             phone.Send("tap 1");
             phone.Send("tap \"マイ地点設定\"");
@@ -124,7 +124,7 @@ namespace AlreVia.Tests
         public void J33_AreaNotificationsFollowTheSwitch()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             phone.Send("tap 1");
             phone.Send("tap \"エリア通知設定\"");
@@ -142,7 +142,7 @@ namespace AlreVia.Tests
         {
             using var phone = PhoneHarness.Start(prepareDevice: device => File.WriteAllText(Path.Combine(device, "contacts.json"),
                 "[{\"name\": \"山田 花子\", \"phones\": [\"090-0000-0000\"], \"emails\": [\"hanako@example.jp\"]}]"));
-            Register(phone);
+            phone.Register();
 
             phone.Send("tap 1");
             Assert.Contains("ご注意ください", phone.Send("tap \"防犯ブザー設定\""));
@@ -179,7 +179,7 @@ namespace AlreVia.Tests
         public void J36_HomeChannelsFollowTheirSettings()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             phone.Send("tap 1");
             phone.Send("tap \"コンテンツの表示設定\"");
@@ -205,7 +205,7 @@ namespace AlreVia.Tests
             string oldId, state;
             using (var oldPhone = PhoneHarness.Start())
             {
-                Register(oldPhone);
+                oldPhone.Register();
                 oldId = (string)User(oldPhone)["Settings"]["user_id"];
                 oldPhone.Send("tap 1");
                 oldPhone.Send("tap \"データ移行設定(機種変更前)\"");
@@ -224,7 +224,7 @@ namespace AlreVia.Tests
 
             // The new phone talks to the same service: its server starts from what the old one stored.
             using var newPhone = PhoneHarness.Start(data => File.WriteAllText(Path.Combine(data, "state.json"), state));
-            Register(newPhone);
+            newPhone.Register();
             Assert.DoesNotContain($"<string name=\"USER_ID\">{oldId}</string>", Prefs(newPhone));
             newPhone.Send("tap 1");
             newPhone.Send("tap \"データ引き継ぎ(機種変更後)\"");
@@ -245,7 +245,7 @@ namespace AlreVia.Tests
         public void J37_HelpAndBundledPagesOpen()
         {
             using var phone = PhoneHarness.Start();
-            Register(phone);
+            phone.Register();
 
             var menu = phone.Send("tap 1");
             Assert.Contains("label: 1.0(1)", menu);
@@ -262,18 +262,6 @@ namespace AlreVia.Tests
             Assert.Contains("file:///android_asset/Content/contact.html", phone.Send("tap \"お問い合わせ\""));
         }
 
-        /// <summary>Registers a new user through the welcome pages (千代田区 as my area) and reaches the home tab.</summary>
-        static void Register(PhoneHarness phone)
-        {
-            phone.Send("tap \"次へ\"");
-            phone.Send("toggle 3");
-            phone.Send("tap \"次へ\"");
-            phone.Send("pick 1 東京都");
-            phone.Send("pick 2 1990年");
-            phone.Send("pick 3 女性");
-            phone.Send("tap \"はじめる\"");
-            Assert.Contains("page: HomePage", phone.Send("wait 2"));
-        }
 
         /// <summary>Menu → buzzer settings (agreeing to the caution) → the first mail slot, entered by hand.</summary>
         static void AddMailAddress(PhoneHarness phone, string name, string address)
