@@ -156,12 +156,7 @@ namespace AndroidX.Core.Content
     {
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
         {
-            var uri = "content://" + authority + "/files" + file.AbsolutePath;
-            lock (AndroidDevice.SharedFiles)
-            {
-                AndroidDevice.SharedFiles[uri] = file.AbsolutePath;
-            }
-            return Android.Net.Uri.Parse(uri);
+            return Android.Net.Uri.Parse("content://" + authority + "/files" + file.AbsolutePath);
         }
     }
 }

@@ -80,14 +80,10 @@ namespace Firebase.Messaging
         }
     }
 
-    /// <summary>The app's receiver of push messages and token changes.</summary>
+    /// <summary>The app's receiver of push messages.</summary>
     public class FirebaseMessagingService : Android.App.Service
     {
         public virtual void OnMessageReceived(RemoteMessage message)
-        {
-        }
-
-        public virtual void OnNewToken(string token)
         {
         }
     }

@@ -355,27 +355,67 @@ namespace Android.Widget
         internal int Position { get; private set; }
         internal MediaController Controller { get; private set; }
 
+        /// <summary>The source could not be read: the view plays nothing until it gets another.</summary>
+        private bool failed;
+
         public void SetVideoPath(string path) => Open(path);
         public void SetVideoURI(Android.Net.Uri uri) => Open(uri?.ToString());
 
-        /// <summary>Opens the source; the player reports Prepared on the main loop.</summary>
+        private static readonly System.Net.Http.HttpClient Http = new System.Net.Http.HttpClient();
+
+        /// <summary>
+        /// Opens the source: the player reads it and reports Prepared on the main loop, or, when an address does not
+        /// answer with the video, shows the platform's message, whose OK ends playback.
+        /// </summary>
         private void Open(string source)
         {
             Source = source;
             IsPlaying = false;
             Position = 0;
-            MainLoop.Post(() =>
+            failed = false;
+            Readable(source).ContinueWith(read => MainLoop.Post(() =>
             {
-                if (Source == source)
+                if (Source != source)
+                {
+                    return;
+                }
+                if (read.Result)
                 {
                     Prepared?.Invoke(this, EventArgs.Empty);
+                    return;
                 }
-            });
+                failed = true;
+                IsPlaying = false;
+                new Android.App.AlertDialog.Builder(Context)
+                    .SetMessage("この動画を再生できません。")
+                    .SetPositiveButton("OK", (s, e) => Completion?.Invoke(this, EventArgs.Empty))
+                    .SetCancelable(false)
+                    .Show();
+            }));
+        }
+
+        private static async System.Threading.Tasks.Task<bool> Readable(string source)
+        {
+            if (source == null || !source.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
+            try
+            {
+                using (var response = await Http.GetAsync(source, System.Net.Http.HttpCompletionOption.ResponseHeadersRead))
+                {
+                    return response.IsSuccessStatusCode;
+                }
+            }
+            catch (System.Net.Http.HttpRequestException)
+            {
+                return false;
+            }
         }
 
         public void Start()
         {
-            IsPlaying = Source != null;
+            IsPlaying = Source != null && !failed;
         }
 
         public void Pause()

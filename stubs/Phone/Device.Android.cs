@@ -83,8 +83,7 @@ namespace Phone
             foreach (var message in messages)
             {
                 var data = (message["data"] as JsonObject ?? new JsonObject()).ToDictionary(p => p.Key, p => p.Value is JsonValue v ? v.ToString() : p.Value?.ToJsonString());
-                var notification = message["notification"];
-                AndroidDevice.DeliverPush(data, (string)notification?["title"], (string)notification?["body"], (string)message["from"]);
+                AndroidDevice.DeliverPush(data, (string)message["from"]);
             }
             return true;
         }

@@ -286,14 +286,19 @@ namespace Phone
         Target Find(string what)
         {
             var targets = lastScreen?.Targets ?? new List<Target>();
+            Target found;
             if (int.TryParse(what, out var n))
             {
-                return targets.FirstOrDefault(t => t.Number == n) ?? throw new CommandException($"there is no [{n}] on the screen");
+                found = targets.FirstOrDefault(t => t.Number == n) ?? throw new CommandException($"there is no [{n}] on the screen");
             }
-            var text = Unquote(what);
-            return targets.FirstOrDefault(t => t.Text == text)
-                ?? targets.FirstOrDefault(t => t.Text.Contains(text))
-                ?? throw new CommandException($"nothing on the screen says \"{text}\"");
+            else
+            {
+                var text = Unquote(what);
+                found = targets.FirstOrDefault(t => t.Text == text)
+                    ?? targets.FirstOrDefault(t => t.Text.Contains(text))
+                    ?? throw new CommandException($"nothing on the screen says \"{text}\"");
+            }
+            return found.Disabled ? throw new CommandException($"[{found.Number}] is disabled") : found;
         }
 
         static (string Text, Action Tap) Choose(List<(string Text, Action Tap)> rows, string item)

@@ -23,6 +23,8 @@ namespace Phone
         public object Edit;
         /// <summary>The list `select` picks a row of.</summary>
         public List<(string Text, Action Tap)> Rows;
+        /// <summary>It or a view it is in is disabled: it takes no touch.</summary>
+        public bool Disabled;
     }
 
     class Screen
@@ -48,6 +50,9 @@ namespace Phone
         /// <summary>Set while something covers the page (a dialog, another app): its elements show without numbers.</summary>
         public bool Covered;
 
+        /// <summary>Set while walking the views inside a disabled one.</summary>
+        bool disabled;
+
         Target Number(string kind, string label, Action tap = null, object edit = null)
         {
             if (Covered)
@@ -55,9 +60,9 @@ namespace Phone
                 Line(kind + (string.IsNullOrEmpty(label) ? "" : ": " + label));
                 return new Target { Text = label ?? "" };
             }
-            var target = new Target { Number = Targets.Count + 1, Text = label ?? "", Tap = tap, Edit = edit };
+            var target = new Target { Number = Targets.Count + 1, Text = label ?? "", Tap = tap, Edit = edit, Disabled = disabled };
             Targets.Add(target);
-            Line($"[{target.Number}] {kind}" + (string.IsNullOrEmpty(label) ? "" : ": " + label));
+            Line($"[{target.Number}] {kind}" + (string.IsNullOrEmpty(label) ? "" : ": " + label) + (disabled ? " (disabled)" : ""));
             return target;
         }
 
@@ -119,6 +124,12 @@ namespace Phone
         void Walk(Element e)
         {
             if (e == null || e is VisualElement ve && !ve.IsVisible) return;
+            if (!disabled && e is VisualElement off && !off.IsEnabled)
+            {
+                disabled = true;
+                try { Walk(e); } finally { disabled = false; }
+                return;
+            }
             if (Other(e)) return;
             switch (e)
             {

@@ -1,6 +1,6 @@
 // Stands in for the service's published content: the files of www as the app host, its /cdn and the action site
 // (/action) serve them, with files in the data folder's www laid over them and links to those hosts pointed here;
-// tokyo.zip packed from the area files; blank pictures and documents for the paths www/placeholders.txt lists; and
+// tokyo.zip packed from the area files; blank pictures, documents and media for the paths www/placeholders.txt lists; and
 // the incident lists, generated from the incident database (db/incidents.json) with each incident's area shape
 // taken from the area files.
 using System.Buffers.Binary;
@@ -65,7 +65,8 @@ public class Content
         }
         if (placeholders.Contains(path))
         {
-            return path.EndsWith(".pdf") ? Results.Bytes(BlankPdf(), "application/pdf") : Results.Bytes(BlankPng(48), "image/png");
+            return path.EndsWith(".pdf") ? Results.Bytes(BlankPdf(), "application/pdf")
+                : path.EndsWith(".png") ? Results.Bytes(BlankPng(48), "image/png") : Results.Bytes(Array.Empty<byte>(), Type(path));
         }
         // Pages of the action site are named without an extension (tokushu, alrevia/notice/1).
         var body = Find(path);
@@ -96,6 +97,8 @@ public class Content
         ".html" => "text/html; charset=utf-8",
         ".png" => "image/png",
         ".pdf" => "application/pdf",
+        ".mp4" => "video/mp4",
+        ".mp3" => "audio/mpeg",
         _ => "text/plain; charset=utf-8",
     };
 

@@ -59,15 +59,13 @@ namespace Server
             }
         }
 
-        /// <summary>A Firebase message as a device receives it: what the notification shows, and its data (all strings).</summary>
+        /// <summary>A Firebase data message as a device receives it: the title, body and channel are in its data (all strings).</summary>
         public static JsonObject Fcm(string title, string body, string channel, JsonObject data)
         {
             data["title"] ??= title;
-            return new JsonObject
-            {
-                ["notification"] = new JsonObject { ["title"] = title, ["body"] = body, ["android_channel_id"] = channel },
-                ["data"] = data,
-            };
+            data["body"] = body;
+            data["android_channel_id"] = channel;
+            return new JsonObject { ["data"] = data };
         }
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 namespace AlreVia.Tests
 {
     /// <summary>
-    /// J40–J45 (shared/jobs.md A9, with the viewers of A10 they open): the content channels of the home carousel,
+    /// J40–J45, with the viewers they open: the content channels of the home carousel,
     /// as a newly registered user reaches them from the channel buttons.
     /// </summary>
     public class ChannelJobTests
@@ -15,12 +15,13 @@ namespace AlreVia.Tests
         [Fact]
         public void J40_InvestigationListOpensACaseThatPlaysItsVideoAndCallsTheStation()
         {
-            // The first case gets a video section (an .mp4 under files/).
+            // The first case gets a video section (an .mp4 under files/, served).
             using var phone = PhoneHarness.StartRegistered(data =>
             {
                 var cases = JsonNode.Parse(File.ReadAllText(Path.Combine(PhoneHarness.RepositoryRoot(), "stubs", "Server", "www", "json", "investigation.json")));
                 cases[0]["detail"].AsArray().Add(new JsonObject { ["id"] = 13, ["sort_order"] = 3, ["title"] = "防犯カメラの映像", ["body"] = "犯人が映っています。", ["image_url"] = "investigation/1/movie.mp4" });
                 File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(data, "www", "json")).FullName, "investigation.json"), cases.ToJsonString());
+                File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(data, "www", "files", "investigation", "1")).FullName, "movie.mp4"), new byte[0]);
             });
 
             var list = phone.Send("tap \"捜査協力\"");
@@ -96,7 +97,13 @@ namespace AlreVia.Tests
         [Fact]
         public void J43_ActionProgrammePlaysTheDaysVideoAndOpensItsListsAndDocuments()
         {
-            using var phone = PhoneHarness.StartRegistered();
+            // The e-learning list gets a lesson whose movie the server lacks.
+            using var phone = PhoneHarness.StartRegistered(data =>
+            {
+                var action = JsonNode.Parse(File.ReadAllText(Path.Combine(PhoneHarness.RepositoryRoot(), "stubs", "Server", "www", "action", "json", "action.json")));
+                action["elearnings"][0]["contents"].AsArray().Add(new JsonObject { ["title"] = "架空料金請求詐欺", ["description"] = "消えた動画", ["img"] = "images/elearning/1.png", ["link_type"] = 0, ["url"] = "movies/none.mp4", ["time"] = "1分" });
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(data, "www", "action", "json")).FullName, "action.json"), action.ToJsonString());
+            });
 
             var channel = phone.Send("tap \"防犯アクション\"");
             var side = DateTime.Now.Day % 2 != 0 ? "left" : "right";
@@ -109,6 +116,21 @@ namespace AlreVia.Tests
             Assert.DoesNotContain("playing video", phone.Send("back"));
             phone.Send("wait 0.5"); // the app takes one tap each half second
 
+            phone.Send("tap \"特殊詐欺まるわかりコンテンツ\"");
+            phone.Send("wait 0.5");
+            phone.Send("tap \"家族をかたる電話の手口\"");
+            Assert.Contains("playing video: " + phone.Server + "/action/movies/elearning1.mp4", phone.Send("tap \"はい\""));
+            phone.Send("back");
+            phone.Send("wait 0.5");
+            phone.Send("tap \"消えた動画\"");
+            var missing = phone.Send("tap \"はい\"");
+            Assert.Contains("この動画を再生できません。", missing);
+            Assert.DoesNotContain("playing video", missing);
+            phone.Send("tap \"OK\"");
+            phone.Send("back");
+            phone.Send("back");
+            phone.Send("wait 0.5");
+
             var notices = phone.Send("tap \"最新情報\"");
             Assert.Contains("page: ActionListPage \"最新情報一覧\"", notices);
             Assert.Contains("list: 3 rows", notices);
@@ -116,6 +138,20 @@ namespace AlreVia.Tests
             Assert.Contains("handed to another app: browser: " + phone.Server + "/action/alrevia/notice/3", phone.Send("select 1 年末年始の防犯対策"));
             Assert.Equal(1, Points(phone, "Action"));
             phone.Send("back");
+
+            // The archive videos, the sound and the efforts document are handed to the browser, and served.
+            var served = new System.Collections.Generic.HashSet<string>();
+            foreach (var (list, row) in new[] { ("動画コーナー", "息子をかたる電話"), ("動画コーナー", "還付金詐欺の手口"), ("犯人の音声コーナー", "詐欺電話の音声"), ("参加企業情報", "コンビニでの声かけ") })
+            {
+                phone.Send("wait 0.5");
+                phone.Send($"tap \"{list}\"");
+                phone.Send("wait 0.5");
+                var url = Regex.Match(phone.Send($"select 1 {row}"), @"handed to another app: browser: (\S+)").Groups[1].Value;
+                phone.Get(url.Substring(phone.Server.Length));
+                served.Add(url);
+                phone.Send("back");
+            }
+            Assert.Equal(4, served.Count);
             phone.Send("wait 0.5");
 
             Assert.Contains("参加企業一覧.pdf typ=application/pdf", phone.Send("tap \"参加企業一覧\""));

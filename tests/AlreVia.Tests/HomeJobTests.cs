@@ -8,7 +8,7 @@ using Xunit;
 namespace AlreVia.Tests
 {
     /// <summary>
-    /// J11–J18 (shared/jobs.md A2): the home tab's channels, its top view and what opens from it, as a user
+    /// J11–J18: the home tab's channels, its top view and what opens from it, as a user
     /// registered for 千代田区 sees them.
     /// </summary>
     public class HomeJobTests

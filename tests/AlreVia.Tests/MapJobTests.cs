@@ -5,7 +5,7 @@ using Xunit;
 namespace AlreVia.Tests
 {
     /// <summary>
-    /// J19–J21, J23, J25 (shared/jobs.md A2/A3): the Map tab with its crime, suspicious-person and fraud layers,
+    /// J19–J21, J23, J25: the Map tab with its crime, suspicious-person and fraud layers,
     /// the convenience-store, police and route overlays, and sharing a position, as a user registered for
     /// 千代田区 sees them.
     /// </summary>

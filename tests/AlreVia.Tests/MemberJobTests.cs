@@ -10,7 +10,7 @@ using Xunit;
 namespace AlreVia.Tests
 {
     /// <summary>
-    /// J26–J29 and J31 (shared/jobs.md A6): ココ通知, members sharing where they are. The other member is a second phone
+    /// J26–J29 and J31: ココ通知, members sharing where they are. The other member is a second phone
     /// against the same server, or a user of the service made through the server's own API, whose device token the
     /// server queues Firebase messages for (/fcm/queue).
     /// </summary>
@@ -77,6 +77,11 @@ namespace AlreVia.Tests
             Assert.Contains("(35.6812, 139.7671)", map);
             Assert.Contains("label: ついたよ", map);
 
+            // Answered from the ココ通知 history, which lists the answer as soon as it is back.
+            phone.Send("tap 1");
+            phone.Send("tab 4");
+            phone.Send("tap \"通知履歴\"");
+            Assert.Contains("page: MembarMapPage", phone.Send("select 9 ついたよ"));
             phone.Send("gps 35.6895 139.6917");
             phone.Send("tap \"返信する\"");
             Assert.Matches(@"label: 花子\s+\[\d+\] checkbox: \[x\]", phone.Send("tap \"OKです\""));
@@ -91,9 +96,7 @@ namespace AlreVia.Tests
                 Assert.Equal(hanako, db.ExecuteScalar<string>("select UserId from MemberCall"));
             }
             phone.Send("back");
-            phone.Send("back");
-            phone.Send("tab 4");
-            var history = phone.Send("tap \"通知履歴\"");
+            var history = phone.Send("back");
             Assert.Matches(@"label: 受信\s+label: [^\n]+\s+label: 花子さんが「ついたよ」を発信しました。", history);
             Assert.Matches(@"label: 送信\s+label: [^\n]+\s+label: 名無しさんが「OKです」を発信しました。", history);
         }

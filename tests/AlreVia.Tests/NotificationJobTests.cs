@@ -10,7 +10,7 @@ using Xunit;
 namespace AlreVia.Tests
 {
     /// <summary>
-    /// J4 to J10 (shared/jobs.md): the main tabs, push registration, pushes and area notifications
+    /// J4 to J10: the main tabs, push registration, pushes and area notifications
     /// opened from the shade, the push history and the incident map, as a registered user sees them.
     /// </summary>
     public class NotificationJobTests
@@ -44,14 +44,38 @@ namespace AlreVia.Tests
         }
 
         [Fact]
-        public void J6_IncidentPushAndJoinLinkOpenTheirPages()
+        public void J6_PushesReceivedWhileClosedAndJoinLinkOpenTheirPages()
         {
             using var phone = PhoneHarness.Start();
             phone.Register();
+            var me = (string)User(phone)["Settings"]["user_id"];
+            phone.Send("tap 1");
+            phone.Send("tap \"アプリ起動時設定\"");
+            phone.Send("toggle 3");
+            phone.Send("back");
+            phone.Send("back");
+            Assert.Contains("(home screen", phone.Send("back"));
 
+            // While the app is closed: a ココ通知 from another user, then an incident push.
+            var other = PostJson(phone, "/register/device", "{\"user_id\":\"\",\"lang\":\"ja\",\"os\":2,\"device_token\":\"\",\"push_enable\":1,\"push_city_codes\":[]}");
+            var sender = (string)JsonNode.Parse(other)["user_id"];
+            PostJson(phone, "/register/member", $"{{\"user_id\":\"{sender}\",\"nick_name\":\"はなこ\",\"avatar\":5,\"send_type\":2,\"latitude\":35.6812,\"longitude\":139.7671,\"members\":[\"{me}\"]}}");
             phone.Post("/actionadmin/push/incident?id=1001");
-            Assert.Contains("notifications: 1", phone.Send("wait 2"));
-            Assert.Contains("丸の内一丁目における強盗事件", phone.Send("notifications"));
+            Assert.Contains("notifications: 2", phone.Send("wait 2"));
+            var coco = phone.Send("open 1");
+            Assert.Contains("page: MembarMapPage", coco);
+            Assert.Contains("(35.6812, 139.7671)", coco);
+            Assert.Contains("avatar_5.png", coco);
+            Assert.Contains("label: ついたよ", coco);
+            Assert.Contains("4 ココ通知 (!)", phone.Send("back"));
+            phone.Send("tab 4");
+            Assert.Contains("はなこさんが「ついたよ」を発信しました。", phone.Send("tap \"通知履歴\""));
+            phone.Send("tab 1");
+            Assert.Contains("list: 1 rows", phone.Send("tap 2"));
+
+            // The app closed again, with the buzzer as its start tab: the incident push opens its map.
+            phone.Send("back");
+            phone.Send("back");
             var map = phone.Send("open 1");
             Assert.Contains("page: PushMapPage \"千代田区丸の内一丁目における強盗事件の発生(強盗)\"", map);
             Assert.Contains("polygon:", map);
@@ -137,6 +161,14 @@ namespace AlreVia.Tests
             var shared = phone.Send("tap \"共有\"");
             Assert.Contains("share:", shared);
             Assert.Contains("通行人が刃物のようなものを示され現金を奪われる強盗事件が発生しました", shared);
+
+            // Opened from the push history, the page shares the text it loaded.
+            phone.Send("back");
+            phone.Post("/actionadmin/push/incident?id=1001");
+            phone.Send("wait 2");
+            phone.Send("tap 2");
+            Assert.Contains("page: PushMapPage", phone.Send("select 2 強盗"));
+            Assert.Contains("extra.TEXT=丸の内一丁目の路上で", phone.Send("tap \"共有\""));
         }
 
 

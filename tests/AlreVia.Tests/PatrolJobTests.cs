@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AlreVia.Tests
 {
-    /// <summary>J22 patrol, J22b city activity, J24 Inco room (shared/jobs.md A4, A5), run through the phone.</summary>
+    /// <summary>J22 patrol, J22b city activity, J24 Inco room, run through the phone.</summary>
     public class PatrolJobTests
     {
 

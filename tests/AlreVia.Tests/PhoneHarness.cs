@@ -121,6 +121,22 @@ namespace AlreVia.Tests
             return Screen = ReadScreen(command);
         }
 
+        /// <summary>Quits the phone and starts it again on the same storage: the app's next start.</summary>
+        public void Restart()
+        {
+            phone.StandardInput.WriteLine("quit");
+            phone.StandardInput.Flush();
+            phone.WaitForExit();
+            phone.Dispose();
+            lock (output)
+            {
+                while (!ended) Monitor.Wait(output);
+                output.Clear();
+                ended = false;
+            }
+            StartPhone();
+        }
+
         /// <summary>GET on the server (e.g. "/json/app.json"); the body, or throws on a non-2xx status.</summary>
         public string Get(string path)
         {

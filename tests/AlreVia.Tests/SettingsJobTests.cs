@@ -7,7 +7,7 @@ using Xunit;
 namespace AlreVia.Tests
 {
     /// <summary>
-    /// J30 to J39 (shared/jobs.md A7, A8): the security buzzer and the anti-groping alarm, and the settings reached
+    /// J30 to J39: the security buzzer and the anti-groping alarm, and the settings reached
     /// from the home menu, as a registered user runs them.
     /// </summary>
     public class SettingsJobTests
@@ -56,6 +56,12 @@ namespace AlreVia.Tests
             var stopped = phone.Send("tap 1");
             Assert.Contains("page: RepelPage", stopped);
             Assert.DoesNotContain("playing:", stopped);
+
+            // The second item (no sound) is disabled: it takes no tap.
+            Assert.Contains("[2] ClickableView (disabled)", phone.Send("select 1 2"));
+            Assert.Contains("[2] is disabled", phone.Send("tap 2"));
+            Assert.DoesNotContain("playing:", phone.Screen);
+            Assert.Single(Outbox(phone));
         }
 
         [Fact]
@@ -130,9 +136,12 @@ namespace AlreVia.Tests
             phone.Send("tap \"エリア通知設定\"");
             phone.Send("toggle \"エリア通知を受信する\"");
             Assert.Contains("IS_ARROWED_AREA_NOTIFICATION\" value=\"false\"", Prefs(phone));
+            phone.Restart();
             phone.Send("gps 35.658 139.7016");
             Assert.Contains("the notification shade is empty", phone.Send("notifications"));
 
+            phone.Send("tap 1");
+            phone.Send("tap \"エリア通知設定\"");
             phone.Send("toggle \"エリア通知を受信する\"");
             Assert.Contains("渋谷駅周辺でひったくりが多発しています", phone.Send("notifications"));
         }

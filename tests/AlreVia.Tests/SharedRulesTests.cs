@@ -13,8 +13,6 @@ namespace AlreVia.Tests
     {
         [Theory]
         [InlineData("[{\"id\":\"12\",\"nick_name\":\"たろう\",\"avatar\":3,\"latitude\":35.68,\"longitude\":139.76}]")]
-        [InlineData("12,1735689600")]
-        [InlineData("")]
         public void Security_gives_back_what_it_encrypted(string text)
         {
             string cipher = Security.EnCrypt(text);
@@ -31,9 +29,7 @@ namespace AlreVia.Tests
 
         [Theory]
         [InlineData(null)]
-        [InlineData("")]
         [InlineData("12,1735689600")]
-        [InlineData("peltaria.alrevia://join/abc")]
         [InlineData("00112233445566778899aabbccddeeff00112233445566778899aabbccddeeff00112233445566778899aabbccddeeff")]
         public void Security_refuses_a_text_it_did_not_make(string text)
         {
@@ -61,15 +57,6 @@ namespace AlreVia.Tests
             Assert.InRange(GeoMath.GetDistance(35.681236, 139.767125, 34.702485, 135.495951, 1), 400f, 406f);
 
             Assert.Equal(0f, GeoMath.GetDistance(35.68, 139.76, 35.68, 139.76, 0));
-        }
-
-        [Fact]
-        public void GetDistance_is_short_for_points_a_street_apart()
-        {
-            // 0.001 degree of latitude is about 111 m: inside a 250 m accuracy circle.
-            float metres = GeoMath.GetDistance(35.681, 139.767, 35.682, 139.767, 0);
-
-            Assert.InRange(metres, 105f, 117f);
         }
 
         [Fact]

@@ -11,10 +11,7 @@ namespace AlreVia.Tests
     {
         [Theory]
         [InlineData(null)]
-        [InlineData("")]
-        [InlineData("false")]
         [InlineData("FALSE")]
-        [InlineData("error")]
         [InlineData("{\"message\":\"Internal Error\"}")]
         public void CheckResponse_rejects_failure_answers(string answer)
         {

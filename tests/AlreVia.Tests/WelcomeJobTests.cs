@@ -4,7 +4,7 @@ using Xunit;
 
 namespace AlreVia.Tests
 {
-    /// <summary>J3b (shared/jobs.md): a new user registers through the welcome pages and reaches the main tabs.</summary>
+    /// <summary>J3b: a new user registers through the welcome pages and reaches the main tabs.</summary>
     public class WelcomeJobTests
     {
         [Fact]

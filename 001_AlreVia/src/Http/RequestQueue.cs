@@ -18,21 +18,5 @@ namespace AlreVia.Http
         {
             Records.Enqueue(record);
         }
-
-        /// <summary>
-        /// 送信待ちを古い順に summary/patrol へ送る。送れなかったものから後は残して false を返す
-        /// </summary>
-        public async Task<bool> SendsAsync()
-        {
-            while (Records.TryPeek(out PatrolRecord record))
-            {
-                if (!WebRequest.CheckResponse(await WebRequest.PostAsync(WebRequest.GetUrl("summary/patrol", false), record.Json)))
-                {
-                    return false;
-                }
-                Records.TryDequeue(out record);
-            }
-            return true;
-        }
     }
 }

@@ -33,15 +33,14 @@ namespace AlreVia.Pages
 			return true;
         }
 
-        void Handle_OnChanged(object sender, ToggledEventArgs e)
+        async void Handle_OnChanged(object sender, ToggledEventArgs e)
         {
             // The setting is saved before it is read back, so the branch follows the new switch
             // state. Turning alerts off starts monitoring with an empty list.
             Config.UserSettings.ChangeIsArrowedAreaNotification(((CustomSwitchCell)sender).On);
             if (Config.UserSettings.IS_ARROWED_AREA_NOTIFICATION)
             {
-                ((IGeofence)DependencyService.Get<IGeofence>())
-                    .StartGeofence(App.GeofenceList);
+                await App.LoadingAsync(true);
             }
             else
             {

@@ -60,6 +60,13 @@ namespace AlreVia.Pages
             }
         }
 
+        // 初回表示と送受信時の再読込（画面更新はメインスレッド）
+        public override Task<bool> Refresh()
+        {
+            Device.BeginInvokeOnMainThread(RefreshHisyory);
+            return Task.FromResult(true);
+        }
+
         // プッシュ履歴の更新
         public void RefreshHisyory()
         {

@@ -206,7 +206,7 @@ namespace AlreVia.Pages
 
                 IsNowLoading = true;
                 // Both timers started by StartTimer return this flag, so clearing it stops them at
-                // their next tick. It is cleared before FinishPatrol so no 20-second save runs
+                // their next tick. It is cleared before PatrolFinish so no 20-second save runs
                 // while the finish is in progress.
                 isTimerRunning = false;
 
@@ -242,7 +242,7 @@ namespace AlreVia.Pages
                     Longitude = position.Longitude,
                     Status = PatrolStatus.Start
                 });
-                // The active session is also kept in App.Settings, outside this page.
+                // The active session is also kept in UserSettings, outside this page.
                 UserSettings.CurrentPatrolSession = PatrolSession;
 
                 // 地図にピン
@@ -482,9 +482,9 @@ namespace AlreVia.Pages
             // The point is written to the local database before sending. When no usable position
             // is available, nothing is stored and false is returned. When sending fails, the
             // stored row remains and false is returned.
-            if (await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3)) is Position position && !position.IsError)
+            if (await Functions.GetCurrentLocation() is Position position && !position.IsError)
             {
-                new DBPatrolLocation().SaveItem(new PatrolLocation
+                await App.DatabaseHelper.InsertAsync(new Patrol
                 {
                     PatrolSession = PatrolSession,
                     Latitude = position.Latitude,

@@ -46,7 +46,7 @@ namespace AlreVia.Utils
             {
                 case "map":
                 case "incident":
-                    App.GetCurrentPage()?.Navigation.PushAsync(new PushMapPage(type, message, "", Int32.Parse(id)), App.Animation);
+                    ShowModal(new PushMapPage(type, message, "", Int32.Parse(id)));
                     break;
                 case "news":
                     Browser.OpenAsync(Http.WebRequest.GetActionUrl("/alrevia/notice/" + id, false));

@@ -26,7 +26,7 @@ namespace AlreVia.Droid.Service
             int.TryParse(Value("message_type"), out var sendType);
             int.TryParse(Value("avatar"), out var avatar);
             var type = Value("type");
-            var title = message.GetNotification()?.Title;
+            var title = message.GetNotification()?.Title ?? Value("title");
 
             //受信履歴へ (管理システム send_type 0 / ココ通知 1～)
             var store = new PushExtentionService();

@@ -16,9 +16,6 @@ namespace Android.StandIn
         private static readonly Dictionary<Activity, (Activity Caller, int RequestCode)> ResultTargets = new Dictionary<Activity, (Activity, int)>();
         private static readonly Dictionary<Type, Service> RunningServices = new Dictionary<Type, Service>();
         private static readonly List<Handoff> HandoffList = new List<Handoff>();
-        private static readonly List<Intent> BroadcastList = new List<Intent>();
-        private static readonly List<Intent> ServiceStartList = new List<Intent>();
-        private static readonly List<Intent> ActivityStartList = new List<Intent>();
         private static int startId;
 
         /// <summary>The activities of the app's task, bottom first, not counting finished ones.</summary>
@@ -41,54 +38,6 @@ namespace Android.StandIn
                 lock (ActivityStack)
                 {
                     return ActivityStack.LastOrDefault(a => !a.IsFinishing);
-                }
-            }
-        }
-
-        /// <summary>Every intent that started (or was delivered to) one of the app's activities, oldest first.</summary>
-        public static IReadOnlyList<Intent> StartedActivities
-        {
-            get
-            {
-                lock (ActivityStartList)
-                {
-                    return ActivityStartList.ToList();
-                }
-            }
-        }
-
-        /// <summary>Every intent that started one of the app's services, oldest first.</summary>
-        public static IReadOnlyList<Intent> StartedServices
-        {
-            get
-            {
-                lock (ServiceStartList)
-                {
-                    return ServiceStartList.ToList();
-                }
-            }
-        }
-
-        /// <summary>The app's services that are running now.</summary>
-        public static IReadOnlyList<Service> RunningServiceInstances
-        {
-            get
-            {
-                lock (RunningServices)
-                {
-                    return RunningServices.Values.ToList();
-                }
-            }
-        }
-
-        /// <summary>Every broadcast delivered to the app's receivers, oldest first.</summary>
-        public static IReadOnlyList<Intent> Broadcasts
-        {
-            get
-            {
-                lock (BroadcastList)
-                {
-                    return BroadcastList.ToList();
                 }
             }
         }
@@ -135,12 +84,6 @@ namespace Android.StandIn
             StartActivity(Application, new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri)).AddFlags(ActivityFlags.NewTask), null);
         }
 
-        /// <summary>Sends any intent to the app's activities as another app would.</summary>
-        public static void SendIntent(Intent intent)
-        {
-            StartActivity(Application, intent, null);
-        }
-
         /// <summary>The back key: the top activity's OnBackPressed, on the main loop.</summary>
         public static void PressBack()
         {
@@ -163,10 +106,6 @@ namespace Android.StandIn
                     HandoffList.Add(handoff);
                 }
                 return;
-            }
-            lock (ActivityStartList)
-            {
-                ActivityStartList.Add(copy);
             }
             MainLoop.Post(() => LaunchActivity(type, copy, requestCode.HasValue ? from as Activity : null, requestCode ?? 0));
         }
@@ -353,10 +292,6 @@ namespace Android.StandIn
                 return null;
             }
             var copy = new Intent(intent);
-            lock (ServiceStartList)
-            {
-                ServiceStartList.Add(copy);
-            }
             MainLoop.Post(() => ServiceFor(type).OnStartCommand(copy, 0, ++startId));
             return intent.Component;
         }
@@ -397,10 +332,6 @@ namespace Android.StandIn
         internal static void SendBroadcast(Intent intent)
         {
             var type = intent.Component?.ClassType;
-            lock (BroadcastList)
-            {
-                BroadcastList.Add(intent);
-            }
             if (type == null || !typeof(BroadcastReceiver).IsAssignableFrom(type))
             {
                 return;

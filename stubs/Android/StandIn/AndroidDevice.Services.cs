@@ -22,7 +22,6 @@ namespace Android.StandIn
         private static readonly List<VideoView> VideoList = new List<VideoView>();
         internal static readonly Dictionary<string, bool> Torches = new Dictionary<string, bool>();
         internal static readonly HashSet<string> Topics = new HashSet<string>();
-        private static int pushNotificationId = 1000000;
 
         // ---- notifications -----------------------------------------------------------------------------------------
 
@@ -34,18 +33,6 @@ namespace Android.StandIn
                 lock (Shade)
                 {
                     return Shade.ToList();
-                }
-            }
-        }
-
-        /// <summary>The app's notification channels.</summary>
-        public static IReadOnlyList<ChannelInfo> NotificationChannels
-        {
-            get
-            {
-                lock (Channels)
-                {
-                    return Channels.Select(c => new ChannelInfo(c.Id, c.Name, c.Description, (int)c.Importance, c.Sound)).ToList();
                 }
             }
         }
@@ -163,18 +150,6 @@ namespace Android.StandIn
             }
             FireTransition(entered, Geofence.GeofenceTransitionEnter);
             LocationChanged?.Invoke(null, EventArgs.Empty);
-        }
-
-        /// <summary>Sends ENTER for the registered geofence with the request id, wherever the device is.</summary>
-        public static void EnterGeofence(string requestId)
-        {
-            List<RegisteredGeofence> entered;
-            lock (GeofenceList)
-            {
-                entered = GeofenceList.Where(g => g.RequestId == requestId && !g.Expired).ToList();
-                entered.ForEach(g => g.Inside = true);
-            }
-            FireTransition(entered, Geofence.GeofenceTransitionEnter);
         }
 
         internal static void AddGeofences(GeofencingRequest request, PendingIntent pendingIntent)
@@ -333,18 +308,6 @@ namespace Android.StandIn
             }
         }
 
-        /// <summary>The topics the app subscribed to.</summary>
-        public static IReadOnlyList<string> SubscribedTopics
-        {
-            get
-            {
-                lock (Topics)
-                {
-                    return Topics.ToList();
-                }
-            }
-        }
-
         private static string NewToken()
         {
             var bytes = new byte[32];
@@ -355,81 +318,24 @@ namespace Android.StandIn
             return Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_') + ":APA91b" + Guid.NewGuid().ToString("N");
         }
 
-        /// <summary>Makes a new push token and tells the app's messaging service (OnNewToken), as a token refresh does.</summary>
-        public static string RefreshFcmToken()
-        {
-            string token;
-            lock (Gate)
-            {
-                token = NewToken();
-                Directory.CreateDirectory(DataDirectory);
-                File.WriteAllText(Path.Combine(DataDirectory, "fcm_token"), token);
-            }
-            var service = MessagingServiceType();
-            if (service != null)
-            {
-                MainLoop.Post(() => ((Firebase.Messaging.FirebaseMessagingService)ServiceFor(service)).OnNewToken(token));
-            }
-            return token;
-        }
-
         private static Type MessagingServiceType() =>
             AppTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t));
 
         /// <summary>
-        /// Delivers a push message as the Firebase SDK does. A message with a title or body, while no activity of the app is
-        /// in front or the app has no messaging service, is shown as a notification whose tap opens the launcher activity
-        /// with the data as string extras. Otherwise the app's messaging service gets it (OnMessageReceived). A data-only
-        /// message for an app without a messaging service is dropped.
+        /// Delivers a data message as the Firebase SDK does: the app's messaging service gets it (OnMessageReceived),
+        /// whether the app is in front, in the background or closed. An app without a messaging service drops it.
         /// </summary>
-        public static PushOutcome DeliverPush(IDictionary<string, string> data, string title = null, string body = null, string from = null)
+        public static void DeliverPush(IDictionary<string, string> data, string from = null)
         {
             var service = MessagingServiceType();
-            var foreground = CurrentActivity?.IsResumed == true;
-            if ((title != null || body != null) && (!foreground || service == null))
-            {
-                const string fallback = "fcm_fallback_notification_channel";
-                if (SdkInt >= 26 && NotificationManager.GetNotificationChannel(fallback) == null)
-                {
-                    NotificationManager.CreateNotificationChannel(new NotificationChannel(fallback, "Miscellaneous", NotificationImportance.Default));
-                }
-                var launch = new Intent(Application, LauncherActivity).AddFlags(ActivityFlags.ClearTop);
-                foreach (var pair in data)
-                {
-                    launch.Put(pair.Key, pair.Value);
-                }
-                var notification = new Notification
-                {
-                    ChannelId = fallback,
-                    Title = title ?? ApplicationLabel,
-                    Text = body,
-                    AutoCancel = true,
-                    ContentIntent = new PendingIntent(PendingIntent.Kind.Activity, 0, new[] { launch }),
-                };
-                PostNotification(System.Threading.Interlocked.Increment(ref pushNotificationId), notification);
-                return PushOutcome.Shown;
-            }
             if (service == null)
             {
                 LogLines.Add("W/FirebaseMessaging: no service for message from " + from);
-                return PushOutcome.Dropped;
+                return;
             }
-            var message = new Firebase.Messaging.RemoteMessage(from, data, title, body);
+            var message = new Firebase.Messaging.RemoteMessage(from, data, null, null);
             MainLoop.Post(() => ((Firebase.Messaging.FirebaseMessagingService)ServiceFor(service)).OnMessageReceived(message));
-            return PushOutcome.Delivered;
         }
-    }
-
-    public enum PushOutcome
-    {
-        /// <summary>The app's messaging service got it.</summary>
-        Delivered,
-
-        /// <summary>The SDK showed it as a notification.</summary>
-        Shown,
-
-        /// <summary>Nothing took it.</summary>
-        Dropped,
     }
 
     /// <summary>A notification in the shade.</summary>
@@ -466,31 +372,7 @@ namespace Android.StandIn
             notification.ContentIntent?.Send();
         }
 
-        /// <summary>The user swipes it away.</summary>
-        public void Dismiss()
-        {
-            AndroidDevice.RemoveNotification(this);
-        }
-
         public override string ToString() => "[" + Id + "] " + Title + ": " + (BigText ?? Text);
-    }
-
-    public sealed class ChannelInfo
-    {
-        internal ChannelInfo(string id, string name, string description, int importance, string sound)
-        {
-            Id = id;
-            Name = name;
-            Description = description;
-            Importance = importance;
-            Sound = sound;
-        }
-
-        public string Id { get; }
-        public string Name { get; }
-        public string Description { get; }
-        public int Importance { get; }
-        public string Sound { get; }
     }
 
     /// <summary>A dialog on screen: its texts, buttons or list, and an edit field if it has one.</summary>

@@ -230,39 +230,15 @@ namespace Android.StandIn
         internal static readonly Android.Hardware.Camera2.CameraManager CameraManager = new Android.Hardware.Camera2.DeviceCameraManager();
         internal static readonly NotificationManager NotificationManager = new NotificationManager();
         internal static readonly List<UriGrant> UriGrants = new List<UriGrant>();
-        internal static readonly Dictionary<string, string> SharedFiles = new Dictionary<string, string>();
         internal static Java.Lang.Object CurrentDragState;
 
         /// <summary>The device log (Android.Util.Log lines).</summary>
         public static List<string> LogLines { get; } = new List<string>();
 
-        /// <summary>Files the app shared as content URIs, by URI.</summary>
-        public static IReadOnlyDictionary<string, string> SharedFileUris
-        {
-            get
-            {
-                lock (SharedFiles)
-                {
-                    return new Dictionary<string, string>(SharedFiles);
-                }
-            }
-        }
-
         // ---- toasts ----------------------------------------------------------------------------------------------
 
         /// <summary>Every toast shown, oldest first.</summary>
         public static List<string> Toasts { get; } = new List<string>();
-
-        public static string LastToast
-        {
-            get
-            {
-                lock (Toasts)
-                {
-                    return Toasts.LastOrDefault();
-                }
-            }
-        }
 
         internal static void ShowToast(string text)
         {

@@ -1,5 +1,5 @@
 // Stands in for the accessors of android.content.Intent that 002 does not call but the host reads: action, data,
-// type, flags, target and extras, and a way to add extras of any plain type.
+// type, flags, target and extras.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,8 +11,6 @@ namespace Android.StandIn
     {
         public static string Action(this Intent intent) => intent.Action;
 
-        public static string DataString(this Intent intent) => intent.DataUri?.ToString();
-
         public static string MimeType(this Intent intent) => intent.Type;
 
         public static ActivityFlags Flags(this Intent intent) => intent.Flags;
@@ -20,15 +18,9 @@ namespace Android.StandIn
         /// <summary>"package/class" of the component it names, or null.</summary>
         public static string Component(this Intent intent) => intent.Component?.ToString();
 
-        /// <summary>The app's class it names, or null.</summary>
-        public static Type ComponentType(this Intent intent) => intent.Component?.ClassType;
-
         /// <summary>A copy of the extras by key (string, int, long, double, bool, string[], nested Intent ...).</summary>
         public static IReadOnlyDictionary<string, object> Extras(this Intent intent) =>
             intent.ExtrasBundle == null ? new Dictionary<string, object>() : new Dictionary<string, object>(intent.ExtrasBundle.Values);
-
-        /// <summary>Adds an extra of any plain type (string, int, long, double, bool, string[]).</summary>
-        public static Intent PutValue(this Intent intent, string key, object value) => intent.Put(key, value);
 
         public static string Describe(Intent intent)
         {

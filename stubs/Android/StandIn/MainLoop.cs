@@ -55,18 +55,6 @@ namespace Android.StandIn
             }
         }
 
-        /// <summary>When the next callback is due, or null when none waits.</summary>
-        public static TimeSpan? NextDue
-        {
-            get
-            {
-                lock (Gate)
-                {
-                    return Queue.Count == 0 ? (TimeSpan?)null : Queue[0].Due;
-                }
-            }
-        }
-
         /// <summary>Makes the calling thread the main thread, with a synchronization context that posts to the queue.</summary>
         public static void Attach()
         {

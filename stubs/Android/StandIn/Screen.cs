@@ -24,10 +24,6 @@ namespace Android.StandIn
         /// <summary>The main page the activity in front shows, or null.</summary>
         public static Page RootPage => FormsActivity?.FormsPlatform?.Root;
 
-        /// <summary>The modal pages over it, bottom first.</summary>
-        public static IReadOnlyList<Page> ModalPages =>
-            FormsActivity?.FormsPlatform is INavigation navigation ? navigation.ModalStack : new List<Page>();
-
         /// <summary>The top modal page, else the main page.</summary>
         public static Page FrontPage => FormsActivity?.FormsPlatform?.CurrentPage;
 

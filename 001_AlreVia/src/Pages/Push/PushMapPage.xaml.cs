@@ -63,6 +63,7 @@ namespace AlreVia.Pages.Push
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     BindingContext = new { info.Title, info.Body };
+                    IncidentBody = info.Body;
                     MakeIncidentPolygon(info.Geometry);
                     // The zoom depends on the address code length: a code of five or fewer
                     // characters, such as "12345", gives 11, and anything longer gives 15.
