@@ -84,6 +84,7 @@ namespace AlreVia.Tests
             Assert.Contains("page: MembarMapPage", phone.Send("select 9 ついたよ"));
             phone.Send("gps 35.6895 139.6917");
             phone.Send("tap \"返信する\"");
+            phone.Send("wait 0.5"); // the app takes one tap each half second
             Assert.Matches(@"label: 花子\s+\[\d+\] checkbox: \[x\]", phone.Send("tap \"OKです\""));
             phone.Send("tap \"送信する\"");
             phone.Send("tap \"OK\"");
