@@ -88,33 +88,23 @@ namespace Firebase.Messaging
         }
     }
 
-    /// <summary>A push message: its sender, data and the notification part, if any.</summary>
+    /// <summary>A data message: its sender and data. The device delivers data messages only, so it has no notification part.</summary>
     public class RemoteMessage : Java.Lang.Object
     {
-        private readonly Notification notification;
-
-        internal RemoteMessage(string from, IDictionary<string, string> data, string title, string body)
+        internal RemoteMessage(string from, IDictionary<string, string> data)
         {
             From = from;
             Data = new Dictionary<string, string>(data);
-            notification = title == null && body == null ? null : new Notification(title, body);
         }
 
         public IDictionary<string, string> Data { get; }
         public string From { get; }
 
-        public Notification GetNotification() => notification;
+        public Notification GetNotification() => null;
 
         public class Notification : Java.Lang.Object
         {
-            internal Notification(string title, string body)
-            {
-                Title = title;
-                Body = body;
-            }
-
             public string Title { get; }
-            public string Body { get; }
         }
     }
 }

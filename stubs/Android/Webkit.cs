@@ -16,7 +16,6 @@ namespace Android.Webkit
     public partial class WebView
     {
         private const string AssetBase = "file:///android_asset/";
-        private static readonly HttpClient Network = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         private int loads;
 
         /// <summary>The page shown; null before a load succeeds or after one fails.</summary>
@@ -48,7 +47,7 @@ namespace Android.Webkit
                         using (var request = new HttpRequestMessage(HttpMethod.Get, AndroidDevice.WebRoute(url)))
                         {
                             request.Headers.TryAddWithoutValidation("User-Agent", agent);
-                            using (var response = await Network.SendAsync(request))
+                            using (var response = await AndroidDevice.Network.SendAsync(request))
                             {
                                 html = response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : null;
                             }
@@ -104,8 +103,11 @@ namespace Android.StandIn
 {
     public static partial class AndroidDevice
     {
-        /// <summary>Where the device's network sends a web view's request for an address (the host points real hosts at stand-ins).</summary>
+        /// <summary>Where the device's network sends a web or video view's request for an address (the host points real hosts at stand-ins).</summary>
         public static Func<string, string> WebRoute { get; set; } = url => url;
+
+        /// <summary>The device's network connection, as the web and video views use it.</summary>
+        internal static readonly HttpClient Network = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
     }
 
     /// <summary>A page a web view shows: its address, title, visible text and links (text and address as written).</summary>

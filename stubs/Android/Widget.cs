@@ -361,8 +361,6 @@ namespace Android.Widget
         public void SetVideoPath(string path) => Open(path);
         public void SetVideoURI(Android.Net.Uri uri) => Open(uri?.ToString());
 
-        private static readonly System.Net.Http.HttpClient Http = new System.Net.Http.HttpClient();
-
         /// <summary>
         /// Opens the source: the player reads it and reports Prepared on the main loop, or, when an address does not
         /// answer with the video, shows the platform's message, whose OK ends playback.
@@ -402,12 +400,12 @@ namespace Android.Widget
             }
             try
             {
-                using (var response = await Http.GetAsync(source, System.Net.Http.HttpCompletionOption.ResponseHeadersRead))
+                using (var response = await AndroidDevice.Network.GetAsync(AndroidDevice.WebRoute(source), System.Net.Http.HttpCompletionOption.ResponseHeadersRead))
                 {
                     return response.IsSuccessStatusCode;
                 }
             }
-            catch (System.Net.Http.HttpRequestException)
+            catch (Exception e) when (e is System.Net.Http.HttpRequestException || e is System.Threading.Tasks.TaskCanceledException)
             {
                 return false;
             }

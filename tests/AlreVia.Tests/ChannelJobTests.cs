@@ -18,9 +18,8 @@ namespace AlreVia.Tests
             // The first case gets a video section (an .mp4 under files/, served).
             using var phone = PhoneHarness.StartRegistered(data =>
             {
-                var cases = JsonNode.Parse(File.ReadAllText(Path.Combine(PhoneHarness.RepositoryRoot(), "stubs", "Server", "www", "json", "investigation.json")));
-                cases[0]["detail"].AsArray().Add(new JsonObject { ["id"] = 13, ["sort_order"] = 3, ["title"] = "防犯カメラの映像", ["body"] = "犯人が映っています。", ["image_url"] = "investigation/1/movie.mp4" });
-                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(data, "www", "json")).FullName, "investigation.json"), cases.ToJsonString());
+                PhoneHarness.ServeChanged(data, "json/investigation.json", cases =>
+                    cases[0]["detail"].AsArray().Add(new JsonObject { ["id"] = 13, ["sort_order"] = 3, ["title"] = "防犯カメラの映像", ["body"] = "犯人が映っています。", ["image_url"] = "investigation/1/movie.mp4" }));
                 File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(data, "www", "files", "investigation", "1")).FullName, "movie.mp4"), new byte[0]);
             });
 
@@ -98,12 +97,8 @@ namespace AlreVia.Tests
         public void J43_ActionProgrammePlaysTheDaysVideoAndOpensItsListsAndDocuments()
         {
             // The e-learning list gets a lesson whose movie the server lacks.
-            using var phone = PhoneHarness.StartRegistered(data =>
-            {
-                var action = JsonNode.Parse(File.ReadAllText(Path.Combine(PhoneHarness.RepositoryRoot(), "stubs", "Server", "www", "action", "json", "action.json")));
-                action["elearnings"][0]["contents"].AsArray().Add(new JsonObject { ["title"] = "架空料金請求詐欺", ["description"] = "消えた動画", ["img"] = "images/elearning/1.png", ["link_type"] = 0, ["url"] = "movies/none.mp4", ["time"] = "1分" });
-                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(data, "www", "action", "json")).FullName, "action.json"), action.ToJsonString());
-            });
+            using var phone = PhoneHarness.StartRegistered(data => PhoneHarness.ServeChanged(data, "action/json/action.json", action =>
+                action["elearnings"][0]["contents"].AsArray().Add(new JsonObject { ["title"] = "架空料金請求詐欺", ["description"] = "消えた動画", ["img"] = "images/elearning/1.png", ["link_type"] = 0, ["url"] = "movies/none.mp4", ["time"] = "1分" })));
 
             var channel = phone.Send("tap \"防犯アクション\"");
             var side = DateTime.Now.Day % 2 != 0 ? "left" : "right";

@@ -57,9 +57,7 @@ namespace AlreVia.Tests
             Assert.Contains("(home screen", phone.Send("back"));
 
             // While the app is closed: a ココ通知 from another user, then an incident push.
-            var other = PostJson(phone, "/register/device", "{\"user_id\":\"\",\"lang\":\"ja\",\"os\":2,\"device_token\":\"\",\"push_enable\":1,\"push_city_codes\":[]}");
-            var sender = (string)JsonNode.Parse(other)["user_id"];
-            PostJson(phone, "/register/member", $"{{\"user_id\":\"{sender}\",\"nick_name\":\"はなこ\",\"avatar\":5,\"send_type\":2,\"latitude\":35.6812,\"longitude\":139.7671,\"members\":[\"{me}\"]}}");
+            CocoFromAnotherUser(phone, me, 5, 2, 35.6812, 139.7671);
             phone.Post("/actionadmin/push/incident?id=1001");
             Assert.Contains("notifications: 2", phone.Send("wait 2"));
             var coco = phone.Send("open 1");
@@ -94,9 +92,7 @@ namespace AlreVia.Tests
             var me = (string)User(phone)["Settings"]["user_id"];
 
             // Another user sends a ココ通知 to this one.
-            var other = PostJson(phone, "/register/device", "{\"user_id\":\"\",\"lang\":\"ja\",\"os\":2,\"device_token\":\"\",\"push_enable\":1,\"push_city_codes\":[]}");
-            var sender = (string)JsonNode.Parse(other)["user_id"];
-            PostJson(phone, "/register/member", $"{{\"user_id\":\"{sender}\",\"nick_name\":\"はなこ\",\"avatar\":2,\"send_type\":1,\"latitude\":35.68,\"longitude\":139.76,\"members\":[\"{me}\"]}}");
+            CocoFromAnotherUser(phone, me, 2, 1, 35.68, 139.76);
 
             Assert.Contains("notifications: 1", phone.Send("wait 2"));
             Assert.Contains("page: MembarMapPage", phone.Send("open 1"));
@@ -177,6 +173,14 @@ namespace AlreVia.Tests
         {
             var users = JsonNode.Parse(File.ReadAllText(Path.Combine(phone.ServerData, "state.json")))["Users"].AsObject();
             return users.First().Value;
+        }
+
+        /// <summary>A new user of the service, はなこ, sends a ココ通知 (send type, avatar, position) to the phone's user.</summary>
+        static void CocoFromAnotherUser(PhoneHarness phone, string me, int avatar, int sendType, double latitude, double longitude)
+        {
+            var other = PostJson(phone, "/register/device", "{\"user_id\":\"\",\"lang\":\"ja\",\"os\":2,\"device_token\":\"\",\"push_enable\":1,\"push_city_codes\":[]}");
+            var sender = (string)JsonNode.Parse(other)["user_id"];
+            PostJson(phone, "/register/member", FormattableString.Invariant($"{{\"user_id\":\"{sender}\",\"nick_name\":\"はなこ\",\"avatar\":{avatar},\"send_type\":{sendType},\"latitude\":{latitude},\"longitude\":{longitude},\"members\":[\"{me}\"]}}"));
         }
 
         static string PostJson(PhoneHarness phone, string path, string json)

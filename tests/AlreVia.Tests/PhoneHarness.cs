@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json.Nodes;
 using System.Threading;
 
 namespace AlreVia.Tests
@@ -82,6 +83,19 @@ namespace AlreVia.Tests
                 other.Dispose();
                 throw;
             }
+        }
+
+        /// <summary>
+        /// For <see cref="Start"/>'s prepareServer: lays a changed copy of the published JSON file at <paramref name="path"/>
+        /// under www (e.g. "json/app.json") over it in the server's data folder.
+        /// </summary>
+        public static void ServeChanged(string serverData, string path, Action<JsonNode> change)
+        {
+            var json = JsonNode.Parse(File.ReadAllText(Path.Combine(RepositoryRoot(), "stubs", "Server", "www", path)));
+            change(json);
+            var file = Path.Combine(serverData, "www", path);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, json.ToJsonString());
         }
 
         /// <summary>Starts a phone, as <see cref="Start"/>, on which a new user has registered and reached the home tab.</summary>

@@ -333,7 +333,7 @@ namespace Android.StandIn
                 LogLines.Add("W/FirebaseMessaging: no service for message from " + from);
                 return;
             }
-            var message = new Firebase.Messaging.RemoteMessage(from, data, null, null);
+            var message = new Firebase.Messaging.RemoteMessage(from, data);
             MainLoop.Post(() => ((Firebase.Messaging.FirebaseMessagingService)ServiceFor(service)).OnMessageReceived(message));
         }
     }
