@@ -58,14 +58,14 @@ namespace AlreVia.Extension {
         void HandleTextChanged(object sender, TextChangedEventArgs e) {
             // Matching is capped at 250 ms; going over throws RegexMatchTimeoutException. Invalid
             // text turns red.
-            IsValid = Regex.IsMatch(e.NewTextValue, emailRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250.0));
+            IsValid = Regex.IsMatch(e.NewTextValue ?? string.Empty, emailRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250.0));
 
             ((Entry)sender).TextColor = IsValid ? Color.Default : Color.Red;
 
             var entry = (Entry)sender;
 
             // 文字制限
-            if (entry.Text.Length > MaxLength) {
+            if (entry.Text != null && entry.Text.Length > MaxLength) {
                 // Removes one trailing character per event. Setting Text raises TextChanged again,
                 // so the trimming repeats until the length equals MaxLength. A MaxLength left at 0
                 // empties every input.
