@@ -44,7 +44,7 @@ namespace AlreVia.Extension
             var entry = (Entry)sender;
 
             // 文字制限
-            if (entry.Text.Length > MaxLength)
+            if (entry.Text != null && entry.Text.Length > MaxLength)
             {
                 var newtext = entry.Text;
                 newtext = newtext.Remove(newtext.Length - 1);
