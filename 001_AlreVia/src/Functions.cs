@@ -64,13 +64,13 @@ namespace AlreVia
             {
                 var oResult = new DateTime();
                 IPAddress[] ntpHosts = Dns.GetHostAddresses("ntp.nict.jp");
-                // Only the first address returned is queried on UDP port 123. The reference
-                // timestamp of the reply is returned.
+                // Only the first address returned is queried on UDP port 123.
+                // The transmit timestamp of the reply is returned.
                 if (ntpHosts != null)
                     using (NtpClient client = new NtpClient(ntpHosts[0], 123))
                     {
                         var packet = client.Query();
-                        oResult = packet.ReferenceTimestamp.Value;
+                        oResult = packet.TransmitTimestamp.Value;
                     }
 
                 return oResult;

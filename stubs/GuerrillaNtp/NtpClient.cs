@@ -19,7 +19,7 @@ namespace GuerrillaNtp
 
         public NtpPacket Query()
         {
-            return new NtpPacket { ReferenceTimestamp = DateTime.UtcNow };
+            return new NtpPacket { TransmitTimestamp = DateTime.UtcNow };
         }
 
         public void Dispose()
@@ -29,7 +29,7 @@ namespace GuerrillaNtp
 
     public class NtpPacket
     {
-        /// <summary>When the server's clock was last set (UTC).</summary>
-        public DateTime? ReferenceTimestamp { get; set; }
+        /// <summary>When the server sent its answer (UTC).</summary>
+        public DateTime? TransmitTimestamp { get; set; }
     }
 }
