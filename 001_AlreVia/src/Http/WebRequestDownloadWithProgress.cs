@@ -71,10 +71,11 @@ namespace AlreVia.Http {
             byte[] buffer = new byte[8192];
             bool isMoreToRead = true;
 
+            var token = _cts.Token;
             var fileService = DependencyService.Get<IFile>();
             using (var fileStream = fileService.GetSteam(DestinationFilePath)) {
                 do {
-                    var bytesRead = await contentStream.ReadAsync(buffer, 0, buffer.Length);
+                    var bytesRead = await contentStream.ReadAsync(buffer, 0, buffer.Length, token);
                     if (bytesRead == 0) {
                         isMoreToRead = false;
                         // The final event at end of stream means listeners always see the full
