@@ -16,7 +16,14 @@ namespace AlreVia.Tests
         [Fact]
         public void J11_HomeShowsTheChannelsAndSwitchesToTheOneTapped()
         {
-            using var phone = PhoneHarness.StartRegistered();
+            // Yesterday (in Japan) the user reached the day's 100 points; today's first point still counts.
+            using var phone = PhoneHarness.Start(prepareDevice: device =>
+            {
+                Directory.CreateDirectory(Path.Combine(device, "shared_prefs"));
+                File.WriteAllText(Path.Combine(device, "shared_prefs", "titanium.xml"),
+                    $"<map><string name=\"INCO_MANAGE_MAXDATEPOINT\">{DateTime.UtcNow.AddHours(9).AddDays(-1):yyyyMMdd}100</string></map>");
+            });
+            phone.Register();
 
             var channels = JsonNode.Parse(phone.Get("/json/contents.json")).AsArray().OrderBy(c => (int)c["rank"]).Select(c => (string)c["name"]);
             Assert.Equal(new[] { "トップ" }.Concat(channels), Regex.Matches(phone.Screen, @"HomePageButton\s+label: (\S+)").Select(m => m.Groups[1].Value));
@@ -28,6 +35,9 @@ namespace AlreVia.Tests
             Assert.Contains("インターネットを安全に使うための情報をお届けします。", screen);
             Assert.Contains("/CybersecurityView", File.ReadAllText(Path.Combine(phone.ServerData, "applog.txt")));
             Assert.Equal(1, Points(phone, "AlreVia.Pages.Home.CybersecurityView"));
+            using var history = new SQLite.SQLiteConnection(Path.Combine(phone.DeviceData, "Documents", "point_manage.db3"));
+            using var inco = new SQLite.SQLiteConnection(Path.Combine(phone.DeviceData, "Documents", "IncoLevelDB.db3"));
+            Assert.Equal(history.ExecuteScalar<int>("select sum(Point) from PointHistoryItem"), inco.ExecuteScalar<int>("select Point from IncoLevel"));
         }
 
         [Fact]

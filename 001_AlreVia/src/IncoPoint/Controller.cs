@@ -114,12 +114,10 @@ namespace AlreVia.IncoPoint
 
                     if (upPointStauts.PointUp)
                     {
-                        var maxPointStatus = GetMaxPointStatus();
-
                         // Capped by what the level still allows today. With MaxPoint 50, 40
                         // already counted and a request of 20, 10 is added; if 50 are already
                         // counted, 0 is added.
-                        addPoint = Math.Min(Math.Max(status.MaxPoint - maxPointStatus.Point, 0), point);
+                        addPoint = Math.Min(Math.Max(status.MaxPoint - upPointStauts.Point, 0), point);
 
                         levelpoint.Point += addPoint;
 
