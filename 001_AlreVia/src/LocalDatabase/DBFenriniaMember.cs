@@ -25,7 +25,8 @@ namespace AlreVia.LocalDatabase
         {
             lock (Locker)
             {
-                return _db.Table<MemberCall>().Where(m => Int32.Parse(m.UserId) == id).FirstOrDefault();
+                var userId = id.ToString();
+                return _db.Table<MemberCall>().Where(m => m.UserId == userId).FirstOrDefault();
             }
         }
 
