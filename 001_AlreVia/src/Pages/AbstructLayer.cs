@@ -318,7 +318,7 @@ namespace AlreVia.Pages {
             if (Device.RuntimePlatform.Equals("Android")) {
                 var space = new BoxView() { BackgroundColor = Color.White, };
                 Layout.Children.Add(
-                    segment,
+                    space,
                     Constraint.RelativeToParent((parent) => {
                         // This centres the segment horizontally. For example, a parent width of
                         // 400 and a width of 220 give x = 90.
@@ -357,7 +357,7 @@ namespace AlreVia.Pages {
             // Pins with no matching key keep their state. The map is then redrawn.
             foreach (var toggleItem in MapToggleItems) {
                 // 使用可能ピンに対して更新
-                foreach (var pin in MapPins.Where((x) => x.Group.Equals(toggleItem.Key))) {
+                foreach (var pin in MapPins.Where((x) => string.Equals(x.Group, toggleItem.Key))) {
                     pin.IsToggled = toggleItem.Value.IsToggled;
                 }
             }
