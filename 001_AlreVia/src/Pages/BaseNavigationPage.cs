@@ -5,9 +5,9 @@ namespace AlreVia.Pages
     public class BaseNavigationPage : NavigationPage
     {
         /// <summary>
-        /// Hands NavigationPage a null root page. The other constructor starts with a given root.
+        /// Starts with no root page. The other constructor starts with a given root.
         /// </summary>
-        public BaseNavigationPage() : base(null)
+        public BaseNavigationPage() : base()
         {
 
         }
