@@ -10,6 +10,7 @@ namespace AlreVia.Pages
     {
         public ChangeDevicePage()
         {
+            InitializeComponent();
         }
     }
 }
