@@ -88,7 +88,7 @@ namespace AlreVia.Pages
 
         protected async override Task<bool> LoadingAsync()
         {
-            LoadMember();
+            await Task.Run(() => LoadMember());
             // An empty list is a valid result and leads to the introduction layout; only null
             // counts as an error.
             if (MemberList == null)
