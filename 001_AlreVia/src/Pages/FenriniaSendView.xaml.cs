@@ -47,6 +47,12 @@ namespace AlreVia.Pages
 
 		private ObservableCollection<MemberCall> MemberCallList;
 
+		private Page HostPage;
+
+		private bool IsHostShown = true;
+
+		private bool IsCircleTimerRunning = false;
+
 		public FenriniaSendView(ObservableCollection<MemberCall> memberList)
 		{
 			InitializeComponent();
@@ -79,13 +85,9 @@ namespace AlreVia.Pages
 
 			RedrawCircle();
 
-			// Returning true keeps the timer running every 1.5 s for as long as the app lives, so
-			// the circle follows the device position.
-			Device.StartTimer(TimeSpan.FromMilliseconds(1500), () =>
-			{
-				RedrawCircle();
-				return true;
-			});
+			// The timer runs every 1.5 s while the page that shows this view is on screen, so the
+			// circle follows the device position.
+			StartCircleTimer();
 
 			// Newest members first, by UpdatedAt.
 			MemberCallList = new ObservableCollection<MemberCall>(memberList.OrderByDescending(x => x.UpdatedAt));
@@ -198,6 +200,47 @@ namespace AlreVia.Pages
 
 			var page = new MemberRegisterPage();
 			Navigation.PushAsync(page);
+		}
+
+		private void StartCircleTimer()
+		{
+			if (IsCircleTimerRunning)
+			{
+				return;
+			}
+			IsCircleTimerRunning = true;
+
+			Device.StartTimer(TimeSpan.FromMilliseconds(1500), () =>
+			{
+				if (HostPage == null)
+				{
+					HostPage = FindHostPage();
+					if (HostPage != null)
+					{
+						HostPage.Appearing += (s, e) => { IsHostShown = true; StartCircleTimer(); };
+						HostPage.Disappearing += (s, e) => IsHostShown = false;
+					}
+				}
+
+				if (!IsHostShown)
+				{
+					IsCircleTimerRunning = false;
+					return false;
+				}
+
+				RedrawCircle();
+				return true;
+			});
+		}
+
+		private Page FindHostPage()
+		{
+			Element element = Parent;
+			while (element != null && !(element is Page))
+			{
+				element = element.Parent;
+			}
+			return element as Page;
 		}
 
 		private async void RedrawCircle()
