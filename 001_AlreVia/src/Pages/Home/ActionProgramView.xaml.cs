@@ -23,6 +23,8 @@ namespace AlreVia.Pages.Home
         ActionInfo ActionInfo { get; set; }
 
         RunTimer ImageTimer { get; set; }
+
+        View OriginalContent;
         public ActionProgramView()
         {
             InitializeComponent();
@@ -107,6 +109,11 @@ namespace AlreVia.Pages.Home
                 // is not present has no effect.
                 Device.BeginInvokeOnMainThread(()=> 
                 {
+                    if (OriginalContent != null)
+                    {
+                        PullToRefreshLayout.Content = OriginalContent;
+                        OriginalContent = null;
+                    }
                     this.Children.Remove(LoadingError);
                     this.Children.Remove(Loading);
                 });
@@ -118,8 +125,12 @@ namespace AlreVia.Pages.Home
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    // On failure the scrollable content is swapped for the error view, so a later
-                    // successful refresh still finds the error view inside the RefreshView.
+                    // On failure the scrollable content is swapped for the error view and kept so a
+                    // later successful refresh can put it back.
+                    if (PullToRefreshLayout.Content != LoadingError)
+                    {
+                        OriginalContent = PullToRefreshLayout.Content;
+                    }
                     this.PullToRefreshLayout.Content = LoadingError;
                     PullToRefreshLayout.IsRefreshing = false;
                 });
