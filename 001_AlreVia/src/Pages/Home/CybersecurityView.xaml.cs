@@ -104,8 +104,11 @@ namespace AlreVia.Pages.Home
 
             if (Functions.DeserializeItems(sender, out ItemContent itemContent))
             {
-                // This throws if LinkUrl is null or is not an absolute URI.
-                Uri uri = new Uri(itemContent.LinkUrl);
+                // Links that are missing or not absolute URIs are ignored.
+                if (!Uri.TryCreate(itemContent.LinkUrl, UriKind.Absolute, out Uri uri))
+                {
+                    return;
+                }
 
                 // Only links on the service's own host open in-app. The page is loaded from Url
                 // rather than from LinkUrl.
