@@ -12,9 +12,12 @@ namespace AlreVia.Pages.Home
 {
 	public partial class WomenAndChildrenView : AbstructHomeView
 	{
+		View listContent;
+
 		public WomenAndChildrenView()
 		{
 			InitializeComponent();
+			listContent = PullToRefreshLayout.Content;
 
 			PullToRefreshLayout.Command = new Command(async () => {
 
@@ -44,9 +47,8 @@ namespace AlreVia.Pages.Home
 			{
 				Device.BeginInvokeOnMainThread(() =>
 				{
-					// On failure the refresh content is swapped for LoadingError, so later
-					// successful refreshes only remove it from Children and do not restore the
-					// list here.
+					// On failure the refresh content is swapped for LoadingError; a later
+					// successful refresh restores the list content.
 					PullToRefreshLayout.Content = LoadingError;
 					PullToRefreshLayout.IsRefreshing = false;
 				});
@@ -54,6 +56,7 @@ namespace AlreVia.Pages.Home
 			}
 
 			Device.BeginInvokeOnMainThread(()=> {
+				PullToRefreshLayout.Content = listContent;
 				PullToRefreshLayout.IsRefreshing = false;
 				Children.Remove(LoadingError);
 				Children.Remove(Loading);
