@@ -1,6 +1,7 @@
 using AlreVia.Http;
 using AlreVia.Items;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -23,11 +24,11 @@ namespace AlreVia.Pages.Layers
         }
         protected override async Task<bool> LoadAndRefresh()
         {
-            // Stores are requested around the current camera target; coordinates use the current
+            // Stores are requested around the current camera target; coordinates use the invariant
             // culture's number format.
             string responseBody = await WebRequest.GetAsync(WebRequest.GetUrl("list/stores"), new Dictionary<string, string>() {
-                { "latitude", this.Map.CameraPosition.Target.Latitude.ToString() },
-                { "longitude", this.Map.CameraPosition.Target.Longitude.ToString() },
+                { "latitude", this.Map.CameraPosition.Target.Latitude.ToString(CultureInfo.InvariantCulture) },
+                { "longitude", this.Map.CameraPosition.Target.Longitude.ToString(CultureInfo.InvariantCulture) },
             });
             // A response that fails to deserialize leaves the queued pins unchanged.
             if (!WebRequest.DeserializeObject(responseBody, out List<MapStoreItem> maps)) return false;
