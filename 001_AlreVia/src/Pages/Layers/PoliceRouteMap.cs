@@ -30,13 +30,13 @@ namespace AlreVia.Pages.Layers {
         /// </summary>
         protected override async System.Threading.Tasks.Task<bool> LoadAndRefresh() {
             if (!Functions.HasLocationPermission()) {
-                await Application.Current.MainPage.DisplayAlert(Localization.Translate.Value("AppName"), Localization.Translate.Value("AlerLocation"), "OK");
+                await Device.InvokeOnMainThreadAsync(() => Application.Current.MainPage.DisplayAlert(Localization.Translate.Value("AppName"), Localization.Translate.Value("AlerLocation"), "OK"));
                 return false;
             }
 
             Position position = await Functions.GetCurrentLocation(TimeSpan.FromSeconds(3));
             if (position.IsError) {
-                await Application.Current.MainPage.DisplayAlert(Localization.Translate.Value("AppName"), Localization.Translate.Value("AlerLocation"), "OK");
+                await Device.InvokeOnMainThreadAsync(() => Application.Current.MainPage.DisplayAlert(Localization.Translate.Value("AppName"), Localization.Translate.Value("AlerLocation"), "OK"));
                 return false;
             }
 
