@@ -151,9 +151,9 @@ namespace AlreVia.Pages.Layers
                 // "\r" can remain; both are stripped so the last column parses and a header row
                 // still yields exactly one item.
                 var items = row.Replace("\r", "").Replace("\n", "").Split('\t');
-                // A row with no tab is the period header; it must come before the data rows,
+                // A non-empty row with no tab is the period header; it must come before the data rows,
                 // because curYM is empty until then and no row can be marked as latest.
-                if (items.Length == 1)
+                if (items.Length == 1 && items[0].Length > 0)
                 {
                     // 対象年月の取得
                     var match = System.Text.RegularExpressions.Regex.Match(items[0], @"～(\d{4})年0?(\d{1,2})月0?(\d{1,2})日");
