@@ -57,8 +57,9 @@ namespace AlreVia.Pages
                 Next.IsVisible = MailListItems.Length > 1;
                 CounterLabel.IsVisible = MailListItems.Length > 1;
 
-                // An empty array reaches IndexOfData(0) and indexes past the end.
-                IndexOfData(0);
+                // An empty array leaves the current notice as it was.
+                if (MailListItems.Length > 0)
+                    IndexOfData(0);
             }
         }
 
