@@ -198,10 +198,9 @@ namespace AlreVia.Pages.Patrol.PatrolLayer
                     Pin.Icon = BitmapDescriptorFactory.FromStream(MapLabelService.GetStream(rankteamCnt.ToString("##0件")));
                 }
 
-                // Only the first polygon of a city is recoloured; further parts of a multi-polygon
-                // city keep their old fill.
-                var Poly = Polygons.FirstOrDefault(x => int.Parse(x.Tag as string) == rankItem.CityCode);
-                if (Poly != null)
+                // Every polygon of a city is recoloured, including further parts of a multi-polygon
+                // city.
+                foreach (var Poly in Polygons.Where(x => int.Parse(x.Tag as string) == rankItem.CityCode))
                 {
                     Poly.FillColor = GetLegendColor(rankLegend, Math.Max(1, rankVal));
                 }
