@@ -39,8 +39,9 @@ namespace AlreVia.Pages.Repel
         {
             IsTestMode = isTestMode;
 
-            // Suspending the app stops the alarm through the same handler as a tap; the handler is
-            // never removed here, so each Play call adds another subscription.
+            // Suspending the app stops the alarm through the same handler as a tap; any earlier
+            // subscription is removed first, so each Play call keeps a single subscription.
+            App.Sleep -= Handle_Clicke_Repel;
             App.Sleep += Handle_Clicke_Repel;
             StateIcon.Source = img ?? "";
             SoundFile = soundFile;
@@ -103,6 +104,7 @@ namespace AlreVia.Pages.Repel
         /// </summary>
         void Handle_Clicke_Repel(System.Object sender, EventArgs e)
         {
+            App.Sleep -= Handle_Clicke_Repel;
             Sound?.Stop();
             FlashLight.TorchModeOff();
             Navigation.PopModalAsync(false);
