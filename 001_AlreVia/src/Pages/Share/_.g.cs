@@ -51,6 +51,7 @@ namespace AlreVia.Pages.Share
             if (e.Result == WebNavigationResult.Success)
             {
                 Body.Children.Remove(Loading);
+                Web.Navigating -= Web_Navigating;
                 Web.Navigating += Web_Navigating;
             }
         }
