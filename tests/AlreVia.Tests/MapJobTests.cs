@@ -106,7 +106,7 @@ namespace AlreVia.Tests
             phone.Send($"type {Number(phone.Screen, "editor:")} 駅前で不審者");
             var shared = phone.Send("tap \"この位置を送信する\"");
 
-            var link = phone.Server + "/html/map/index.html?lng=139.7671&lat=35.6812&m=駅前で不審者";
+            var link = phone.Server + "/html/map/index.html?lng=139.7671&lat=35.6812&m=" + System.Uri.EscapeDataString("駅前で不審者");
             Assert.Contains("share:", shared);
             Assert.Contains("TEXT=駅前で不審者", shared);
             Assert.Contains(link, shared);

@@ -70,9 +70,8 @@ namespace AlreVia.Pages
             }
 
             var title = "位置情報の共有";
-            // Memo.Text goes into the query string unescaped, so characters like & or # in the
-            // note change how the link reads; MaxLength 128 caps the note.
-            var message = $"{Memo.Text}\n{WebRequest.GetUrl($"html/map/index.html?lng={pos.Longitude}&lat={pos.Latitude}&m={Memo.Text}", false)}";
+            // Memo.Text is escaped before it goes into the query string; MaxLength 128 caps the note.
+            var message = $"{Memo.Text}\n{WebRequest.GetUrl($"html/map/index.html?lng={pos.Longitude}&lat={pos.Latitude}&m={Uri.EscapeDataString(Memo.Text ?? string.Empty)}", false)}";
             DependencyService.Get<IExternalLink>().SendLauncher(title, message);
         }
 
