@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Text.RegularExpressions;
 using Xamarin.Forms;
@@ -17,6 +18,7 @@ namespace AlreVia.Pages {
         private string TwitterTypeName { get; set; }
         private ObservableCollection<TweetsCellItem> List = new ObservableCollection<TweetsCellItem>();
         private bool IsEnding;
+        private readonly SemaphoreSlim LoadLock = new SemaphoreSlim(1, 1);
         public int MaxListCount = 1000;
         private int FileNumber { get; set; }
         public TwitterView() {
@@ -36,10 +38,11 @@ namespace AlreVia.Pages {
             SelectedItem = null;
         }
         private async void OnRefreshing(object sender, EventArgs e) {
+            await LoadLock.WaitAsync();
             List.Clear();
             FileNumber = int.MinValue;
             IsEnding = false;
-            await LoadingAsync();
+            try { await LoadingAsync(); } finally { LoadLock.Release(); }
             var TopItem = ItemsSource.Cast<object>().FirstOrDefault();
 
             IsRefreshing = false;
@@ -48,11 +51,11 @@ namespace AlreVia.Pages {
             }
         }
         private async void LoadingIndicator(object sender, ItemVisibilityEventArgs e) {
-            if (List.Last() == (e.Item as TweetsCellItem) && !IsEnding) {
+            if (List.Last() == (e.Item as TweetsCellItem) && !IsEnding && LoadLock.Wait(0)) {
                 Stack.IsVisible = true;
                 // Keeps the footer indicator visible for at least 300 ms.
                 await Task.Delay(300);
-                await LoadingAsync();
+                try { await LoadingAsync(); } finally { LoadLock.Release(); }
                 Stack.IsVisible = false;
             }
         }
@@ -102,7 +105,7 @@ namespace AlreVia.Pages {
                         item.Images.Add(t.ExtendedEntities.Media[j].MediaUrlHttps);
                     }
                 }
-                if (t.ExtendedTweets != null && t.ExtendedTweets.ExtendedEntities.Media != null && t.ExtendedTweets.ExtendedEntities.Media.Count() > 0) {
+                if (t.ExtendedTweets != null && t.ExtendedTweets.ExtendedEntities != null && t.ExtendedTweets.ExtendedEntities.Media != null && t.ExtendedTweets.ExtendedEntities.Media.Count() > 0) {
                     for (int j = 0; j < t.ExtendedTweets.ExtendedEntities.Media.Count; j++) {
                         item.Images.Add(t.ExtendedTweets.ExtendedEntities.Media[j].MediaUrlHttps);
                     }
