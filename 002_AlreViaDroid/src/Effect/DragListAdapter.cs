@@ -200,7 +200,7 @@ namespace AlreVia.Droid.Effect
             }
             else
             {
-                view.StartDrag(dragData, shadowBuilder, id, 0);
+                view.StartDrag(dragData, shadowBuilder, dragItem, 0);
             }
 
             return true;
