@@ -173,14 +173,14 @@ namespace AlreVia.Droid.Geofencing
         }
 
         /// <summary>
-        /// Request code 0 with no update flag. Per PendingIntent matching rules, it matches the
+        /// Request code 0 with UpdateCurrent, so the extras carry the current list. Per PendingIntent matching rules, it matches the
         /// existing broadcast, so the removal and the add refer to the same registration.
         /// </summary>
         private PendingIntent GetGeofencePendingIntent()
         {
             var intent = new Intent(this, typeof(GeofenceReceiver));
             intent.PutExtra("list", JsonConvert.SerializeObject(NotificationList));
-            return PendingIntent.GetBroadcast(this, 0, intent, PendingIntentFlags.Mutable);
+            return PendingIntent.GetBroadcast(this, 0, intent, PendingIntentFlags.Mutable | PendingIntentFlags.UpdateCurrent);
         }
 
         public void HandleResult(Statuses status)
