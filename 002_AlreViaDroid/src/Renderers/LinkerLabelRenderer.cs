@@ -25,9 +25,9 @@ namespace AlreVia.Droid.Renderers
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            // Links are rebuilt only when the "Renderer" property changes. Changes to any other
+            // Links are rebuilt when the "Renderer" or Text property changes. Changes to any other
             // property do not re-scan the text here.
-            if (e.PropertyName == "Renderer")
+            if (e.PropertyName == "Renderer" || e.PropertyName == Xamarin.Forms.Label.TextProperty.PropertyName)
             {
                 UpdateLinker();
             }
