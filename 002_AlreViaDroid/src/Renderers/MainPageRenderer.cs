@@ -114,11 +114,15 @@ namespace AlreVia.Droid.Renderers
 
         protected override void Dispose(bool disposing)
         {
-            TabBottomBar.RootToSelected -= RootTo;
+            if (TabBottomBar != null)
+            {
+                TabBottomBar.RootToSelected -= RootTo;
+            }
             if (disposing)
             {
                 ClearElement(Element);
             }
+            base.Dispose(disposing);
         }
 
         private void NewElement_SelectedTabDroid(int obj)
