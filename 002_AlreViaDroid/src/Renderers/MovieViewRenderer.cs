@@ -104,7 +104,7 @@ namespace AlreVia.Droid.Renderers
 
         private void SetSource()
         {
-            if (Element.Source == null)
+            if (Element?.Source == null)
                 return;
 
             // A URI source starts playing as soon as it is set. A file source is only loaded.
@@ -140,6 +140,7 @@ namespace AlreVia.Droid.Renderers
                 videoView.Dispose();
                 videoView = null;
             }
+            base.Dispose(disposing);
         }
     }
 }
