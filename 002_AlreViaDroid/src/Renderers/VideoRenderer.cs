@@ -74,6 +74,7 @@ namespace AlreVia.Droid.Renderers
                 videoView.Dispose();
                 videoView = null;
             }
+            base.Dispose(disposing);
         }
     }
 }
