@@ -136,6 +136,13 @@ namespace Android.Content.Res
             }
             return new AssetFileDescriptor(path);
         }
+
+        /// <summary>The names in an Assets folder; none when there is no such folder.</summary>
+        public string[] List(string path)
+        {
+            var folder = PathOf(path);
+            return System.IO.Directory.Exists(folder) ? System.IO.Directory.GetFileSystemEntries(folder).Select(System.IO.Path.GetFileName).ToArray() : new string[0];
+        }
     }
 
     /// <summary>The app's resources: ids read from its Resource class, files from its Resources folder.</summary>

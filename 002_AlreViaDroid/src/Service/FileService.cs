@@ -216,8 +216,9 @@ namespace AlreVia.Droid.Service
                             System.IO.Directory.CreateDirectory(completeFileName);
                             continue;
                         }
-                        // File.Create needs the parent folder to exist. If the archive has no
-                        // directory entry for it, Create throws and the file is silently skipped.
+                        // File.Create needs the parent folder to exist, so it is created here even
+                        // when the archive has no directory entry for it.
+                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(completeFileName));
                         using (FileStream fs = System.IO.File.Create(completeFileName))
                         using (var fsr = file.Open())
                         {
@@ -246,9 +247,13 @@ namespace AlreVia.Droid.Service
         public List<string> GetLocalDirectoryInFiles(string dirName)
         {
             var pathList = new List<string>();
-            if (Directory.Exists(GetLocalPath(dirName)))
+            var assetNames = Application.Context.Assets.List(dirName);
+            if (assetNames != null)
             {
-                pathList.AddRange(Directory.GetFiles(GetLocalPath(dirName)));
+                foreach (var assetName in assetNames)
+                {
+                    pathList.Add(GetLocalPath(System.IO.Path.Combine(dirName, assetName)));
+                }
             }
             return pathList;
         }
