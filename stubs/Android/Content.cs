@@ -344,4 +344,9 @@ namespace Android.Content
     internal sealed class DeviceContentResolver : ContentResolver
     {
     }
+
+    /// <summary>What a device throws when no app takes an intent; here another app takes every intent the app's own activities do not.</summary>
+    public class ActivityNotFoundException : Exception
+    {
+    }
 }

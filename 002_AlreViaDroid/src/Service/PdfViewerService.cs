@@ -71,6 +71,8 @@ namespace AlreVia.Droid.Service
                 // action are not caught there.
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                 {
+                    try
+                    {
                     if ((int)Build.VERSION.SdkInt > 19)
                     {
                         // If the url has no extension, the saved file has no extension either.
@@ -118,6 +120,11 @@ namespace AlreVia.Droid.Service
                         intent.SetDataAndType(uri, application);
                         intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.NewDocument);
                         context.StartActivity(intent);                        
+                    }
+                    }
+                    catch (ActivityNotFoundException)
+                    {
+                        Android.Widget.Toast.MakeText(context, "No Application Available to View PDF", Android.Widget.ToastLength.Short).Show();
                     }
                 });
             }
