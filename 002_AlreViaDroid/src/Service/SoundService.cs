@@ -47,9 +47,9 @@ namespace AlreVia.Droid.Service
             }
             if (!IsPlaying())
             {
-                // The alarm level is scaled from the music stream's maximum, e.g. max 15 at 0.5
+                // The alarm level is scaled from the alarm stream's maximum, e.g. max 15 at 0.5
                 // gives 7.
-                mAudioManager.SetStreamVolume(Stream.Alarm, (int)(mAudioManager.GetStreamMaxVolume(Stream.Music) * Volume), 0);
+                mAudioManager.SetStreamVolume(Stream.Alarm, (int)(mAudioManager.GetStreamMaxVolume(Stream.Alarm) * Volume), 0);
                 mMediaPlayer = new MediaPlayer();
 
                 // The alarm legacy stream type makes the volume set above apply to this player.
