@@ -124,7 +124,12 @@ namespace AlreVia.Pages.Layers
             LayerSheetView.ItemTapped += Handle_SheetView_ItemTapped;
 
             // データのロード
-            Task.Run(LoadAndRefresh);
+            _ = Task.Run(LoadAndRefresh).ContinueWith(t =>
+            {
+                _ = t.Exception;
+                Functions.ModalErrorMessage(null, Translate.Value("NetworkError"), Translate.Value("LoadingNetworkError"));
+                MapPage?.FinishLoading();
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         /// <summary>
