@@ -70,8 +70,9 @@ namespace AlreVia.Pages
             }
 
             var title = "位置情報の共有";
-            // Memo.Text is escaped before it goes into the query string; MaxLength 128 caps the note.
-            var message = $"{Memo.Text}\n{WebRequest.GetUrl($"html/map/index.html?lng={pos.Longitude}&lat={pos.Latitude}&m={Uri.EscapeDataString(Memo.Text ?? string.Empty)}", false)}";
+            // Memo.Text is escaped before it goes into the query string, and the coordinates use the
+            // invariant number format; MaxLength 128 caps the note.
+            var message = $"{Memo.Text}\n{WebRequest.GetUrl(FormattableString.Invariant($"html/map/index.html?lng={pos.Longitude}&lat={pos.Latitude}&m={Uri.EscapeDataString(Memo.Text ?? string.Empty)}"), false)}";
             DependencyService.Get<IExternalLink>().SendLauncher(title, message);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using System.Globalization;
 using AlreVia.Http;
 using AlreVia.Config;
 using AlreVia.Service;
@@ -132,8 +133,8 @@ namespace AlreVia.Pages.Buzzer
                     // The location wait is limited to three seconds so the notification is not
                     // held up long.
                     var position = await Functions.GetCurrentLocation(new System.Threading.CancellationTokenSource(), GeolocationAccuracy.Medium, TimeSpan.FromSeconds(3));
-                    latitude = position.Latitude.ToString();
-                    longitude = position.Longitude.ToString();
+                    latitude = position.Latitude.ToString(CultureInfo.InvariantCulture);
+                    longitude = position.Longitude.ToString(CultureInfo.InvariantCulture);
                 }
                 using (var database = new DbBuzzer())
                 {

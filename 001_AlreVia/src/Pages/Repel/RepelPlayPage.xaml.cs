@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using AlreVia.Http;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -71,8 +72,8 @@ namespace AlreVia.Pages.Repel
                     // A fresh token source and a 3-second limit keep the lookup short; if location
                     // is off or permission is denied, "0" is sent for both coordinates.
                     var p = await Functions.GetCurrentLocation(new System.Threading.CancellationTokenSource(), GeolocationAccuracy.Medium, TimeSpan.FromSeconds(3));
-                    lat = p.Latitude.ToString();
-                    lng = p.Longitude.ToString();
+                    lat = p.Latitude.ToString(CultureInfo.InvariantCulture);
+                    lng = p.Longitude.ToString(CultureInfo.InvariantCulture);
                 }
             }
 
