@@ -72,6 +72,8 @@ namespace AlreVia.Pages.Home
                                              out CyberSecurity result))
             {
                 BindingContext = result;
+                // A refresh that failed before left LoadingError in place of the list.
+                PullToRefreshLayout.Content = ScrollView;
             }
             else
             {
