@@ -6,7 +6,7 @@ namespace AlreVia.Pages
     public partial class IncoPage : BaseContentPage
     {
         /// <summary>
-        /// 画面の部品(IncoPage.2のInitializeComponentで作る)
+        /// 画面の部品(IncoPage.LayoutのInitializeComponentで作る)
         /// </summary>
         private Layout<View> Body;
         private GradientContentView BackGroundImage;
