@@ -528,8 +528,7 @@ namespace AlreVia
             // Parses dates such as "Wed Oct 10 20:19:24 +0000 2018" with the invariant culture;
             // any other shape throws FormatException.
             string[] format = { "ddd MMM d HH:mm:ss K yyyy" };
-            var dt = DateTime.ParseExact(dateTime, format, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None);
-            return dt;
+            return DateTime.ParseExact(dateTime, format, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None);
         }
 
         public static string GetPassageTime(string dateTime)

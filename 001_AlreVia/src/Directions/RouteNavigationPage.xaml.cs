@@ -88,7 +88,7 @@ namespace AlreVia.Directions
         {
             // The selected segment index is passed as the route mode: 0 for walking, 1 for
             // driving, in the order of the options.
-            var routes = await Reroute((int)SegControl.SelectedSegment);
+            var routes = await Reroute(SegControl.SelectedSegment);
 
             var toast = new Label
             {

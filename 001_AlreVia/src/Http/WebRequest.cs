@@ -32,8 +32,7 @@ namespace AlreVia.Http {
         /// </summary>
         public static string HOST_NAME {
             get {
-                var uri = new Uri(ALREVIA_URL);
-                return uri.Host;
+                return new Uri(ALREVIA_URL).Host;
             }
         }
         /// <summary>

@@ -44,7 +44,7 @@ namespace AlreVia.Pages
             }
             else
             {
-                ((IGeofence)DependencyService.Get<IGeofence>())
+                DependencyService.Get<IGeofence>()
                     .StartGeofence(new List<Items.AreaNotification>());
             }
         }

@@ -23,7 +23,7 @@ namespace AlreVia.Pages
 		{
 			// The bound value is the raw avatar id; the getter turns it into a URL each read, e.g.
 			// stored "3" yields the URL for "files/fenrinia/avatar_3.png".
-			get { return AlreVia.Http.WebRequest.GetUrl((string)string.Format((string)"files/fenrinia/avatar_{0}.png", (object)(String)GetValue(AvatarSourceProperty)), false); }
+			get { return AlreVia.Http.WebRequest.GetUrl(string.Format("files/fenrinia/avatar_{0}.png", GetValue(AvatarSourceProperty)), false); }
 			set { SetValue(AvatarSourceProperty, value); }
 		}
 

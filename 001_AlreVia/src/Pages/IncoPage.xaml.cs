@@ -180,8 +180,7 @@ namespace AlreVia.Pages
 				{
 					var status = IncoStatus.GetList().FirstOrDefault((t) => t.Level == levelpoint.Level);
 					// Adds 100 and caps the total at 9999, so 9950 becomes 9999.
-					var point = Math.Min(levelpoint.Point + 100, 9999);
-					levelpoint.Point = point;
+					levelpoint.Point = Math.Min(levelpoint.Point + 100, 9999);
 					incodb.SaveItem(levelpoint, false);
 					BindingContext = IncoStatus = IncoPoint.Controller.GetItem();
 				}
@@ -201,8 +200,7 @@ namespace AlreVia.Pages
 				{
 					var status = IncoStatus.GetList().FirstOrDefault((t) => t.Level == levelpoint.Level);
 					// Subtracts 100 and floors at 0, so 40 becomes 0.
-					var point = Math.Max(levelpoint.Point - 100, 0);
-					levelpoint.Point = point;
+					levelpoint.Point = Math.Max(levelpoint.Point - 100, 0);
 					incodb.SaveItem(levelpoint, false);
 					BindingContext = IncoStatus = IncoPoint.Controller.GetItem();
 				}

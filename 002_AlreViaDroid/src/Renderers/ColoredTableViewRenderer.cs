@@ -78,8 +78,8 @@ namespace AlreVia.Droid.Renderers
                         LinearLayout viewCellRootContainer = view as LinearLayout;
                         LinearLayout cell = (LinearLayout)viewCellRootContainer.GetChildAt(0);
                         LinearLayout left = (LinearLayout)cell.GetChildAt(1);
-                        TextView lblCell = (TextView)left.GetChildAt(0) as TextView;
-                        View viewLine = (View)viewCellRootContainer.GetChildAt(1);
+                        TextView lblCell = (TextView)left.GetChildAt(0);
+                        View viewLine = viewCellRootContainer.GetChildAt(1);
 
                         lblCell.SetBackgroundColor(_coloredTableView.GroupHeaderColor.ToAndroid());
                         lblCell.SetTextColor(Xamarin.Forms.Color.Black.ToAndroid());

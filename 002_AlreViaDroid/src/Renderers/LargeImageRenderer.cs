@@ -117,8 +117,8 @@ namespace AlreVia.Droid.Renderers
             double inSampleSize = 1D;
             if (height > reqHeight || width > reqWidth)
             {
-                var halfHeight = (int)(height / 2);
-                var halfWidth = (int)(width / 2);
+                var halfHeight = height / 2;
+                var halfWidth = width / 2;
                 while (halfHeight / inSampleSize > reqHeight && halfWidth / inSampleSize > reqWidth)
                 {
                     inSampleSize *= 2;

@@ -53,7 +53,6 @@ namespace AlreVia.Droid.Renderers
                     LinkColor = label.LinkColor.ToAndroid(),
                     ONClickAction = new Action<string>((string url) =>
                     {
-                        var Label = ((AlreVia.Views.LinkerLabel)Element);
                         Label.Command.Execute(url);
                     })
                 }, m.Index, m.Index + m.Length, SpanTypes.ExclusiveExclusive);

@@ -15,8 +15,7 @@ namespace AlreVia.Droid.Service
     {
         public void OpenSettings()
         {
-            Context context = Forms.Context;
-            context.StartActivity(new Intent("android.settings.APPLICATION_DETAILS_SETTINGS", Android.Net.Uri.Parse("package:" + Android.App.Application.Context.PackageName)));
+            Forms.Context.StartActivity(new Intent("android.settings.APPLICATION_DETAILS_SETTINGS", Android.Net.Uri.Parse("package:" + Android.App.Application.Context.PackageName)));
         }
     }
 }

@@ -15,8 +15,7 @@ namespace AlreVia.Droid.Service
             StatFs stat = new StatFs(Android.OS.Environment.ExternalStorageDirectory.Path);
             // Block count times block size, e.g. 1,000,000 blocks of 4096 bytes is 4,096,000,000
             // bytes; both are long so the product does not overflow int.
-            long bytesAvailable = (long)stat.AvailableBlocksLong * (long)stat.BlockSizeLong;
-            return bytesAvailable;
+            return stat.AvailableBlocksLong * stat.BlockSizeLong;
         }
     }
 }

@@ -384,9 +384,7 @@ namespace AlreVia.Pages.Home
         /// <param name="e"></param>
         void Handle_Clicked_Setting(object sender, EventArgs e)
         {
-            var navi = Navigation;
-            
-            navi.PushModalAsync(
+            Navigation.PushModalAsync(
                 new NavigationPage(
                     new MenuPage(){ BackColor = Constants.AppColor,  ForeColor=Color.White}
                 )

@@ -71,8 +71,7 @@ namespace AlreVia.Pages.Home
                 System.Threading.Tasks.Task.Run(async () =>
                 {
                     string script = "document.title";
-                    var r = await Web.JsRequested(script);
-                    string title = r;
+                    string title = await Web.JsRequested(script);
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         Title = title;

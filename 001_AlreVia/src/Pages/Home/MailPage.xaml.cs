@@ -34,8 +34,7 @@ namespace AlreVia.Pages.Home
 
             using (var myAreaItems = new LocalDatabase.DBMyArea())
             {
-                var list = myAreaItems.GetItems().ToList();
-                MyArea = list;
+                MyArea = myAreaItems.GetItems().ToList();
             }
 
             // A mail belongs to "my area" when its CityCode equals a registered area's Code minus

@@ -25,9 +25,7 @@ namespace AlreVia.Pages.Settings
                 Content = Loading;
             });
 
-            var b = await CrimeTypeView.LoadingAsync();
-
-            var isSuccess = b;
+            var isSuccess = await CrimeTypeView.LoadingAsync();
 
             Device.BeginInvokeOnMainThread(() =>
              {

@@ -54,7 +54,7 @@ namespace AlreVia.Pages.Shares
                     {
                         // Maps download progress onto 0–65 of the bar, e.g. 50% downloaded shows
                         // 32 (32.5 truncated).
-                        var percent = (int)((double?)progressPercentage * 0.65);
+                        var percent = (int)(progressPercentage * 0.65);
                         this.UpdateIndicator(percent);
                     });
                     if (await DownloadProgress.StartDownload())
