@@ -717,7 +717,7 @@ namespace AlreVia
 
                 // The badge is shown only for rows not sent by this user, with a positive send
                 // type, that have not been displayed yet.
-                if (isVisibleBadge && db.GetItems().Where(x => x.SenderIsMe == 0 && x.SendType > 0 && !x.IsDisplayed).Count() > 0)
+                if (isVisibleBadge && db.GetItems().Where(x => x.SenderIsMe == MySendMessage.NO && x.SendType > 0 && !x.IsDisplayed).Count() > 0)
                 {
                     Device.BeginInvokeOnMainThread(() => { App.OnDisplayFenriniaBadge(); });
                     // Besides showing the badge now, a handler is registered to show it again

@@ -27,7 +27,7 @@ namespace AlreVia.Items
         /// <summary>
         /// 集計先の市区町村コード（統計の短いコード 101 → 13101）
         /// </summary>
-        public int PrefCityCode => CityCode + 13000;
+        public int PrefCityCode => CityCode + Constants.TOKYO_CODE;
 
         /// <summary>
         /// 住所コード

@@ -93,7 +93,7 @@ namespace AlreVia.Items
             get
             {
                 // 0 means received; any other value is shown as sent.
-                return 0 == SenderIsMe ? "受信" : "送信";
+                return MySendMessage.NO == SenderIsMe ? "受信" : "送信";
             }
         }
         [JsonIgnore]
@@ -102,7 +102,7 @@ namespace AlreVia.Items
             get
             {
                 // Same 0-or-not rule as SendOrReceive: red for received, blue for sent.
-                return 0 == SenderIsMe ? Color.FromHex("#dc3545") : Color.FromHex("#007bff");
+                return MySendMessage.NO == SenderIsMe ? Color.FromHex("#dc3545") : Color.FromHex("#007bff");
             }
         }
 

@@ -525,7 +525,7 @@ namespace AlreVia.Pages {
             // 13000 is added to the city code, so 101 becomes 13101. Each mail counts as one item.
             return new AddressItems() {
                 Type = item.CategoryCode,
-                CityCode = item.CityCode + 13000,
+                CityCode = item.CityCode + Constants.TOKYO_CODE,
                 AddressCode = item.AddressCode,
                 SendAt = item.Registration, // 送信日時
                 Title = item.Name ?? "", // 見出し

@@ -50,7 +50,7 @@ namespace AlreVia.Pages
                     HistoryDeleteButton.Text = "履歴全削除";
                     break;
                 case 1:
-                    MemberList.ItemsSource = SendMessageList?.Where(x => x.SenderIsMe == 0).OrderByDescending(x => x.SendAt).ToList();
+                    MemberList.ItemsSource = SendMessageList?.Where(x => x.SenderIsMe == Items.MySendMessage.NO).OrderByDescending(x => x.SendAt).ToList();
                     HistoryDeleteButton.Text = "受信履歴全削除";
                     break;
                 case 2:
@@ -91,7 +91,7 @@ namespace AlreVia.Pages
                 {
                     // Only received entries are marked as seen. Each change is saved to the
                     // database one by one.
-                    if (sendMessage.SenderIsMe == 0 && !sendMessage.IsDisplayed)
+                    if (sendMessage.SenderIsMe == Items.MySendMessage.NO && !sendMessage.IsDisplayed)
                     {
                         sendMessage.IsDisplayed = true;
                         db.SaveItem(sendMessage, false);

@@ -24,7 +24,7 @@ namespace AlreVia.Pages
 			var items = (BindingContext as AddressItems[]);
 			var first = items.FirstOrDefault();
 			var cityName = App.CityInfo
-				.Where(x => x.Code == first.CityCode + 13000)
+				.Where(x => x.Code == first.CityCode + Constants.TOKYO_CODE)
 				.Select(x => x.Name)
 				.FirstOrDefault();
 			// Area names take precedence; the city name, looked up by CityCode offset by 13000, is

@@ -54,7 +54,7 @@ namespace AlreVia.Pages
 
             // The reply button shows only when SenderIsMe is 0, so no reply can be sent to a
             // notice the user sent.
-            ReturnButtons.IsVisible = sendMessage.SenderIsMe == 0;
+            ReturnButtons.IsVisible = sendMessage.SenderIsMe == MySendMessage.NO;
             // The "送信先" heading and the recipient list are shown or hidden together. An empty
             // SentMembers hides both, and the pin icon then switches to ic_map_member3.
             SendMember.IsVisible = MemberList.IsVisible = sendMessage.SentMembers.Count > 0;

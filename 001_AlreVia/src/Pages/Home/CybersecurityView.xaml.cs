@@ -58,9 +58,9 @@ namespace AlreVia.Pages.Home
             // cover the 1-unit margin on each side. Before the first layout pass Width is -1,
             // which makes the column count zero or less.
             double fullWidth = (Width - 2);
-            // The divisor is hard-coded to 150 and is kept in step with videoCollectionWidth. A
-            // width of 752 gives 750 / 150 = 5 columns.
-            int collums = (int)(fullWidth / 150);
+            // The divisor is videoCollectionWidth (150). A width of 752 gives 750 / 150 = 5
+            // columns.
+            int collums = (int)(fullWidth / videoCollectionWidth);
 
             // With 5 columns: floor(750 / 5) - 2 = 148. Fewer than 150 units leaves zero columns,
             // and the division then gives Infinity.

@@ -180,7 +180,7 @@ namespace AlreVia.Pages.Layers
 
         private AddressItems ConvAddressItems(DateTime curYM, int type, string addressCode, int cityCode, string crimeName, int count, double latitude = 0, double longitude = 0)
         {
-            var cityName = App.CityInfo.Where(x => x.Code == cityCode + 13000).Select(x => x.Name).FirstOrDefault();
+            var cityName = App.CityInfo.Where(x => x.Code == cityCode + Constants.TOKYO_CODE).Select(x => x.Name).FirstOrDefault();
             // Prefers the area name for this address code and falls back to the city name. That
             // name is null when no city matches.
             var crimeTitle = BaseMapView.AreaNames.ContainsKey(addressCode) ? BaseMapView.AreaNames[addressCode] : cityName;

@@ -64,7 +64,7 @@ namespace AlreVia.Pages.Layers {
 
             // PoliceType 1 gets the "ic_map_ps" icon and any other type gets "ic_map_pb". ZIndex
             // 100 - PoliceType draws type 1 (99) above type 2 (98).
-            string icon = target.PoliceType == 1 ? "ic_map_ps" : "ic_map_pb";
+            string icon = target.PoliceType == PoliceStationItem.STATION ? "ic_map_ps" : "ic_map_pb";
             Pin ship = new Pin {
                 Type = PinType.Place,
                 Label = target.Name,

@@ -37,7 +37,7 @@ namespace AlreVia.Pages.Layers
             {
                 // PoliceType 1 gets the ps icon and every other value gets pb. ZIndex 100 - type
                 // puts type 1 (99) above type 2 (98).
-                var icon = station.PoliceType == 1 ? "ic_map_ps" : "ic_map_pb";
+                var icon = station.PoliceType == PoliceStationItem.STATION ? "ic_map_ps" : "ic_map_pb";
                 MapPins.Enqueue(new Pin
                 {
                     Type = PinType.Generic,

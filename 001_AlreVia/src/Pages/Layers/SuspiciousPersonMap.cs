@@ -304,7 +304,7 @@ namespace AlreVia.Pages.Layers
         private AddressItems ConvAddressItems(DateTime curYM, int type, int cityCode, string crimeName, int count, double latitude = 0, double longitude = 0)
         {
             // 市区町村名称取得
-            string cityName = App.CityInfo.Where(x => x.Code == cityCode + 13000).Select(x => x.Name).FirstOrDefault();
+            string cityName = App.CityInfo.Where(x => x.Code == cityCode + Constants.TOKYO_CODE).Select(x => x.Name).FirstOrDefault();
 
             // 変換後
             var newItems = new AddressItems()
