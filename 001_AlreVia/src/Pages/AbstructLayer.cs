@@ -477,6 +477,17 @@ namespace AlreVia.Pages {
         protected abstract void Clear();
 
         /// <summary>
+        /// LoadAndRefresh を UI スレッド外で実行する。例外で終わった読み込みは通信エラーを表示し、ロード表示を終える
+        /// </summary>
+        protected void LoadInBackground() {
+            _ = Task.Run(LoadAndRefresh).ContinueWith(t => {
+                _ = t.Exception;
+                Functions.ModalErrorMessage(null, Localization.Translate.Value("NetworkError"), Localization.Translate.Value("LoadingNetworkError"));
+                (Page as BaseMapPage)?.FinishLoading();
+            }, TaskContinuationOptions.OnlyOnFaulted);
+        }
+
+        /// <summary>
         /// 地図上に表示中の区域に該当する AddressItems を取得する
         /// </summary>
         protected List<AddressItems> GetVisibleMailList(AddressItems[] mailItems) {

@@ -77,12 +77,7 @@ namespace AlreVia.Pages.Layers
             SetSegmentControl(Segment, 0, 220);
             LayerSheetView.ItemTapped += Handle_SheetView_ItemTapped;
             // Runs off the UI thread, so Initialize returns before any data arrives.
-            _ = Task.Run(LoadAndRefresh).ContinueWith(t =>
-            {
-                _ = t.Exception;
-                Functions.ModalErrorMessage(null, Translate.Value("NetworkError"), Translate.Value("LoadingNetworkError"));
-                MapPage?.FinishLoading();
-            }, TaskContinuationOptions.OnlyOnFaulted);
+            LoadInBackground();
         }
 
         protected override async Task<bool> LoadAndRefresh()

@@ -124,12 +124,7 @@ namespace AlreVia.Pages.Layers
             LayerSheetView.ItemTapped += Handle_SheetView_ItemTapped;
 
             // データのロード
-            _ = Task.Run(LoadAndRefresh).ContinueWith(t =>
-            {
-                _ = t.Exception;
-                Functions.ModalErrorMessage(null, Translate.Value("NetworkError"), Translate.Value("LoadingNetworkError"));
-                MapPage?.FinishLoading();
-            }, TaskContinuationOptions.OnlyOnFaulted);
+            LoadInBackground();
         }
 
         /// <summary>
