@@ -23,8 +23,6 @@ namespace AlreVia.Pages.Home
         ActionInfo ActionInfo { get; set; }
 
         RunTimer ImageTimer { get; set; }
-
-        View OriginalContent;
         public ActionProgramView()
         {
             InitializeComponent();
@@ -109,11 +107,7 @@ namespace AlreVia.Pages.Home
                 // is not present has no effect.
                 Device.BeginInvokeOnMainThread(()=> 
                 {
-                    if (OriginalContent != null)
-                    {
-                        PullToRefreshLayout.Content = OriginalContent;
-                        OriginalContent = null;
-                    }
+                    PullToRefreshLayout.Content = ScrollView;
                     this.Children.Remove(LoadingError);
                     this.Children.Remove(Loading);
                 });
@@ -125,12 +119,8 @@ namespace AlreVia.Pages.Home
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    // On failure the scrollable content is swapped for the error view and kept so a
-                    // later successful refresh can put it back.
-                    if (PullToRefreshLayout.Content != LoadingError)
-                    {
-                        OriginalContent = PullToRefreshLayout.Content;
-                    }
+                    // On failure the scrollable content is swapped for the error view; a later
+                    // successful refresh puts the ScrollView back.
                     this.PullToRefreshLayout.Content = LoadingError;
                     PullToRefreshLayout.IsRefreshing = false;
                 });

@@ -12,12 +12,9 @@ namespace AlreVia.Pages.Home
 {
 	public partial class WomenAndChildrenView : AbstructHomeView
 	{
-		View listContent;
-
 		public WomenAndChildrenView()
 		{
 			InitializeComponent();
-			listContent = PullToRefreshLayout.Content;
 
 			PullToRefreshLayout.Command = new Command(async () => {
 
@@ -56,7 +53,7 @@ namespace AlreVia.Pages.Home
 			}
 
 			Device.BeginInvokeOnMainThread(()=> {
-				PullToRefreshLayout.Content = listContent;
+				PullToRefreshLayout.Content = ScrollView;
 				PullToRefreshLayout.IsRefreshing = false;
 				Children.Remove(LoadingError);
 				Children.Remove(Loading);
