@@ -103,7 +103,9 @@ namespace AlreVia.Tests
 
             Assert.Contains("page: RankPopupPage", phone.Send("tap \"ic_inco_rank1\""));
             phone.Send("wait 1");
-            var room = phone.Send("tap \"インコの部屋\"");
+            // The room shows its loading view for half a second before the status.
+            phone.Send("tap \"インコの部屋\"");
+            var room = phone.Send("wait 1");
             Assert.Contains("page: IncoPage", room);
             Assert.Contains("巡査", room);
             Assert.Contains("120pt", room);
@@ -120,7 +122,8 @@ namespace AlreVia.Tests
 
             Assert.Contains("成功!!", question);
             Assert.Contains("巡査長に昇任しました", question);
-            room = phone.Send("tap 1");
+            phone.Send("tap 1");
+            room = phone.Send("wait 1");
             Assert.Contains("巡査長", room);
             Assert.Contains("20pt", room);
             using (var db = new SQLiteConnection(Path.Combine(phone.DeviceData, "Documents", "IncoLevelDB.db3")))
